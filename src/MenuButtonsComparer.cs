@@ -1,0 +1,16 @@
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Orders by descending local y, highest first; ties never return 0.
+/// </summary>
+public class MenuButtonsComparer : IComparer<tk2dGuiElement>
+{
+	public int Compare(tk2dGuiElement a, tk2dGuiElement b) 
+	{
+		if (a.cachedTransform.localPosition.y < b.cachedTransform.localPosition.y)
+			return 1;
+		
+		return -1;
+	}
+}

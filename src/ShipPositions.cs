@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Orders ships leader first: more laps, then a higher waypoint number, then less distance to the
+/// next waypoint.
+/// </summary>
+public class ShipPositions : IComparer<ShipController>
+{
+	public int Compare(ShipController a, ShipController b)
+	{
+		int result;
+		// A waypoint name that is not a number parses as 0.
+		int.TryParse(a.currentWaypoint.name, out result);
+		int result2;
+		int.TryParse(b.currentWaypoint.name, out result2);
+		if (a.currentLap != b.currentLap)
+		{
+			return (a.currentLap > b.currentLap) ? -1 : 1;
+		}
+		if (result != result2)
+		{
+			return (result > result2) ? -1 : 1;
+		}
+		// Never returns 0, so equal ships get no fixed order.
+		return (a.distanceToNextWaypoint < b.distanceToNextWaypoint) ? -1 : 1;
+	}
+}
