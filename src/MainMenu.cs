@@ -5,7 +5,6 @@ using System;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using LitJson;
-using RVLib.HTTP;
 using System.Text;
 
 /// <summary>
@@ -534,7 +533,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		
 		if(GameManager.Current.fullGame == 0)
 		{
-			TimeKeeper.Current.TurnOn("Free Version", 5f);
+			TimeKeeper.Current.TurnOn("Free Version", 5f, false);
 		}
 	}
 	
@@ -3025,7 +3024,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		
 		if(GameManager.Current.fullGame == 0)
 		{
-			TimeKeeper.Current.TurnOn("Buy Full Version\nTo Get all tracks.", 5f);
+			TimeKeeper.Current.TurnOn("Buy Full Version\nTo Get all tracks.", 5f, false);
 		}
 		
 		ToggleTrackAssets(true);
@@ -3504,7 +3503,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 			
 			if(GameManager.Current.fullGame == 0)
 			{
-				TimeKeeper.Current.TurnOn("Buy Full Version\nTo Get all tracks.", 5f);
+				TimeKeeper.Current.TurnOn("Buy Full Version\nTo Get all tracks.", 5f, false);
 			}
 		}
 		else

@@ -827,7 +827,7 @@ public class RaceMaster : MonoBehaviour
 	{
 		// Checking seconds == 3 limits the ghost download to the first tick of a single-player
 		// time trial, and the countdown waits for it.
-		if (seconds == 3 && !GameManager.Current.multiplayer && GameManager.Current.gameModeToPlay == GameModes.TimeTrial) {
+		if (seconds == 3 && !GameManager.Current.multiplayer && GameManager.Current.gameModeToPlay == GameModes.Race) {
 			//First we get the ghost data!
 			yield return StartCoroutine (GameManager.Current.GetGhostData ());
 			Debug.Log ( GameManager.Current.globalBestGhostPosList.Count + " Pos Count");
@@ -880,7 +880,7 @@ public class RaceMaster : MonoBehaviour
 	private IEnumerator coStartRace ()
 	{
 		// The ghost only runs in single-player time trial.
-		if(!GameManager.Current.multiplayer && GameManager.Current.gameModeToPlay == GameModes.TimeTrial)
+		if(!GameManager.Current.multiplayer && GameManager.Current.gameModeToPlay == GameModes.Race)
 		{
 			ghostController.enabled = true;
 			ghostController.GetDetails();

@@ -1085,7 +1085,7 @@ public class ShipController : MonoBehaviour
 		
 		// Waypoint tracking exists only in race mode. ResetWaypoints reads waypoints[0] and
 		// waypoints[1], so the track needs at least two.
-		if (GameManager.Current.gameModeToPlay == GameMode.RaceMode)
+		if (GameManager.Current.gameModeToPlay == GameModes.Race)
 		{
 			ResetWaypoints();
 		}
@@ -1931,7 +1931,7 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 			yield return 0;
 		}
 
-		if(!GameManager.Current.multiplayer && GameManager.Current.gameModeToPlay == GameMode.RaceMode)
+		if(!GameManager.Current.multiplayer && GameManager.Current.gameModeToPlay == GameModes.Race)
 		{
 			StartCoroutine(coRecordData());
 		}
@@ -1968,7 +1968,7 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 						
 			case "LapEnd":
 			{
-				if (GameManager.Current.gameModeToPlay == GameMode.RaceMode)
+				if (GameManager.Current.gameModeToPlay == GameModes.Race)
 				{
 					// A LapEnd only counts after every waypoint of the lap has been crossed in
 					// order. This stops a lap being scored by reversing over the line.
@@ -1982,7 +1982,7 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 			
 			case "Waypoint":
 			{
-				if (GameManager.Current.gameModeToPlay == GameMode.RaceMode)
+				if (GameManager.Current.gameModeToPlay == GameModes.Race)
 				{
 					WaypointCrossed(col.transform.name);
 				}
@@ -3687,7 +3687,7 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 					trail.colToStart = trailScale;
 				}
 		
-				if (GameManager.Current.gameModeToPlay == GameMode.RaceMode)
+				if (GameManager.Current.gameModeToPlay == GameModes.Race)
 				{
 					RaceMaster.Current.CheckPositions();
 

@@ -76,9 +76,10 @@ public class ShipManager : MonoBehaviour
         int.TryParse(GameManager.Current.info[(shipID * 3) - 2], out acceleration);
         int.TryParse(GameManager.Current.info[(shipID * 3) - 1], out speed);
 
-        if (shipName == Ships.PromotedShip)
+        if (shipName == Ships.Nostro)
         {
-			// The promoted ship gets the highlighted backing; every other ship gets the plain one.
+			// The promoted ship, Nostro (ship selection starts on it), gets the highlighted backing;
+			// every other ship gets the plain one.
 			cachedBacking.spriteId = cachedBacking.GetSpriteIdByName("ship-backing-hi");
         }else
         {
@@ -96,7 +97,7 @@ public class ShipManager : MonoBehaviour
         // Shows or hides all four sprites together, then reapplies the backing choice so it stays
         // right after a show or hide.
         cachedName.cachedRenderer.enabled = cachedBacking.cachedRenderer.enabled = cachedIcon.cachedRenderer.enabled = cachedShip.cachedRenderer.enabled = on;
-        if (shipName == Ships.PromotedShip)
+        if (shipName == Ships.Nostro)
         {
             cachedBacking.spriteId = cachedBacking.GetSpriteIdByName("ship-backing-hi");
         }

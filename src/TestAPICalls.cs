@@ -4,7 +4,9 @@ using HTTP;
 
 public class TestAPICalls : MonoBehaviour {
 	public bool isInternetAvailable;
-	private string url = "203.0.113.10/api/";
+	// The leaderboard server: LEADERBOARD_URL, by default the local stand-in (stubs/LeaderboardServer). Host and port, no scheme.
+	private static string server = (System.Environment.GetEnvironmentVariable("LEADERBOARD_URL") ?? "http://127.0.0.1:5080").Replace("http://", "").TrimEnd('/');
+	private string url = server + "/api/";
 	private string username = "YOUR_API_USERNAME";
 	private string password = "YOUR_API_PASSWORD";
 
@@ -109,7 +111,7 @@ public class TestAPICalls : MonoBehaviour {
 			
 			byte[] pData = System.Text.Encoding.ASCII.GetBytes(jsonText.ToCharArray());
 			
-			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + "203.0.113.10/api/leaderboard";
+			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + url + "leaderboard";
 			
 			
 			string authString = username + ":" + password;
@@ -182,7 +184,7 @@ public class TestAPICalls : MonoBehaviour {
 			
 			byte[] pData = System.Text.Encoding.ASCII.GetBytes(jsonText.ToCharArray());
 			
-			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + "203.0.113.10/api/leaderboard";
+			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + url + "leaderboard";
 			
 			
 			string authString = username + ":" + password;
@@ -257,7 +259,7 @@ public class TestAPICalls : MonoBehaviour {
 			
 			byte[] pData = System.Text.Encoding.ASCII.GetBytes(jsonText.ToCharArray());
 			
-			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + "203.0.113.10/api/leaderboard";
+			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + url + "leaderboard";
 			
 			string authString = username + ":" + password;
 			byte[] authBytes = System.Text.Encoding.UTF8.GetBytes(authString);
@@ -331,7 +333,7 @@ public class TestAPICalls : MonoBehaviour {
 			
 			byte[] pData = System.Text.Encoding.ASCII.GetBytes(jsonText.ToCharArray());
 			
-			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + "203.0.113.10/api/leaderboard";
+			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + url + "leaderboard";
 			
 			
 			string authString = username + ":" + password;
@@ -413,7 +415,7 @@ public class TestAPICalls : MonoBehaviour {
 	
 	public IEnumerator CheckConnection()
 	{
-		WWW www = new WWW("http://www.google.com");
+		WWW www = new WWW("http://" + server + "/");
 		yield return www;
 		if (www.error != null)
 		{
