@@ -189,8 +189,9 @@ public class GameManager : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	#region Awake, Start and Destroy
 	void Awake ()
 	{
-		// A scene loaded again brings its own copy; the first one, which holds the session, stays.
-		if(s_Inst != null && s_Inst != this)
+		// A scene loaded again brings its own copy; the first one, which holds the session, stays
+		// while its object lives.
+		if(s_Inst != null && s_Inst != this && s_Inst.gameObject != null)
 		{
 			Destroy(gameObject);
 			return;
