@@ -89,7 +89,11 @@ namespace UnityEngine
 		// Clears every object, coroutine and clock: a new run of the player.
 		public static void Reset()
 		{
-			foreach (GameObject go in GameObject.s_Scene.ToArray()) go.m_Destroyed = true;
+			foreach (GameObject go in GameObject.s_Scene.ToArray())
+			{
+				go.m_Destroyed = true;
+				foreach (Component c in go.m_Components) c.m_Destroyed = true;
+			}
 			GameObject.s_Scene.Clear();
 			s_Behaviours.Clear(); s_PendingAwake.Clear(); s_Coroutines.Clear(); s_Destroys.Clear(); s_Loads.Clear();
 			exceptions.Clear();
