@@ -1,0 +1,38 @@
+using UnityEngine;
+using Xunit;
+
+public class AnimationTests : PlayerTest
+{
+	[Fact]
+	public void EasingStartsAtFromEndsExactlyAtToAndFollowsItsCurve()
+	{
+		foreach (EasingType type in System.Enum.GetValues(typeof(EasingType)))
+			foreach (EasingDirection direction in System.Enum.GetValues(typeof(EasingDirection)))
+			{
+				Assert.Equal(3f, tk2dEasing.Ease(direction, type, 3f, 7f, 0f), 4);
+				Assert.Equal(7f, tk2dEasing.Ease(direction, type, 3f, 7f, 1f));
+			}
+		Assert.Equal(0.25f, tk2dEasing.Ease(EasingDirection.In, EasingType.Quadratic, 0f, 1f, 0.5f), 4);
+		Assert.Equal(0.75f, tk2dEasing.Ease(EasingDirection.Out, EasingType.Quadratic, 0f, 1f, 0.5f), 4);
+	}
+
+	[Fact]
+	public void MenuElementFadesToItsEndColourAndBackOnStop()
+	{
+		GameObject go = new GameObject("Highlight");
+		tk2dSprite sprite = go.AddComponent<tk2dSprite>();
+		MenuAnimations fade = go.AddComponent<MenuAnimations>();
+		fade.animationType = MenuAnimationType.Fade;
+		fade.totalAnimationDuration = 0.5f;
+		fade.colToEnd = 0.2f;
+
+		fade.ManualStart();
+		PlayerLoop.Seconds(0.25f);
+		Assert.InRange(sprite.color.a, 0.21f, 0.99f);
+		float lowest = 1f;
+		for (int i = 0; i < 30; i++) { PlayerLoop.Frame(); lowest = Mathf.Min(lowest, sprite.color.a); }
+		Assert.Equal(0.2f, lowest);
+		fade.ManualStop();
+		Assert.Equal(1f, sprite.color.a);
+	}
+}
