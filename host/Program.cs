@@ -16,10 +16,13 @@ using UnityEngine;
 public static class Program
 {
 	static int s_LastStatus = int.MinValue;
+	static bool s_RealTime;
 	static Dictionary<tk2dTextMesh, string> s_Shown = new Dictionary<tk2dTextMesh, string>();
 
 	public static int Main(string[] args)
 	{
+		// As the player runs, frames keep pace with the clock, so the server's answers come in the time they take.
+		s_RealTime = true;
 		Boot();
 		string line;
 		while ((line = Console.In.ReadLine()) != null) Feed(line);
@@ -77,6 +80,7 @@ public static class Program
 		for (float end = Time.realtimeSinceStartup + seconds; Time.realtimeSinceStartup < end;)
 		{
 			PlayerLoop.Frame();
+			if (s_RealTime) System.Threading.Thread.Sleep((int)(PlayerLoop.frameTime * 1000f));
 			GameManager gm = GameManager.Current;
 			if (gm != null && gm.gameStatus != s_LastStatus)
 			{

@@ -286,13 +286,18 @@ public class GameManager : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	}
 
 	/// <summary>
-	/// After a purchase or the end of the trial: the track lists are read again for the new
+	/// After a purchase or the end of the trial: the full game stops the trial countdown (else
+	/// it would end the trial of a bought game), the track lists are read again for the new
 	/// fullGame value, from the menu's free or full list as MainMenu.LoadTracks reads them, and
 	/// their records fetched. Before the menu has loaded its tracks there is nothing to redo, as
 	/// it loads them for the current value.
 	/// </summary>
 	public void ReloadGame ()
 	{
+		if(fullGame == 1 && TimeKeeper.Current)
+		{
+			TimeKeeper.Current.enabled = false;
+		}
 		UpdateCustomTracks();
 
 		if(defaultTracks.Count == 0)

@@ -45,6 +45,7 @@ public class HighScoreUI : MonoBehaviour
 		int index = 0;
 
 		while (index < repeat){		
+			t = 0;
 			while(t < dur) {
 				t += Time.deltaTime;
 				

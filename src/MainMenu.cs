@@ -1249,6 +1249,8 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		float t = 0;
 		for(int i = 0; i < repeat; i++)
 		{
+			t = 0;
+			
 			while(t < dur)
 			{
 				t += Time.deltaTime;
@@ -1568,8 +1570,8 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	void GoNextTrack()
 	{
 		PlaySound("OptionHighlighted");
-		// Forward paging wraps from 16 back to 1.
-		if(currentLeaderboardTrackIndex < 16)
+		// Forward paging wraps from the last built-in track back to 1.
+		if(currentLeaderboardTrackIndex < GameManager.Current.defaultTracks.Count)
 		{
 			currentLeaderboardTrackIndex = currentLeaderboardTrackIndex + 1;
 		}
@@ -1590,8 +1592,8 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		}
 		else
 		{
-			// Backward paging from 1 jumps to 17, one past the forward limit.
-			currentLeaderboardTrackIndex = 17;
+			// Backward paging from 1 wraps to the last built-in track.
+			currentLeaderboardTrackIndex = GameManager.Current.defaultTracks.Count;
 		}
 		
 		StartCoroutine(GetDataForTrack(currentLeaderboardTrackIndex));
@@ -3127,9 +3129,9 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 				cachedTrackTitle.text = tmpTrack.cachedName.text;
 				cachedTrackTitle.Commit();
 				
-				// The built-in image name is one-based with a trailing dash, so index 0 looks up
-				// "track-1-".
-				cachedTrackImage.spriteId = cachedTrackImage.GetSpriteIdByName("track-" + (index + 1) + "-");
+				// The built-in image name is one-based, so index 0 looks up "track-1"; the race adds
+				// "-small" to it.
+				cachedTrackImage.spriteId = cachedTrackImage.GetSpriteIdByName("track-" + (index + 1));
 				
 				if(index > allTracks.Count - GameManager.Current.customTrackNames.Count)
 				{

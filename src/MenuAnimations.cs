@@ -72,11 +72,7 @@ public class MenuAnimations : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// This runs only if Unity calls it by this exact name; Unity's callback is spelled
-	/// OnBecameInvisible.
-	/// </summary>
-	private void OnBecameInVisible()
+	private void OnBecameInvisible()
 	{
 		if (!isManual)
 		{
