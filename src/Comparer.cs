@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Orders by ascending value; never returns 0, so equal values have no stable order.
+/// Orders by ascending value; equal values compare equal, as List.Sort requires.
 /// </summary>
 public class Comparer : IComparer<KeyValuePair<tk2dGuiElement, float>>
 {
@@ -10,6 +10,8 @@ public class Comparer : IComparer<KeyValuePair<tk2dGuiElement, float>>
 	{
 		if (a.Value < b.Value)
 			return -1;
+		if (a.Value == b.Value)
+			return 0;
 
 		return 1;
 	}

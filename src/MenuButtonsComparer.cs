@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Orders by descending local y, highest first; ties never return 0.
+/// Orders by descending local y, highest first; equal heights compare equal, as List.Sort requires.
 /// </summary>
 public class MenuButtonsComparer : IComparer<tk2dGuiElement>
 {
@@ -10,6 +10,8 @@ public class MenuButtonsComparer : IComparer<tk2dGuiElement>
 	{
 		if (a.cachedTransform.localPosition.y < b.cachedTransform.localPosition.y)
 			return 1;
+		if (a.cachedTransform.localPosition.y == b.cachedTransform.localPosition.y)
+			return 0;
 		
 		return -1;
 	}
