@@ -1790,7 +1790,7 @@ public class TrackCreator : MonoBehaviour
             onTrackAssets.Remove(currentTrackPieceAssets[i]);
             Destroy(currentTrackPieceAssets[i].gameObject);
         }
-        for (int i = 0; i < trackCollectibleAssets.Count; i++)
+        for (int i = 0; i < currentTrackPieceCollectibles.Count; i++)
         {
             if (currentTrackPieceCollectibles[i].name.Contains("Portal"))
             {
@@ -1810,12 +1810,12 @@ public class TrackCreator : MonoBehaviour
         {
             Destroy(waypoints[i].gameObject);
         }
+        waypoints.Clear();
         waypointsAdded = waypoints.Count;
         waypointCounter.text = waypointsAdded.ToString();
         waypointCounter.Commit();
         currentTrackPieceAssets.Clear();
         currentTrackPieceCollectibles.Clear();
-        waypoints.Clear();
         SaveWaypointDetails2(trackName);
         SaveOnTrackAssetsInfoToPlayerPrefs2(trackName);
         SaveTrackCollectiblesInfoToPlayerPrefs2(trackName);
@@ -1836,7 +1836,12 @@ public class TrackCreator : MonoBehaviour
         }
         for (int i = 0; i < trackCollectibleAssets.Count; i++)
         {
-            currentTrackPieceCollectibles.Add(trackCollectibleAssets[i]);
+            // Collectibles hang under the creator, not the piece: the piece's are those lying on its grid slot.
+            Vector3 onSlot = trackPieceToAnalyse.transform.parent.InverseTransformPoint(trackCollectibleAssets[i].position);
+            if (Mathf.Abs(onSlot.x) <= gridSize / 2f && Mathf.Abs(onSlot.y) <= gridSize / 2f)
+            {
+                currentTrackPieceCollectibles.Add(trackCollectibleAssets[i]);
+            }
         }
         for (int i = 0; i < waypointCount; i++)
         {

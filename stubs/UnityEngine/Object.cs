@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && this == null; }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public int GetInstanceID() { return GetHashCode(); }
 
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
@@ -163,8 +163,8 @@ namespace UnityEngine
 			foreach (GameObject go in s_Scene)
 			{
 				if (go.m_Destroyed || go.name != path[0]) continue;
-				if (path.Length == 1) return go;
 				if (name.StartsWith("/") && go.transform.parent != null) continue;
+				if (path.Length == 1) return go;
 				Transform t = go.transform.Find(string.Join("/", path, 1, path.Length - 1));
 				if (t != null) return t.gameObject;
 			}
