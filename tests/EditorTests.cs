@@ -37,7 +37,7 @@ public class EditorTests : PlayerTest
 	static string BuildAndSaveTrack()
 	{
 		TrackCreator creator = OpenEditor();
-		Feed("R1; O; DOWN; DOWN; O; DpadRight; O; DOWN; O; DpadRight; O; DOWN; O; Y; O");
+		Feed("type Alpine; R1; O; DOWN; DOWN; O; DpadRight; O; DOWN; O; DpadRight; O; DOWN; O; Y; O");
 		Feed("O; DpadLeft; O; Y");
 		Feed("O; O; A; Y");
 		Feed("O; O; A; Y");
@@ -52,6 +52,7 @@ public class EditorTests : PlayerTest
 	public void J21_EditorBuildsAndSavesATrack()
 	{
 		string name = BuildAndSaveTrack();
+		Assert.Equal("Alpine", name);
 
 		Assert.Contains(name + "*", PlayerPrefs.GetString("CustomTracks"));
 		string[] pieces = PlayerPrefs.GetString(name).Split('*');

@@ -1,5 +1,5 @@
-// Plain stand-in for the console SDK (device, store, sign-in): this is not the console, no gamer is signed in, and the
-// store takes no payment. Answers go to the registered listeners on a later frame, as the SDK's answers come back from
+// Plain stand-in for the console SDK (device, store, sign-in): the game runs as on the console, no gamer is signed in,
+// the device's game data is what the game saved (PlayerPrefs), and the store takes no payment. Answers go to the registered listeners on a later frame, as the SDK's answers come back from
 // the device (IAP sets its "waiting" flag after asking), through a small "OuyaGameObject" that the stand-in adds.
 // fetchGamerInfo answers OuyaFetchGamerInfoOnFailure (the menu then shows "---", its "no gamer" name).
 // requestProductList answers the products asked for; requestPurchase answers OuyaPurchaseOnFailure; requestReceiptList
@@ -75,7 +75,7 @@ public static class OuyaSDK
 
 	public static bool IsOUYA()
 	{
-		return false;
+		return true;
 	}
 
 	public static bool isIAPInitComplete()
@@ -83,10 +83,10 @@ public static class OuyaSDK
 		return true;
 	}
 
-	// No game data is stored on this device.
+	// The game data saved on this device.
 	public static string getGameData(string key)
 	{
-		return string.Empty;
+		return PlayerPrefs.GetString(key, string.Empty);
 	}
 
 	#endregion

@@ -120,16 +120,23 @@ namespace UnityEngine
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 
-	// The on-screen keyboard: closes at once with the text typed into it (TouchScreenKeyboard.typed, fed by the
-	// start or a test), or with the text it was opened with when nothing was typed.
+	// The on-screen keyboard: stays open until text is typed into it (TouchScreenKeyboard.typed, fed by the start or a
+	// test), then closes with that text.
 	public class TouchScreenKeyboard
 	{
 		public static Queue<string> typed = new Queue<string>();
-		public string text;
-		public bool active, done;
+		string m_Text;
+		bool m_Done;
+		public string text { get { Poll(); return m_Text; } set { m_Text = value; } }
+		public bool done { get { Poll(); return m_Done; } }
+		public bool active { get { Poll(); return !m_Done; } }
+		void Poll()
+		{
+			if (!m_Done && typed.Count > 0) { m_Text = typed.Dequeue(); m_Done = true; }
+		}
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
 		{
-			return new TouchScreenKeyboard { text = typed.Count > 0 ? typed.Dequeue() : text, done = true };
+			return new TouchScreenKeyboard { m_Text = text };
 		}
 	}
 

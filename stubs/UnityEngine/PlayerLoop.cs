@@ -97,6 +97,7 @@ namespace UnityEngine
 			GameObject.s_Scene.Clear();
 			s_Behaviours.Clear(); s_PendingAwake.Clear(); s_Coroutines.Clear(); s_Destroys.Clear(); s_Loads.Clear();
 			exceptions.Clear();
+			TouchScreenKeyboard.typed.Clear();
 			s_Loading = 0; s_FixedTime = 0f; s_LevelLoadTime = 0f;
 			Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0; Time.realtimeSinceStartup = 0f; Time.timeScale = 1f;
 		}
