@@ -185,23 +185,12 @@ public static partial class Scenes
 	}
 
 	// The built-in tracks' data, four text assets a track in the order of the full list (the free list is its start):
-	// layout, waypoints, on-track assets, collectibles, from Data/Tracks/<Track>-*.txt, told apart by the words
-	// "waypoint", "asset" and "collect" in the file name (none: the layout). A file not there is an empty text.
+	// layout, waypoints, on-track assets, collectibles. Every built-in track is the same small loop (Data/Tracks).
 	static TextAsset[] MenuTrackData()
 	{
-		string[] tracks = Data("TracksFullGame.txt").text.Split('\n', ',');
-		TextAsset[] data = new TextAsset[tracks.Length * 4];
-		for (int i = 0; i < data.Length; i++) data[i] = new TextAsset(string.Empty) { name = tracks[i / 4] };
-		string folder = Path.Combine(System.AppContext.BaseDirectory, "Data", "Tracks");
-		for (int i = 0; i < tracks.Length && Directory.Exists(folder); i++)
-		{
-			foreach (string file in Directory.GetFiles(folder, tracks[i] + "-*.txt"))
-			{
-				string kind = Path.GetFileNameWithoutExtension(file).Substring(tracks[i].Length).ToLowerInvariant();
-				int slot = kind.Contains("waypoint") ? 1 : kind.Contains("asset") ? 2 : kind.Contains("collect") ? 3 : 0;
-				data[i * 4 + slot] = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
-			}
-		}
+		string[] parts = { "Layout", "Waypoints", "Assets", "Collectibles" };
+		TextAsset[] data = new TextAsset[Data("TracksFullGame.txt").text.Split('\n', ',').Length * 4];
+		for (int i = 0; i < data.Length; i++) data[i] = Data("Tracks/" + parts[i % 4] + ".txt");
 		return data;
 	}
 }

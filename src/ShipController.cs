@@ -94,8 +94,6 @@ public class ShipController : MonoBehaviour
 
 		private float rps;
 
-		private bool m_HitWall;
-	
 
 		private InputHandlerPattern inputHelper;
 
@@ -3418,14 +3416,14 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 	}
 
 	/// <summary>
-	/// Race clock, ground check, throttle and ghost sampling. A wall hit (m_HitWall) freezes the
+	/// Race clock, ground check, throttle and ghost sampling. A wall hit (hitWall) freezes the
 	/// clock and the input step.
 	/// </summary>
 	void FixedUpdate ()
 	{
 		if(!pause)
 		{
-			if (!m_HitWall)
+			if (!hitWall)
 			{
 				time += Time.deltaTime;
 				totalTime += Time.deltaTime;
@@ -3807,6 +3805,7 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 			t = 0;
 			while (t < duration)
 			{
+				t += Time.deltaTime;
 				sprite.cachedTransform.Rotate(0, 0, rotationValue);
 				
 				yield return 0;

@@ -10,10 +10,11 @@ public class ShipPositions : IComparer<ShipController>
 	public int Compare(ShipController a, ShipController b)
 	{
 		int result;
-		// A waypoint name that is not a number parses as 0.
-		int.TryParse(a.currentWaypoint.name, out result);
+		// The waypoint's number follows the 15 characters of "DefaultWaypoint", as WaypointCreator
+		// reads it.
+		int.TryParse(a.currentWaypoint.name.Substring(15), out result);
 		int result2;
-		int.TryParse(b.currentWaypoint.name, out result2);
+		int.TryParse(b.currentWaypoint.name.Substring(15), out result2);
 		if (a.currentLap != b.currentLap)
 		{
 			return (a.currentLap > b.currentLap) ? -1 : 1;

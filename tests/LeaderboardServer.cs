@@ -30,9 +30,10 @@ public static class LeaderboardServer
 		return port;
 	}
 
+	// A new server, holding nothing yet.
 	public static void Start()
 	{
-		if (s_Process != null) return;
+		Stop();
 		string dll = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(dll, "Game.slnx"))) dll = Path.GetDirectoryName(dll.TrimEnd('/'));
 		dll = Path.Combine(dll, "stubs/LeaderboardServer/bin/Debug/net10.0/LeaderboardServer.dll");

@@ -1,0 +1,205 @@
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+using Xunit;
+
+// The race jobs, from the menu into the "MainGame" scene the start builds, driven by host/race-input.txt.
+public class RaceTests : PlayerTest
+{
+	static GameManager Gm { get { return GameManager.Current; } }
+	static RaceMaster Race { get { return RaceMaster.Current; } }
+
+	[Fact]
+	public void J12_StartRaceLoadsTrackSpawnsShipsCountdown()
+	{
+		RaceRun.Start();
+		Assert.Equal("Hlix", Gm.levelToLoad);
+		Assert.Equal(6, Race.trackMaker.generatedTrack.Count);
+		Assert.Equal(5, Race.trackMaker.waypoints.Count);
+		Assert.Same(Race.trackMaker.generatedTrack[0].gameObject, Gm.startPiece);
+		Assert.Single(Race.ships);
+		Assert.InRange(Vector3.Distance(RaceRun.Ship.transform.position, Gm.startPiece.transform.position), 0f, 200f);
+		Assert.False(RaceRun.Ship.pause);
+		Assert.Contains("Game Started", Gm.gameStats);
+	}
+
+	[Fact]
+	public void J13_DriveLapsWithLapTimesAndPosition()
+	{
+		RaceRun.Start();
+		RaceRun.Drive();
+		ShipController ship = RaceRun.Ship;
+		Assert.Equal(4, ship.currentLap);
+		Assert.All(ship.lapTimes, t => Assert.InRange(t, 5f, 60f));
+		Assert.Equal(ship.lapTimes[1].ToString("0.00"), ship.cachedLap2Text.text);
+		Assert.Equal("3/3", ship.cachedLapText.text);
+		Assert.Equal("1/1", ship.cachedPositionText.text);
+		Assert.Equal(3, Gm.lapTimes.Count);
+	}
+
+	[Fact]
+	public void J16_PauseShowsStatsAndResumes()
+	{
+		RaceRun.Start();
+		Program.Feed("hold O 1");
+		Program.Feed("MENU");
+		Assert.Equal(GameStatus.PauseMenu, Gm.gameStatus);
+		Assert.True(RaceRun.Ship.pause);
+		Assert.Equal("Game Started", Race.cachedGameInformation[0].text);
+		Assert.Equal("Resume", Race.rightText.text);
+		Program.Feed("A");
+		Assert.Equal(GameStatus.Race, Gm.gameStatus);
+		Assert.False(RaceRun.Ship.pause);
+	}
+
+	[Fact]
+	public void J17_ResultsWithPoints()
+	{
+		RaceRun.Start();
+		RaceRun.Drive();
+		Assert.Equal(GameStatus.ShowingResults, Gm.gameStatus);
+		Assert.Single(Race.shipsFinished);
+		ShipResult row = Assert.Single(Object.FindObjectsOfType(typeof(ShipResult)).Cast<ShipResult>());
+		Assert.Equal("1", row.cachedPositionText.text);
+		Assert.Equal(RaceRun.Ship.totalTime.ToString("0.00"), row.cachedTimeText.text);
+		Assert.Equal("30", row.cachedPointsText.text);
+		Assert.Equal(30, Gm.listOfTeams[0].totalPoints);
+	}
+
+	[Fact]
+	public void J18_AfterRaceRestartChangeTrackAndMenu()
+	{
+		RaceRun.Start();
+		RaceRun.Drive();
+		Program.Feed("Y");
+		Assert.Empty(Race.shipsFinished);
+		Assert.Equal(1, RaceRun.Ship.currentLap);
+		Program.Feed("wait 3");
+		Program.Feed("O");
+		RaceRun.WaitForStart();
+		Assert.False(RaceRun.Ship.pause);
+
+		// Give up the restarted race to get back to the results, then change track
+		Program.Feed("MENU");
+		Program.Feed("U");
+		Program.Feed("O");
+		Program.Feed("O");
+		Program.Feed("wait 2");
+		Assert.Equal(GameStatus.ShowingResults, Gm.gameStatus);
+		Assert.Single(Race.shipsGivenUp);
+		Program.Feed("U");
+		Assert.Equal(GameStatus.SelectingTracks, Gm.gameStatus);
+		Program.Feed("DOWN");
+		Program.Feed("O");
+		Program.Feed("wait 3");
+		Assert.Equal("Vortx", Gm.levelToLoad);
+		Assert.Equal("StraightGrid Slot 10", Gm.startPiece.name);
+
+		// The new track's race, quit from the pause menu back to the menu
+		Program.Feed("wait 3");
+		Program.Feed("O");
+		RaceRun.WaitForStart();
+		Program.Feed("MENU");
+		Program.Feed("Y");
+		Assert.Equal(GameStatus.QuitGame, Gm.gameStatus);
+		Program.Feed("O");
+		Program.Feed("wait 5");
+		Assert.Null(Object.FindObjectOfType(typeof(RaceMaster)));
+		Assert.NotNull(Object.FindObjectOfType(typeof(MainMenu)));
+		Assert.Equal(2, Gm.gameStatus);
+	}
+
+	[Fact]
+	public void J19_GhostRecordedUploadedAndReplayed()
+	{
+		LeaderboardServer.Start();
+		RaceRun.Start();
+		RaceRun.Drive();
+		Assert.True(LeaderboardServer.FramesUntil(() => Get("ghost/track/1/3").Contains("*?(")));
+
+		// The restarted race replays the best run and records this one
+		Program.Feed("Y");
+		Program.Feed("wait 3");
+		Program.Feed("O");
+		RaceRun.WaitForStart();
+		Assert.True(Race.ghostController.shadow);
+		Assert.True(Race.ghostController.listOfPos.Count > 1000);
+		Program.Feed("hold O 1");
+		Assert.InRange(Race.ghostController.index, 40, 100);
+		Assert.True(RaceRun.Ship.shadow);
+		Assert.InRange(RaceRun.Ship.playerGhostPos.Count, 50, 10000);
+	}
+
+	[Fact]
+	public void J20_ResultPostedToLeaderboard()
+	{
+		LeaderboardServer.Start();
+		RaceRun.Start();
+		RaceRun.Drive();
+		string total = (RaceRun.Ship.totalTime * 1000).ToString("0");
+		Assert.True(LeaderboardServer.FramesUntil(() => Get("leaderboard/1/3").Contains(total)));
+	}
+
+	[Fact]
+	public void J23_CustomTrackLoadsWhereSaved()
+	{
+		foreach (string key in new[] { "", "Waypoints", "OnTrackAssets", "TrackCollectible" })
+		{
+			string file = key == "" ? "Layout" : key == "Waypoints" ? "Waypoints" : key == "OnTrackAssets" ? "Assets" : "Collectibles";
+			PlayerPrefs.SetString("MyTrack" + key, Scenes.Data("Tracks/" + file + ".txt").text.Replace("Boost", "Shield"));
+		}
+		PlayerPrefs.SetString("CustomTracks", "MyTrack*");
+		PlayerPrefs.SetInt("FullGame", 1);
+		Program.Boot();
+		Program.Feed("U");
+		Program.Feed("wait 5");
+		Program.Feed("O");
+		Program.Feed("O");
+		for (int i = 0; i < 16; i++) Program.Feed("DOWN");
+		Program.Feed("O");
+		Program.Feed("O");
+		Program.Feed("wait 10");
+
+		Assert.Equal("MyTrack", Gm.levelToLoad);
+		TrackSaver saver = Race.trackMaker;
+		Transform corner = saver.generatedTrack[2];
+		Assert.Equal("CornerGrid Slot 21", corner.name);
+		Assert.Equal(new Vector3(900, 1800, -1), corner.localPosition);
+		Assert.Equal(270f, corner.localEulerAngles.z);
+		Assert.Equal(corner, saver.waypoints[1].transform.parent.parent.parent);
+		Assert.Equal("DirectionArrow", saver.onTrackAssets[0].GetComponent<OnTrackAssetManager>().cachedSprite.name);
+		TrackCollectibleManager shield = saver.trackCollectibles[0].GetComponent<TrackCollectibleManager>();
+		Assert.Equal(TrackCollectibles.Shield, shield.trackCollectibleType);
+		Assert.Equal(new Vector2(250, 1000), (Vector2)shield.transform.position);
+	}
+
+	[Fact]
+	public void J14_PickupsAndHazardsActOnTheShip()
+	{
+		RaceRun.Start();
+		ShipController ship = RaceRun.Ship;
+		TrackCollectibleManager boost = Race.trackMaker.trackCollectibles[0].GetComponent<TrackCollectibleManager>();
+		// Drive up the start straight on the boost's side
+		ship.transform.position = new Vector3(boost.transform.position.x, ship.transform.position.y, ship.transform.position.z);
+		Program.Feed("hold O 1");
+		Assert.True(ship.cachedLeftBoostAssets[0].cachedRenderer.enabled);
+		Assert.False(ship.canGetAffected);
+
+		foreach (TrackCollectibles hazard in new[] { TrackCollectibles.EMP, TrackCollectibles.Mine })
+		{
+			Program.Feed("wait 3");
+			boost.SetAsset(hazard);
+			ship.transform.position = boost.transform.position - new Vector3(0, 200, 0);
+			ship.transform.localEulerAngles = Vector3.zero;
+			Program.Feed("hold O 1");
+		}
+		Assert.Contains(Gm.gameStats, s => s.EndsWith("went over an EMP "));
+		Assert.Contains(Gm.gameStats, s => s.EndsWith("went over a mine "));
+	}
+
+	static string Get(string path)
+	{
+		using (HttpClient client = new HttpClient())
+			return client.GetStringAsync(System.Environment.GetEnvironmentVariable("LEADERBOARD_URL") + "/api/" + path).Result;
+	}
+}
