@@ -213,9 +213,10 @@ public static partial class Scenes
 			weapon.playerShip = ship;
 			weapon.isAvailable = true;
 			ship.weaponObjects.Add(weapon);
-			ship.weaponSpeed = 1000;
+			ship.weaponSpeed = 50000; // a shot's one push (weaponSpeed × 2 over a 0.02 s step) sends it at 2000 a second
 			ship.rotateSpeed = 13260;
 			ship.rotateSpeedCollision = 1000;
+			ship.belowRayNeeded = true; // the ground check under the ship is on from the start
 			// The pad: O accelerates, U brakes, the d-pad steers, R1 shoots, MENU pauses (as the tutorial tells).
 			ship.accelerateButton = OuyaButton.O;
 			ship.brakeButton = ship.alternateBrakeButton = OuyaButton.U;

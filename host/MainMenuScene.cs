@@ -22,6 +22,12 @@ public static partial class Scenes
 			sounds.soundEffectKeys.Add(key);
 			sounds.soundEffectVals.Add(new AudioClip { name = key });
 		}
+		// The menu tune first, then the race tunes (RaceMaster.TurnOnCameras picks one of musicKeys[1..]).
+		foreach (string key in new[] { "MainMenu", "Race1", "Race2" })
+		{
+			sounds.musicKeys.Add(key);
+			sounds.musicVals.Add(new AudioClip { name = key });
+		}
 
 		CustomMessages messages = Scene.Add<CustomMessages>("CustomMessages");
 		messages.messageBoxParent = Scene.Make(messages.transform, "MessageBoxParent").transform;

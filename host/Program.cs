@@ -5,6 +5,7 @@
 //   O | U | Y | A | UP | DOWN | LEFT | RIGHT | ...   press and release a button (an OuyaButton name)
 //   P2 O                                              the same on pad 2 (the pad joins when first used)
 //   hold UP 1.5                                       hold a button for 1.5 seconds
+//   hold O+DpadRight 0.5                              hold several buttons at once (joined by '+')
 //   wait 2                                            let 2 seconds pass
 //   type Ace                                          the text the next on-screen keyboard closes with
 //   # ...                                             a comment
@@ -64,13 +65,19 @@ public static class Program
 		}
 	}
 
-	static void Press(OuyaPlayer player, string name, float seconds)
+	// Holds the buttons (names joined by '+') together for the time, then lets them go.
+	static void Press(OuyaPlayer player, string names, float seconds)
 	{
-		OuyaButton button;
-		if (!Enum.TryParse(name, true, out button)) { Console.WriteLine("? unknown button " + name); return; }
-		OuyaInput.SetButton(player, button, true);
+		List<OuyaButton> buttons = new List<OuyaButton>();
+		foreach (string name in names.Split('+'))
+		{
+			OuyaButton button;
+			if (!Enum.TryParse(name, true, out button)) { Console.WriteLine("? unknown button " + name); return; }
+			buttons.Add(button);
+		}
+		foreach (OuyaButton button in buttons) OuyaInput.SetButton(player, button, true);
 		Wait(seconds);
-		OuyaInput.SetButton(player, button, false);
+		foreach (OuyaButton button in buttons) OuyaInput.SetButton(player, button, false);
 		Wait(0.4f);
 	}
 

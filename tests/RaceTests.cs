@@ -21,6 +21,7 @@ public class RaceTests : PlayerTest
 		Assert.InRange(Vector3.Distance(RaceRun.Ship.transform.position, Gm.startPiece.transform.position), 0f, 200f);
 		Assert.False(RaceRun.Ship.pause);
 		Assert.Contains("Game Started", Gm.gameStats);
+		Assert.Empty(PlayerLoop.exceptions);
 	}
 
 	[Fact]
@@ -35,6 +36,39 @@ public class RaceTests : PlayerTest
 		Assert.Equal("3/3", ship.cachedLapText.text);
 		Assert.Equal("1/1", ship.cachedPositionText.text);
 		Assert.Equal(3, Gm.lapTimes.Count);
+	}
+
+	[Fact]
+	public void J15_WeaponPickedUpShotHitsTheOtherShip()
+	{
+		// Multiplayer: pad 2 joins as Player 3, both ready on the first track
+		Program.Boot();
+		foreach (string line in new[] { "U", "wait 5", "O", "DOWN", "O", "P2 U", "P2 DPAD_LEFT", "P2 DOWN", "O", "P2 O", "A", "O", "O", "wait 10", "O", "P2 O" })
+			Program.Feed(line);
+		RaceRun.WaitForStart();
+		ShipController p1 = Race.ships.Single(s => s.playerManager.playerName == "Player 1");
+		ShipController p2 = Race.ships.Single(s => s.playerManager.playerName == "Player 3");
+
+		// Player 1 drives ahead: the ships are ranked by ShipPositions
+		Program.Feed("hold O 1");
+		Program.Feed("hold U 1");
+		Assert.Equal(new[] { p1, p2 }, Race.ships);
+		Assert.Equal(new[] { "1/2", "2/2" }, new[] { p1.cachedPositionText.text, p2.cachedPositionText.text });
+
+		// Player 1 on the pick-up (made a shot, not a dropped mine or EMP), facing Player 3 300 along the track
+		WeaponPickUpManager pickUp = Assert.Single(Race.weaponsPickUpList);
+		pickUp.weaponType = Weapons.Frio;
+		Vector3 at = pickUp.cachedSprite.transform.position;
+		float dir = at.y < 1000 ? 1 : -1;
+		p1.transform.position = new Vector3(at.x, at.y, p1.transform.position.z);
+		p1.transform.localEulerAngles = new Vector3(0, 0, dir > 0 ? 0 : 180);
+		p2.transform.position = new Vector3(at.x, at.y + dir * 300, p2.transform.position.z);
+		Program.Feed("wait 0.5");
+		Assert.Equal(new[] { Weapons.Frio }, p1.availableWeapons);
+		Program.Feed("R1");
+		Assert.Equal(2, p1.bulletsRemaining);
+		Assert.Contains("Player 3 got shot by Player 1 using Frio", Gm.gameStats);
+		Assert.Empty(PlayerLoop.exceptions);
 	}
 
 	[Fact]
@@ -195,6 +229,13 @@ public class RaceTests : PlayerTest
 		}
 		Assert.Contains(Gm.gameStats, s => s.EndsWith("went over an EMP "));
 		Assert.Contains(Gm.gameStats, s => s.EndsWith("went over a mine "));
+
+		// Off the track the ship falls and comes back at the last waypoint passed (or the start)
+		Program.Feed("wait 3");
+		ship.transform.position = new Vector3(3000, 0, ship.transform.position.z);
+		Program.Feed("wait 2.5");
+		Vector2 back = ship.transform.position - (ship.previousWaypoint ?? Gm.startPiece).transform.position;
+		Assert.InRange(back.magnitude, 0f, 30f);
 	}
 
 	static string Get(string path)

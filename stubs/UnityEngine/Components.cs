@@ -234,7 +234,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		static HashSet<string> s_Touching = new HashSet<string>();
+		static Dictionary<string, KeyValuePair<Collider, Collider>> s_Touching = new Dictionary<string, KeyValuePair<Collider, Collider>>();
 
 		static List<Collider> Colliders()
 		{
@@ -245,7 +245,7 @@ namespace UnityEngine
 			return all;
 		}
 
-		// The first collider box a ray meets.
+		// The first collider box a ray meets; as in Unity, a box that holds the ray's origin is not met.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
@@ -253,6 +253,7 @@ namespace UnityEngine
 			foreach (Collider c in Colliders())
 			{
 				Bounds b = c.bounds;
+				if (b.Contains(origin)) continue;
 				float enter = 0f, exit = distance;
 				bool miss = false;
 				for (int i = 0; i < 3 && !miss; i++)
@@ -283,7 +284,7 @@ namespace UnityEngine
 			foreach (GameObject go in GameObject.s_Scene.ToArray())
 				if (go.rigidbody != null && !go.m_Destroyed) go.rigidbody.Step(dt);
 			List<Collider> all = Colliders();
-			HashSet<string> now = new HashSet<string>();
+			Dictionary<string, KeyValuePair<Collider, Collider>> now = new Dictionary<string, KeyValuePair<Collider, Collider>>();
 			List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
@@ -294,16 +295,26 @@ namespace UnityEngine
 					Bounds ba = a.bounds, bb = b.bounds;
 					if (ba.min.x > bb.max.x || ba.max.x < bb.min.x || ba.min.y > bb.max.y || ba.max.y < bb.min.y) continue;
 					string key = a.GetInstanceID() + ":" + b.GetInstanceID();
-					now.Add(key);
-					if (!s_Touching.Contains(key)) entered.Add(new KeyValuePair<Collider, Collider>(a, b));
+					now[key] = new KeyValuePair<Collider, Collider>(a, b);
+					if (!s_Touching.ContainsKey(key)) entered.Add(new KeyValuePair<Collider, Collider>(a, b));
 					else if (a.isTrigger || b.isTrigger) { Message(a, b, "OnTriggerStay", null); }
 				}
+			// Pairs that stopped overlapping get their exit (not when a collider was switched off or destroyed).
+			HashSet<Collider> live = new HashSet<Collider>(all);
+			List<KeyValuePair<Collider, Collider>> exited = new List<KeyValuePair<Collider, Collider>>();
+			foreach (KeyValuePair<string, KeyValuePair<Collider, Collider>> old in s_Touching)
+				if (!now.ContainsKey(old.Key) && live.Contains(old.Value.Key) && live.Contains(old.Value.Value)) exited.Add(old.Value);
+			s_Touching = now;
 			foreach (KeyValuePair<Collider, Collider> pair in entered)
 			{
 				if (pair.Key.isTrigger || pair.Value.isTrigger) Message(pair.Key, pair.Value, "OnTriggerEnter", null);
 				else Message(pair.Key, pair.Value, "OnCollisionEnter", "Collision");
 			}
-			s_Touching = now;
+			foreach (KeyValuePair<Collider, Collider> pair in exited)
+			{
+				if (pair.Key.isTrigger || pair.Value.isTrigger) Message(pair.Key, pair.Value, "OnTriggerExit", null);
+				else Message(pair.Key, pair.Value, "OnCollisionExit", "Collision");
+			}
 		}
 		static void Message(Collider a, Collider b, string message, string collision)
 		{
