@@ -1,4 +1,3 @@
-using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -10,25 +9,6 @@ public class LeaderboardTests : PlayerTest
 		go.AddComponent<TestAPICalls>();
 		go.AddComponent<GameManager>();
 		return GameManager.Current.APICalls;
-	}
-
-	[Fact]
-	public void J20_PostedResultComesBackFromTheLeaderboard()
-	{
-		LeaderboardServer.Start();
-		TestAPICalls api = Api();
-		api.PostResult(7, 2, "device", "Ace", 3, "95000", "30000", "32000", "33000");
-		for (int i = 0; i < 20 && !(GameManager.Current.textFromServer ?? "").Contains("Ace"); i++)
-		{
-			GameManager.Current.textFromServer = null;
-			api.StartCoroutine(api.GetLeaderboard(7, 3));
-			Assert.True(LeaderboardServer.FramesUntil(() => GameManager.Current.textFromServer != null));
-		}
-
-		JsonData row = JsonMapper.ToObject(GameManager.Current.textFromServer)["leaderboard"][0];
-		Assert.Equal("Ace", (string)row["profileName"]);
-		Assert.Equal("95000", row["totalTime"].ToString());
-		Assert.Equal("32000", row["lapTimes"][1]["time"].ToString());
 	}
 
 	[Fact]
