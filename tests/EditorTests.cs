@@ -8,8 +8,8 @@ public class EditorTests : PlayerTest
 	// The player opens the editor from the menu's "LevelEditor" option, open in the full game only.
 	static TrackCreator OpenEditor()
 	{
+		BuyFullGame();
 		Program.Boot();
-		GameManager.Current.fullGame = 1;	// as the receipt check leaves it after a paid receipt
 		MainMenu menu = (MainMenu)Object.FindObjectOfType(typeof(MainMenu));
 		Feed("O; wait 5");
 		if (GameManager.Current.gameStatus == 2)

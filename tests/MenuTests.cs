@@ -108,7 +108,7 @@ public class MenuTests : PlayerTest
 		Assert.Equal(2, Gm.levelIndex);
 
 		// The full game lists every built-in track and the custom ones after them
-		PlayerPrefs.SetInt("FullGame", 1);
+		BuyFullGame();
 		PlayerPrefs.SetString("CustomTracks", "MyTrack*");
 		ToMenu();
 		Press("O", "O");
@@ -248,29 +248,24 @@ public class MenuTests : PlayerTest
 	[Fact]
 	public void J26_PaidPurchaseUnlocksTheFullGame()
 	{
-		OuyaSDK.testPays = true;
-		try
-		{
-			ToMenu();
-			Press("DOWN", "DOWN", "DOWN", "DOWN", "DOWN", "DOWN", "O", "O", "wait 1");
-			Assert.True(Shown("Thanks for buying OC-TANE"));
-			Assert.Equal(1, Gm.fullGame);
-			Assert.Equal(1, PlayerPrefs.GetInt("FullGame"));
-			Assert.Equal(16, Gm.defaultTracks.Count);
-			Press("Y");
-			Assert.DoesNotContain(Menu.currentButtonsList, b => b.name == "BuyGame");
-			Assert.Equal("Full Version", TimeKeeper.Current.timeKeeperText.text);
-			Assert.Empty(PlayerLoop.exceptions);
+		BuyFullGame();
+		Assert.True(Shown("Thanks for buying OC-TANE"));
+		Assert.Equal(1, Gm.fullGame);
+		Assert.Equal(1, PlayerPrefs.GetInt("FullGame"));
+		Assert.Equal(16, Gm.defaultTracks.Count);
+		Press("Y");
+		Assert.DoesNotContain(Menu.currentButtonsList, b => b.name == "BuyGame");
+		Assert.Equal("Full Version", TimeKeeper.Current.timeKeeperText.text);
+		Assert.Empty(PlayerLoop.exceptions);
 
-			// The next start finds the full game from the saved receipt
-			Program.Boot();
-			Assert.Equal(1, Gm.fullGame);
-			Assert.False(TimeKeeper.Current.enabled);
-		}
-		finally
-		{
-			OuyaSDK.testPays = false;
-			OuyaSDK.ResetStore();
-		}
+		// The next start finds the full game from the saved purchase
+		Program.Boot();
+		Assert.Equal(1, Gm.fullGame);
+		Assert.False(TimeKeeper.Current.enabled);
+
+		// Without the saved flag the receipt list decides, and the store stand-in now lists none
+		PlayerPrefs.DeleteKey("FullGame");
+		Program.Boot();
+		Assert.Equal(0, Gm.fullGame);
 	}
 }

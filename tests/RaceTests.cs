@@ -183,7 +183,7 @@ public class RaceTests : PlayerTest
 			PlayerPrefs.SetString("MyTrack" + key, Scenes.Data("Tracks/" + file + ".txt").text.Replace("Boost", "Shield"));
 		}
 		PlayerPrefs.SetString("CustomTracks", "MyTrack*");
-		PlayerPrefs.SetInt("FullGame", 1);
+		BuyFullGame();
 		Program.Boot();
 		Program.Feed("U");
 		Program.Feed("wait 5");
