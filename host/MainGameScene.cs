@@ -2,9 +2,8 @@
 // back to the menu. Blank placeholders with the components the game fetches; colliders where it relies on triggers
 // and raycasts. The track builder and its prefabs (pieces, waypoint, start, asset, collectible) come from
 // TrackSections.cs, shared with the editor.
-// Needs from the MainMenu scene: the SoundManager's SoundBox with musicKeys "MainMenu" and at least one race tune after
-// it (RaceMaster.TurnOnCameras plays musicKeys[Random.Range(1, Count)]); GameManager.defaultTracksArray from
-// Data/Tracks/<Track>-Layout/-Waypoints/-Assets/-Collectibles.txt, four a track in the full list's order.
+// From the MainMenu scene it takes the SoundBox's race tunes (musicKeys after "MainMenu") and
+// GameManager.defaultTracksArray (Data/Tracks, four text assets a track).
 using System;
 using UnityEngine;
 
