@@ -108,9 +108,8 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		// The names of the connected pads, as the controller layer reports them.
-		public static List<string> joysticks = new List<string>();
-		public static string[] GetJoystickNames() { return joysticks.ToArray(); }
+		// The pads are the controller layer's (OuyaInput); the engine stand-in knows of none.
+		public static string[] GetJoystickNames() { return new string[0]; }
 	}
 
 	public static class SystemInfo
