@@ -112,7 +112,7 @@ public static partial class Scenes
 				if (field.FieldType == typeof(tk2dTextMesh)) field.SetValue(row, MenuText(row.transform, field.Name.Substring("cached".Length)));
 		}
 		MenuSprite(bottom, "CreditsTODO");
-		MenuText(bottom, "CreditsTODO/CreditsText").text = "OC-TANE";
+		MenuText(bottom, "CreditsTODO/CreditsText");
 
 		Tutorial tutorial = Scene.Add<Tutorial>(bottom, "Tutorial");
 		tutorial.enabled = false;

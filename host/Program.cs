@@ -28,13 +28,15 @@ public static class Program
 		string line;
 		while ((line = Console.In.ReadLine()) != null) Feed(line);
 		Wait(1f);
+		PlayerLoop.Quit();
 		return 0;
 	}
 
-	// A new run of the player on the first scene, "MainMenu".
+	// A new run of the player on the first scene, "MainMenu", from the values saved so far.
 	public static void Boot()
 	{
 		PlayerLoop.Reset();
+		PlayerPrefs.path = PlayerPrefs.path;
 		OuyaInput.ResetPads();
 		s_LastStatus = int.MinValue;
 		s_Shown.Clear();

@@ -561,6 +561,11 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		{
 			foreach(OuyaButton button in listOfButtons)
 			{
+				if(GameManager.Current.gameStatus == 1)
+				{
+					break;
+				}
+				
 				if(OuyaInput.GetButtonUp(button, observedPlayer))
 				{
 					ShowLoading();
@@ -576,6 +581,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 							ShowLoading();
 							observedPlayer = player;
 							GameManager.Current.gameStatus = 1;
+							break;
 						}
 					}
 				}

@@ -12,23 +12,15 @@ public class EditorTests : PlayerTest
 		Program.Boot();
 		MainMenu menu = (MainMenu)Object.FindObjectOfType(typeof(MainMenu));
 		Feed("O; wait 5");
-		if (GameManager.Current.gameStatus == 2)
-		{
-			for (int i = 0; i < 10 && menu.currentButton.name != "LevelEditor"; i++) Program.Feed("DOWN");
-			Feed("O; wait 3");
-		}
-		else
-		{
-			// While the menu scene is unfinished (its menu does not always come up): the load its option makes.
-			Application.LoadLevelAdditiveAsync("LevelEditor");
-			Program.Wait(1f);
-		}
+		Assert.Equal(2, GameManager.Current.gameStatus);
+		for (int i = 0; i < 10 && menu.currentButton.name != "LevelEditor"; i++) Program.Feed("DOWN");
+		Feed("O; wait 3");
 		Assert.NotNull(TrackCreator.Current);
 		return TrackCreator.Current;
 	}
 
-	// The game threw nothing on the way (what the menu throws is the menu's to judge).
-	static void NoErrors() { Assert.DoesNotContain(PlayerLoop.exceptions, e => !e.StackTrace.Contains("at MainMenu.")); }
+	// The game threw nothing on the way.
+	static void NoErrors() { Assert.Empty(PlayerLoop.exceptions); }
 
 	static void Feed(string lines) { foreach (string line in lines.Split(';')) Program.Feed(line); }
 
@@ -85,6 +77,7 @@ public class EditorTests : PlayerTest
 	public void J22_EditorDeletesASavedTrack()
 	{
 		PlayerPrefs.SetString("CustomTracks", "Old*");
+		PlayerPrefs.Save();
 		string name = BuildAndSaveTrack();
 		Assert.Equal("Old*" + name + "*", PlayerPrefs.GetString("CustomTracks"));
 

@@ -36,6 +36,13 @@ public class MenuTests : PlayerTest
 		Assert.True(Menu.cachedMainMenuBackground.cachedRenderer.enabled);
 		Assert.Equal("Play", Menu.currentButton.name);
 		Assert.Empty(PlayerLoop.exceptions);
+
+		// O too, and the menu is built once: the four free tracks, and DOWN moves on
+		Program.Boot();
+		Press("O", "wait 5");
+		Assert.Equal(4, Menu.totalTracks);
+		Press("DOWN");
+		Assert.Equal("Highscores", Menu.currentButton.name);
 	}
 
 	[Fact]
@@ -110,6 +117,7 @@ public class MenuTests : PlayerTest
 		// The full game lists every built-in track and the custom ones after them
 		BuyFullGame();
 		PlayerPrefs.SetString("CustomTracks", "MyTrack*");
+		PlayerPrefs.Save();
 		ToMenu();
 		Press("O", "O");
 		Assert.Equal(17, Menu.totalTracks);
@@ -188,21 +196,24 @@ public class MenuTests : PlayerTest
 	{
 		LeaderboardServer.Start();
 		Program.Boot();
+		bool posted = false;
+		Debug.output = m => posted |= m == "Posted";
 		Gm.APICalls.PostResult(1, 2, "device", "Ace", 3, "95000", "30000", "32000", "33000");
-		LeaderboardServer.FramesUntil(() => false, 1f);
+		Assert.True(LeaderboardServer.FramesUntil(() => posted));
+		Debug.output = System.Console.WriteLine;
 		Press("U", "wait 5", "DOWN", "O");
 		HighScoreUI row = Menu.cachedHighScoreTextAssets[0];
 		tk2dTextMesh title = Menu.cachedHighscoresAssets[0].transform.Find("HighscoresTitle").GetComponent<tk2dTextMesh>();
 		Assert.True(LeaderboardServer.FramesUntil(() => row.cachedName.text == "Ace"));
 		Assert.Equal(5, Gm.gameStatus);
-		Assert.Equal("OC-TANE: LEADERBOARD - HLIX", title.text);
+		Assert.EndsWith(": LEADERBOARD - HLIX", title.text);
 		Assert.Equal(new[] { "1", "30.00", "32.00", "33.00", "95.00" },
 			new[] { row.cachedRank, row.cachedLap1, row.cachedLap2, row.cachedLap3, row.cachedOverallTime }.Select(t => t.text));
 		// Back from the first track pages to the last of the list, forward from it to the first
 		Press("L1");
-		Assert.True(LeaderboardServer.FramesUntil(() => title.text == "OC-TANE: LEADERBOARD - KYRO" && row.cachedName.text == ""));
+		Assert.True(LeaderboardServer.FramesUntil(() => title.text.EndsWith(": LEADERBOARD - KYRO") && row.cachedName.text == ""));
 		Press("R1");
-		Assert.True(LeaderboardServer.FramesUntil(() => title.text == "OC-TANE: LEADERBOARD - HLIX" && row.cachedName.text == "Ace"));
+		Assert.True(LeaderboardServer.FramesUntil(() => title.text.EndsWith(": LEADERBOARD - HLIX") && row.cachedName.text == "Ace"));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
@@ -226,9 +237,15 @@ public class MenuTests : PlayerTest
 	[Fact]
 	public void J25_TrialEndsAtAnHourPlayed()
 	{
-		PlayerPrefs.SetFloat("SecondsPlayed", 3540f);
+		PlayerPrefs.SetFloat("SecondsPlayed", 3510f);
+		PlayerPrefs.Save();
+		Program.Boot();
+		Program.Wait(30f);
+		// Quitting saves the seconds played; the next start counts on from them
+		PlayerLoop.Quit();
 		Program.Boot();
 		TimeKeeper keeper = TimeKeeper.Current;
+		Assert.InRange(keeper.currentTime, 3540f, 3541f);
 		Assert.Equal("1 Mins\nRemaining", keeper.timeKeeperText.text);
 		Program.Wait(61f);
 		Assert.True(keeper.trialOver);
@@ -249,7 +266,7 @@ public class MenuTests : PlayerTest
 	public void J26_PaidPurchaseUnlocksTheFullGame()
 	{
 		BuyFullGame();
-		Assert.True(Shown("Thanks for buying OC-TANE"));
+		Assert.True(Object.FindObjectsOfType(typeof(tk2dTextMesh)).Cast<tk2dTextMesh>().Any(t => t.text.StartsWith("Thanks for buying")));
 		Assert.Equal(1, Gm.fullGame);
 		Assert.Equal(1, PlayerPrefs.GetInt("FullGame"));
 		Assert.Equal(16, Gm.defaultTracks.Count);
@@ -265,6 +282,7 @@ public class MenuTests : PlayerTest
 
 		// Without the saved flag the receipt list decides, and the store stand-in now lists none
 		PlayerPrefs.DeleteKey("FullGame");
+		PlayerPrefs.Save();
 		Program.Boot();
 		Assert.Equal(0, Gm.fullGame);
 	}

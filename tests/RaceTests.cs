@@ -183,6 +183,7 @@ public class RaceTests : PlayerTest
 			PlayerPrefs.SetString("MyTrack" + key, Scenes.Data("Tracks/" + file + ".txt").text.Replace("Boost", "Shield"));
 		}
 		PlayerPrefs.SetString("CustomTracks", "MyTrack*");
+		PlayerPrefs.Save();
 		BuyFullGame();
 		Program.Boot();
 		Program.Feed("U");

@@ -127,6 +127,13 @@ namespace UnityEngine
 			return go;
 		}
 
+		// The player quitting: every live behaviour gets OnApplicationQuit, then the saved values are written.
+		public static void Quit()
+		{
+			Send("OnApplicationQuit");
+			PlayerPrefs.Save();
+		}
+
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 		public static void Seconds(float seconds) { for (float t = Time.time + seconds; Time.time < t;) Frame(); }
 
