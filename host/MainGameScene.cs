@@ -147,6 +147,8 @@ public static partial class Scenes
 				"Cocoon/Wings/LeftWing", "Cocoon/Wings/LeftWing/LeftWingEngine", "Cocoon/Wings/RightWing", "Cocoon/Wings/RightWing/RightWingEngine",
 				"StartingGate/SpinningData1", "StartingGate/SpinningData2", "StartingGate/Barcode", "StartingGate/Barcode/StartingGate", "Shield/Shield", "StandOutAsset" })
 				Scene.Add<tk2dSprite>(s, path);
+			// The shield sprite starts hidden: a shield picked up shows it while it runs.
+			s.Find("Shield/Shield").renderer.enabled = false;
 			for (int i = 1; i <= 4; i++)
 			{
 				Scene.Add<tk2dSprite>(s, "Cocoon/Wings/LeftWing/BoostPiecesLeft/BoostPiece" + i);

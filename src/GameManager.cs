@@ -461,8 +461,9 @@ public class GameManager : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	/// Fetches the best run of the track being raced and fills the ghost lists and
 	/// previousGlobalBest from it. The ghost was uploaded as position samples, "?", then rotation
 	/// samples, each sample "(x, y, z)" followed by "*". A better run of this session on the same
-	/// track, not yet known to the server, is kept. Without an answer the lists stay as they are
-	/// for the same track and are emptied for another.
+	/// track, not yet known to the server, is kept while it still holds its samples. A custom track
+	/// takes no ghost from the server. Without an answer the lists stay as they are for the same
+	/// track and are emptied for another.
 	/// </summary>
 	public IEnumerator GetGhostData ()
 	{
@@ -472,7 +473,7 @@ public class GameManager : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		bool sameTrack = (m_GhostTrack == trackName);
 		m_GhostTrack = trackName;
 
-		JsonData entry = FindGhostEntry(ParseJson(textFromServer));
+		JsonData entry = (levelIndex == 0) ? null : FindGhostEntry(ParseJson(textFromServer));
 		if(entry == null)
 		{
 			if(!sameTrack)
@@ -483,7 +484,7 @@ public class GameManager : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		}
 
 		float bestTime = ReadNumber(GetMember(entry, "totalTime")) / 1000f;
-		if(sameTrack && previousGlobalBest > 0f && previousGlobalBest <= bestTime)
+		if(sameTrack && previousGlobalBest > 0f && previousGlobalBest <= bestTime && globalBestGhostPosList.Count > 0)
 		{
 			yield break;
 		}

@@ -271,14 +271,16 @@ public class GameUI : MonoBehaviour
         cachedHeadings.Commit();
         m_SortListOfTeams = new ListOfTeamsStandings();
         GameManager.Current.listOfTeams.Sort(m_SortListOfTeams);
-        // Row i is reused for team i, which assumes there are at least as many result rows as
-        // teams; teams with no ships leave their row hidden.
+        // Teams with ships take the rows in their sorted order, numbered 1, 2, 3...; teams with no
+        // ships are skipped, so there are never more teams shown than result rows.
+        int shown = 0;
         for (int i = 0; i < GameManager.Current.listOfTeams.Count; i++)
         {
             if (GameManager.Current.listOfTeams[i].shipControllers.Count > 0)
             {
-                results[i].SetDetails(i + 1, GameManager.Current.listOfTeams[i].teamName, GameManager.Current.listOfTeams[i].totalPoints, GameManager.Current.listOfTeams[i].shipControllers.Count);
-                results[i].ToggleRenderers(true);
+                results[shown].SetDetails(shown + 1, GameManager.Current.listOfTeams[i].teamName, GameManager.Current.listOfTeams[i].totalPoints, GameManager.Current.listOfTeams[i].shipControllers.Count);
+                results[shown].ToggleRenderers(true);
+                shown++;
             }
         }
         GameManager.Current.gameStatus = 5;

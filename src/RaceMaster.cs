@@ -826,7 +826,7 @@ public class RaceMaster : MonoBehaviour
 	private IEnumerator coCountdownNew ()
 	{
 		// Checking seconds == 3 limits the ghost download to the first tick of a single-player
-		// time trial, and the countdown waits for it.
+		// race, and the countdown waits for it.
 		if (seconds == 3 && !GameManager.Current.multiplayer && GameManager.Current.gameModeToPlay == GameModes.Race) {
 			//First we get the ghost data!
 			yield return StartCoroutine (GameManager.Current.GetGhostData ());
@@ -879,7 +879,7 @@ public class RaceMaster : MonoBehaviour
 	/// <returns>The start race.</returns>
 	private IEnumerator coStartRace ()
 	{
-		// The ghost only runs in single-player time trial.
+		// The ghost only runs in a single-player race.
 		if(!GameManager.Current.multiplayer && GameManager.Current.gameModeToPlay == GameModes.Race)
 		{
 			ghostController.enabled = true;

@@ -3712,9 +3712,9 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 				{
 					RaceMaster.Current.CheckPositions();
 
-					// Distance to the upcoming waypoint, which RaceMaster's position ranking can
-					// compare between ships.
-					distanceToNextWaypoint = Vector3.Distance(transform.localPosition, nextWaypoint.transform.localPosition);
+					// World distance to the waypoint the ship heads for, which RaceMaster's position
+					// ranking can compare between ships.
+					distanceToNextWaypoint = Vector3.Distance(transform.position, currentWaypoint.transform.position);
 				}
 
 				if (!onPlatform)

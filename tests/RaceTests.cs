@@ -9,6 +9,15 @@ public class RaceTests : PlayerTest
 	static GameManager Gm { get { return GameManager.Current; } }
 	static RaceMaster Race { get { return RaceMaster.Current; } }
 
+	// Multiplayer: pad 2 joins as Player 3; the pads' team moves; both ready on the first track.
+	static void TwoPlayerRace(params string[] teamMoves)
+	{
+		Program.Boot();
+		foreach (string line in new[] { "U", "wait 5", "O", "DOWN", "O", "P2 U" }.Concat(teamMoves).Concat(new[] { "P2 DOWN", "O", "P2 O", "A", "O", "O", "wait 10", "O", "P2 O" }))
+			Program.Feed(line);
+		RaceRun.WaitForStart();
+	}
+
 	[Fact]
 	public void J12_StartRaceLoadsTrackSpawnsShipsCountdown()
 	{
@@ -36,16 +45,23 @@ public class RaceTests : PlayerTest
 		Assert.Equal("3/3", ship.cachedLapText.text);
 		Assert.Equal("1/1", ship.cachedPositionText.text);
 		Assert.Equal(3, Gm.lapTimes.Count);
+
+		// Two ships heading for the same waypoint: the one nearer to it ranks first
+		TwoPlayerRace("P2 DPAD_LEFT");
+		ShipController p1 = Race.ships.Single(s => s.playerManager.playerName == "Player 1");
+		ShipController p2 = Race.ships.Single(s => s.playerManager.playerName == "Player 3");
+		Vector3 waypoint = p1.currentWaypoint.transform.position;
+		p1.transform.position = new Vector3(waypoint.x, waypoint.y - 480, p1.transform.position.z);
+		p2.transform.position = new Vector3(waypoint.x, waypoint.y - 660, p2.transform.position.z);
+		Program.Feed("wait 0.2");
+		Assert.Same(p1.currentWaypoint, p2.currentWaypoint);
+		Assert.Equal(new[] { "1/2", "2/2" }, new[] { p1.cachedPositionText.text, p2.cachedPositionText.text });
 	}
 
 	[Fact]
 	public void J15_WeaponPickedUpShotHitsTheOtherShip()
 	{
-		// Multiplayer: pad 2 joins as Player 3, both ready on the first track
-		Program.Boot();
-		foreach (string line in new[] { "U", "wait 5", "O", "DOWN", "O", "P2 U", "P2 DPAD_LEFT", "P2 DOWN", "O", "P2 O", "A", "O", "O", "wait 10", "O", "P2 O" })
-			Program.Feed(line);
-		RaceRun.WaitForStart();
+		TwoPlayerRace("P2 DPAD_LEFT");
 		ShipController p1 = Race.ships.Single(s => s.playerManager.playerName == "Player 1");
 		ShipController p2 = Race.ships.Single(s => s.playerManager.playerName == "Player 3");
 
@@ -98,6 +114,16 @@ public class RaceTests : PlayerTest
 		Assert.Equal(RaceRun.Ship.totalTime.ToString("0.00"), row.cachedTimeText.text);
 		Assert.Equal("30", row.cachedPointsText.text);
 		Assert.Equal(30, Gm.listOfTeams[0].totalPoints);
+
+		// Both players of Team 3 give up: its standing is row 1, and Y restarts
+		TwoPlayerRace("DPAD_RIGHT", "DPAD_RIGHT", "P2 DPAD_RIGHT");
+		foreach (string line in new[] { "MENU", "U", "O", "O", "O", "O", "wait 4" }) Program.Feed(line);
+		Assert.Equal(GameStatus.ShowingResults, Gm.gameStatus);
+		ShipResult team = Assert.Single(Object.FindObjectsOfType(typeof(ShipResult)).Cast<ShipResult>(), r => r.cachedPositionText.cachedRenderer.enabled);
+		Assert.Equal("1", team.cachedPositionText.text);
+		Assert.Empty(PlayerLoop.exceptions);
+		Program.Feed("Y");
+		Assert.Empty(Race.shipsGivenUp);
 	}
 
 	[Fact]
@@ -150,6 +176,8 @@ public class RaceTests : PlayerTest
 		RaceRun.Start();
 		RaceRun.Drive();
 		Assert.True(LeaderboardServer.FramesUntil(() => Get("ghost/track/1/3").Contains("*?(")));
+		// The session's best as left by a time that rounds up when posted in milliseconds
+		Gm.previousGlobalBest = ((float)System.Math.Round(RaceRun.Ship.totalTime * 1000) - 0.4f) / 1000f;
 
 		// The restarted race replays the best run and records this one
 		Program.Feed("Y");
@@ -230,6 +258,18 @@ public class RaceTests : PlayerTest
 		}
 		Assert.Contains(Gm.gameStats, s => s.EndsWith("went over an EMP "));
 		Assert.Contains(Gm.gameStats, s => s.EndsWith("went over a mine "));
+
+		// A shield picked up keeps the ship unhurt by a mine ahead
+		Program.Feed("wait 3");
+		boost.SetAsset(TrackCollectibles.Shield);
+		GameObject mine = (GameObject)Object.Instantiate(boost.gameObject, boost.transform.position + new Vector3(0, 200, 0), boost.transform.rotation);
+		mine.GetComponent<TrackCollectibleManager>().SetAsset(TrackCollectibles.Mine);
+		ship.transform.position = boost.transform.position - new Vector3(0, 200, 0);
+		ship.transform.localEulerAngles = Vector3.zero;
+		Program.Feed("hold O 1.5");
+		Assert.True(ship.transform.position.y > mine.transform.position.y);
+		Assert.False(ship.canGetHurt);
+		Assert.Single(Gm.gameStats, s => s.EndsWith("went over a mine "));
 
 		// Off the track the ship falls and comes back at the last waypoint passed (or the start)
 		Program.Feed("wait 3");
