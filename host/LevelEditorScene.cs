@@ -18,6 +18,8 @@ public static partial class Scenes
 		Scene.Make(c, "TrackTitle", typeof(tk2dTextMesh));
 		Scene.Make(c, "OnTrackAssetParent");
 		creator.observedPlayer = OuyaPlayer.player1;
+		// A public string of a scene's component starts as "".
+		creator.trackName = "";
 		creator.xCount = 10;
 		creator.empty = Scene.Prefab("Grid Slot", go => go.AddComponent<tk2dSprite>()).GetComponent<tk2dSprite>();
 		creator.allObjects = Array.ConvertAll(TrackSectionPieces, TrackSection);

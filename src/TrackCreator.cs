@@ -658,9 +658,9 @@ public class TrackCreator : MonoBehaviour
 
     private void CheckTheName(int oldStatus)
     {
-        if (!customTrackNames.Any(s => trackName.Contains(s)))
+        if (!customTrackNames.Contains(trackName))
         {
-            if (!GameManager.Current.defaultTracks.Any(t => trackName.Contains(t)))
+            if (!GameManager.Current.defaultTracks.Contains(trackName))
             {
                 Debug.Log(trackName);
                 cachedTrackTitleText.text = trackName;
@@ -2603,7 +2603,7 @@ public class TrackCreator : MonoBehaviour
             }
         }
         string newNames = PlayerPrefs.GetString("CustomTracks", string.Empty);
-        if (!newNames.Contains(trackSaveName))
+        if (!newNames.Split('*').Contains(trackSaveName))
         {
             newNames += trackSaveName + "*";
         }

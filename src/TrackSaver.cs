@@ -1044,9 +1044,9 @@ public class TrackSaver : MonoBehaviour
         float zScale;
         float.TryParse(s9, out zScale);
 
-        // Unlike the other stages, collectibles use world position, so the saved x and y are not
-        // affected by the 0.8 root scale. The z value is fixed at -13.
-        trackPart.transform.position = new Vector3(xPosition, yPosition, -13.0f);
+        // As in the other stages, the saved x and y are a local position under the 0.8-scaled
+        // root. The z value is fixed at -13.
+        trackPart.transform.localPosition = new Vector3(xPosition, yPosition, -13.0f);
         trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
         trackPart.transform.localScale = new Vector3(xScale, yScale, zScale);
 

@@ -43,10 +43,13 @@ public class EditorTests : PlayerTest
 	[Fact]
 	public void J21_EditorBuildsAndSavesATrack()
 	{
+		// Names are whole: "Alpine" holds the saved "Alp", and "Alpine2" holds it
+		PlayerPrefs.SetString("CustomTracks", "Alp*Alpine2*");
+		PlayerPrefs.Save();
 		string name = BuildAndSaveTrack();
 		Assert.Equal("Alpine", name);
 
-		Assert.Contains(name + "*", PlayerPrefs.GetString("CustomTracks"));
+		Assert.Equal("Alp*Alpine2*Alpine*", PlayerPrefs.GetString("CustomTracks"));
 		string[] pieces = PlayerPrefs.GetString(name).Split('*');
 		Assert.Equal(4, pieces.Length);
 		Assert.Equal("Straight (UnityEngine.Transform),(0.0, 0.0, -1.0),(0.0, 0.0, 0.0),(1.0, 1.0, 1.0),Grid Slot 00", pieces[0]);
@@ -110,7 +113,7 @@ public class EditorTests : PlayerTest
 		Assert.Equal("ThinStraightGrid Slot 01", saver.onTrackAssets[0].transform.parent.parent.parent.name);
 		GameObject boost = saver.trackCollectibles.Single();
 		Assert.Equal(TrackCollectibles.Boost, boost.GetComponent<TrackCollectibleManager>().trackCollectibleType);
-		Assert.True((boost.transform.position - new Vector3(900f, 0f, -13f)).magnitude < 0.01f);
+		Assert.Equal((Vector2)saver.generatedTrack[1].position, (Vector2)boost.transform.position);
 		NoErrors();
 	}
 }

@@ -233,7 +233,8 @@ public class RaceTests : PlayerTest
 		Assert.Equal("DirectionArrow", saver.onTrackAssets[0].GetComponent<OnTrackAssetManager>().cachedSprite.name);
 		TrackCollectibleManager shield = saver.trackCollectibles[0].GetComponent<TrackCollectibleManager>();
 		Assert.Equal(TrackCollectibles.Shield, shield.trackCollectibleType);
-		Assert.Equal(new Vector2(250, 1000), (Vector2)shield.transform.position);
+		// Saved at (250, 1000) under the track root, which is scaled 0.8
+		Assert.Equal(new Vector2(200, 800), (Vector2)shield.transform.position);
 	}
 
 	[Fact]
