@@ -32,11 +32,10 @@ public static class Program
 		return 0;
 	}
 
-	// A new run of the player on the first scene, "MainMenu", from the values saved so far.
+	// A new run of the player on the first scene, "MainMenu".
 	public static void Boot()
 	{
 		PlayerLoop.Reset();
-		PlayerPrefs.path = PlayerPrefs.path;
 		OuyaInput.ResetPads();
 		s_LastStatus = int.MinValue;
 		s_Shown.Clear();

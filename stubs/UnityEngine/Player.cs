@@ -31,7 +31,8 @@ namespace UnityEngine
 		static Dictionary<string, JsonElement> s_Values;
 		static string s_Path = Environment.GetEnvironmentVariable("PLAYERPREFS_PATH") ?? "playerprefs.json";
 
-		public static string path { get { return s_Path; } set { s_Path = value; s_Values = null; } }
+		public static string path { get { return s_Path; } set { s_Path = value; Reload(); } }
+		internal static void Reload() { s_Values = null; }
 		static Dictionary<string, JsonElement> values
 		{
 			get

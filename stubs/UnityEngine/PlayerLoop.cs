@@ -86,7 +86,7 @@ namespace UnityEngine
 		static float s_FixedTime;
 		internal static float s_LevelLoadTime;
 
-		// Clears every object, coroutine and clock: a new run of the player.
+		// Clears every object, coroutine and clock: a new run of the player, which reads the saved values again.
 		public static void Reset()
 		{
 			foreach (GameObject go in GameObject.s_Scene.ToArray())
@@ -98,6 +98,7 @@ namespace UnityEngine
 			s_Behaviours.Clear(); s_PendingAwake.Clear(); s_Coroutines.Clear(); s_Destroys.Clear(); s_Loads.Clear();
 			exceptions.Clear();
 			TouchScreenKeyboard.typed.Clear();
+			PlayerPrefs.Reload();
 			s_Loading = 0; s_FixedTime = 0f; s_LevelLoadTime = 0f;
 			Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0; Time.realtimeSinceStartup = 0f; Time.timeScale = 1f;
 		}
