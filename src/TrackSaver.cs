@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class TrackSaver : MonoBehaviour
 {
@@ -201,31 +202,31 @@ public class TrackSaver : MonoBehaviour
                 float xPosition;
                 // A field that fails to parse leaves the value at 0. A bad scale field therefore
                 // yields a zero-size piece rather than an error.
-                float.TryParse(s1, out xPosition);
+                float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
                 float yPosition;
-                float.TryParse(s2, out yPosition);
+                float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
                 float zPosition;
-                float.TryParse(s3, out zPosition);
+                float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
                 float xRot;
-                float.TryParse(s4, out xRot);
+                float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
                 float yRot;
-                float.TryParse(s5, out yRot);
+                float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
                 float zRot;
-                float.TryParse(s6, out zRot);
+                float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
                 float xScale;
-                float.TryParse(s7, out xScale);
+                float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
                 float yScale;
-                float.TryParse(s8, out yScale);
+                float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
                 float zScale;
-                float.TryParse(s9, out zScale);
+                float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
                 trackPart.transform.localPosition = new Vector3(xPosition, yPosition, zPosition);
                 trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
@@ -399,31 +400,31 @@ public class TrackSaver : MonoBehaviour
                 string s11 = trackPartsInfo[(j * 11) + 10];
 
                 float xPosition;
-                float.TryParse(s1, out xPosition);
+                float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
                 float yPosition;
-                float.TryParse(s2, out yPosition);
+                float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
                 float zPosition;
-                float.TryParse(s3, out zPosition);
+                float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
                 float xRot;
-                float.TryParse(s4, out xRot);
+                float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
                 float yRot;
-                float.TryParse(s5, out yRot);
+                float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
                 float zRot;
-                float.TryParse(s6, out zRot);
+                float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
                 float xScale;
-                float.TryParse(s7, out xScale);
+                float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
                 float yScale;
-                float.TryParse(s8, out yScale);
+                float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
                 float zScale;
-                float.TryParse(s9, out zScale);
+                float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
                 trackPart.transform.localPosition = new Vector3(xPosition, yPosition, zPosition);
                 trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
@@ -597,31 +598,31 @@ public class TrackSaver : MonoBehaviour
             s9 = s9.Replace(",", string.Empty);
 
             float xPosition;
-            float.TryParse(s1, out xPosition);
+            float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
             float yPosition;
-            float.TryParse(s2, out yPosition);
+            float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
             float zPosition;
-            float.TryParse(s3, out zPosition);
+            float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
             float xRot;
-            float.TryParse(s4, out xRot);
+            float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
             float yRot;
-            float.TryParse(s5, out yRot);
+            float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
             float zRot;
-            float.TryParse(s6, out zRot);
+            float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
             float xScale;
-            float.TryParse(s7, out xScale);
+            float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
             float yScale;
-            float.TryParse(s8, out yScale);
+            float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
             float zScale;
-            float.TryParse(s9, out zScale);
+            float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
             trackPart.transform.localPosition = new Vector3(xPosition, yPosition, zPosition);
             trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
@@ -751,31 +752,31 @@ public class TrackSaver : MonoBehaviour
             s9 = s9.Replace(",", string.Empty);
 
             float xPosition;
-            float.TryParse(s1, out xPosition);
+            float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
             float yPosition;
-            float.TryParse(s2, out yPosition);
+            float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
             float zPosition;
-            float.TryParse(s3, out zPosition);
+            float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
             float xRot;
-            float.TryParse(s4, out xRot);
+            float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
             float yRot;
-            float.TryParse(s5, out yRot);
+            float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
             float zRot;
-            float.TryParse(s6, out zRot);
+            float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
             float xScale;
-            float.TryParse(s7, out xScale);
+            float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
             float yScale;
-            float.TryParse(s8, out yScale);
+            float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
             float zScale;
-            float.TryParse(s9, out zScale);
+            float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
             // The saved z value is ignored. Assets always sit at local z -13, one unit beyond the
             // start backing's -12.
@@ -1018,31 +1019,31 @@ public class TrackSaver : MonoBehaviour
         s9 = s9.Replace(",", string.Empty);
 
         float xPosition;
-        float.TryParse(s1, out xPosition);
+        float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
         float yPosition;
-        float.TryParse(s2, out yPosition);
+        float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
         float zPosition;
-        float.TryParse(s3, out zPosition);
+        float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
         float xRot;
-        float.TryParse(s4, out xRot);
+        float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
         float yRot;
-        float.TryParse(s5, out yRot);
+        float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
         float zRot;
-        float.TryParse(s6, out zRot);
+        float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
         float xScale;
-        float.TryParse(s7, out xScale);
+        float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
         float yScale;
-        float.TryParse(s8, out yScale);
+        float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
         float zScale;
-        float.TryParse(s9, out zScale);
+        float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
         // As in the other stages, the saved x and y are a local position under the 0.8-scaled
         // root. The z value is fixed at -13.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -97,13 +98,27 @@ public class EditorTests : PlayerTest
 	public void J23_SavedCustomTrackLoadsWithTrackSaver()
 	{
 		string name = BuildAndSaveTrack();
+		// The boost moved half a unit off its slot's centre, saved with a dot
+		string boostKey = name + "TrackCollectible";
+		PlayerPrefs.SetString(boostKey, PlayerPrefs.GetString(boostKey).Replace("(900.0, 0.0, -15.0)", "(900.5, 0.0, -15.0)"));
+		PlayerPrefs.Save();
 
 		Program.Boot();
 		Feed("O; wait 5");	// past the title: the menu reads its track lists
 		TrackSaver saver = null;
 		PlayerLoop.Load(() => saver = Scenes.MakeTrackSaver(null, "TrackSaver"));
-		saver.StartCoroutine(saver.GenerateLevel(name));
-		Program.Wait(0.5f);
+		// Loaded on a device whose numbers take a decimal comma
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			saver.StartCoroutine(saver.GenerateLevel(name));
+			Program.Wait(0.5f);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 
 		Assert.Equal(new[] { "StraightGrid Slot 00", "ThinStraightGrid Slot 01", "CrossGrid Slot 02" }, saver.generatedTrack.Select(t => t.name));
 		Assert.True((saver.generatedTrack[1].localPosition - new Vector3(900f, 0f, -1f)).magnitude < 0.01f);
@@ -113,7 +128,8 @@ public class EditorTests : PlayerTest
 		Assert.Equal("ThinStraightGrid Slot 01", saver.onTrackAssets[0].transform.parent.parent.parent.name);
 		GameObject boost = saver.trackCollectibles.Single();
 		Assert.Equal(TrackCollectibles.Boost, boost.GetComponent<TrackCollectibleManager>().trackCollectibleType);
-		Assert.Equal((Vector2)saver.generatedTrack[1].position, (Vector2)boost.transform.position);
+		Assert.Equal(saver.generatedTrack[1].position.y, boost.transform.position.y);
+		Assert.InRange(boost.transform.position.x - saver.generatedTrack[1].position.x, 0.39f, 0.41f);
 		NoErrors();
 	}
 }
