@@ -104,14 +104,12 @@ public class TrackCollectibleManager : MonoBehaviour
 	}
 
     /// <summary>
-    /// This also overwrites trackCollectibleType, so a later StartAnimation or StopAnimation acts
-    /// on the type last passed here.
+    /// The description of the given type; the object's own type stays as it is.
     /// </summary>
     public string GetInfo(TrackCollectibles collectibleType)
     {
-        trackCollectibleType = collectibleType;
         string info = string.Empty;
-        switch (trackCollectibleType)
+        switch (collectibleType)
         {
             case TrackCollectibles.Boost:
                 // The indices must follow the order of the CollectibleInfo array. Reordering

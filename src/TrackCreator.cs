@@ -584,7 +584,18 @@ public class TrackCreator : MonoBehaviour
                 GameObject _object = new GameObject();
                 _object.transform.localScale = Vector3.one;
                 _object.transform.parent = cachedStartingBackground.cachedTransform;
-                _object.transform.localPosition = new Vector3(-0.9f, 0.8f + (i * -0.15f), -1f);
+                if (i < 10)
+                {
+                    _object.transform.localPosition = new Vector3(-0.9f, 0.8f + (i * -0.15f), -1f);
+                }
+                else if (i < 20)
+                {
+                    _object.transform.localPosition = new Vector3(-0.29999995f, 0.8f + ((i - 10) * -0.15f), -1f);
+                }
+                else if (i < 30)
+                {
+                    _object.transform.localPosition = new Vector3(0.30000007f, 0.8f + ((i - 20) * -0.15f), -1f);
+                }
                 _object.AddComponent<tk2dTextMesh>();
                 _object.name = customTrackNames[i];
                 tk2dTextMesh text = _object.GetComponent<tk2dTextMesh>();
@@ -592,7 +603,7 @@ public class TrackCreator : MonoBehaviour
                 text.font = fontData;
                 text.color = new Color(1f, 1f, 1f, 0f);
                 text.Commit();
-                text.scale = new Vector3(5f, 5f, 5f);
+                text.scale = new Vector3(2.5f, 2.5f, 2.5f);
                 text.anchor = TextAnchor.LowerLeft;
                 text.text = customTrackNames[i];
                 text.Commit();
@@ -2362,6 +2373,11 @@ public class TrackCreator : MonoBehaviour
             selectedTrackPiece = currentSprite.cachedTransform.GetChild(0).gameObject;
             GetAllDetailsForTrackPiece(selectedTrackPiece);
             currentOnTrackAssetIndex = 0;
+        }
+        else
+        {
+            HelperText("Select a\nTrack Piece");
+            return;
         }
         AllButtonsTextMini("Navigate", "-", "-", "-", "Cancel", "-", "-");
         builderStatus = 13;
