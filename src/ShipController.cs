@@ -2909,9 +2909,10 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 		}
 		else
 		{
-			// START SHIP DECAY
+			// START SHIP DECAY. The jump waits for the fall, so the ground check stays off until
+			// the fall is over.
 			StartCoroutine(coFlashSprite(cachedFlashFade, Color.white, 0.15f));
-			StartCoroutine(coShipFell());
+			yield return StartCoroutine(coShipFell());
 		}
 		
 		isJumping = false;

@@ -32,6 +32,9 @@ public class WeaponManager : MonoBehaviour {
 				//prevent collision with own ship
 				if(shipController != playerShip) {
 					shipController.GotShot(this);
+					// Stops the flight timer, as a wall hit does, so it cannot reset this weapon
+					// when it is fired again.
+					StopCoroutine("ShootWeapon");
 					ResetWeapon();
 				} else {
 					return;

@@ -85,6 +85,17 @@ public class RaceTests : PlayerTest
 		Assert.Equal(2, p1.bulletsRemaining);
 		Assert.Contains("Player 3 got shot by Player 1 using Frio", Gm.gameStats);
 		Assert.Empty(PlayerLoop.exceptions);
+
+		// The same bullet fired again flies on past ten seconds from its first shot
+		WeaponManager bullet = p1.weaponObjects[0];
+		Assert.True(bullet.isAvailable);
+		p2.transform.position = new Vector3(at.x, at.y - dir * 300, p2.transform.position.z);
+		Program.Feed("wait 8");
+		p1.transform.position = new Vector3(at.x, at.y, p1.transform.position.z);
+		p1.transform.localEulerAngles = new Vector3(0, 0, dir > 0 ? 0 : 180);
+		Program.Feed("R1");
+		Program.Feed("wait 2.5");
+		Assert.False(bullet.isAvailable);
 	}
 
 	[Fact]
@@ -278,6 +289,20 @@ public class RaceTests : PlayerTest
 		Program.Feed("wait 2.5");
 		Vector2 back = ship.transform.position - (ship.previousWaypoint ?? Gm.startPiece).transform.position;
 		Assert.InRange(back.magnitude, 0f, 30f);
+
+		// A jump that lands off the track is one more fall, not two
+		System.Reflection.FieldInfo fellOff = typeof(ShipController).GetField("fellOff", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		int falls = (int)fellOff.GetValue(ship);
+		GameObject takeOff = new GameObject("JumpTakeOff");
+		takeOff.tag = "JumpTakeOff";
+		takeOff.transform.position = ship.transform.position;
+		BoxCollider box = takeOff.AddComponent<BoxCollider>();
+		box.size = new Vector3(100, 100, 10);
+		box.isTrigger = true;
+		Program.Feed("wait 0.2");
+		ship.transform.position = new Vector3(3000, 0, ship.transform.position.z);
+		Program.Feed("wait 4");
+		Assert.Equal(falls + 1, (int)fellOff.GetValue(ship));
 	}
 
 	static string Get(string path)
