@@ -99,14 +99,13 @@ public class BoxCollidable : MonoBehaviour {
 	//! \return Local y-coordinate of the collider bottom edge
 	public float cachedBottom {
 		get { 
-			// Unlike cachedTop, this leaves out the parent offset and subtracts the centre.
-			return cachedTransform.localPosition.y - cachedCollider.center.y - cachedCollider.size.y / 2; 
+			return cachedTransform.parent.localPosition.y + cachedTransform.localPosition.y + cachedCollider.center.y - cachedCollider.size.y / 2; 
 		}
 	}
 	//! \return World y-coordinate of the collider bottom edge
 	public float cachedWorldBottom {
 		get {
-			return cachedTransform.position.y - cachedCollider.center.y - (cachedCollider.size.y/2);
+			return cachedTransform.position.y + cachedCollider.center.y - (cachedCollider.size.y/2);
 		}
 	}
 

@@ -1682,6 +1682,12 @@ public class RaceMaster : MonoBehaviour
 	private void SpawningWeapon (WeaponPickUpManager pickUp)
 	{
 		if (GameManager.Current.multiplayer && trackName != "5ync") {
+			// With no eligible piece left the draw below could never end: the pick-up is dropped.
+			if (!trackMaker.generatedTrack.Exists (piece => piece != GameManager.Current.startPiece.transform && !pickUpParents.Contains (piece)
+				&& piece.GetComponent<TrackPositioning> ().trackType != TrackType.HalfTrack && !piece.GetComponent<TrackPositioning> ().trackType.ToString ().Contains ("Thin"))) {
+				Destroy (pickUp.gameObject);
+				return;
+			}
 			// A random piece is drawn. If it is not usable, the method calls itself again with the
 			// same pick-up until it lands on an eligible piece.
 			int xVal = UnityEngine.Random.Range (0, trackMaker.generatedTrack.Count);

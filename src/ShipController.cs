@@ -4,13 +4,14 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// Sorts ships by score, highest first. Equal scores return 1 both ways, so ties have no fixed
-/// order and never compare equal.
+/// Sorts ships by score, highest first. Equal scores compare equal, as List.Sort requires.
 /// </summary>
 public class ShipFinalStandings : IComparer<ShipController>
 {
     public int Compare(ShipController a, ShipController b)
     {
+        if (a.playerManager.score == b.playerManager.score)
+            return 0;
         return a.playerManager.score > b.playerManager.score ? -1 : 1;
     }
 }
@@ -21,6 +22,8 @@ public class ListOfTeamsStandings : IComparer<TeamManager>
 {
     public int Compare(TeamManager a, TeamManager b)
     {
+        if (a.totalPoints == b.totalPoints)
+            return 0;
         return a.totalPoints > b.totalPoints ? -1 : 1;
     }
 }

@@ -50,9 +50,9 @@ public class WeaponPickUpManager : MonoBehaviour {
 					Debug.Log("Something is there so dont Spawn " + spriteTemp.name);
 					TogglePickUp(false);
 					// Moves the pick-up to a new random spot but does not check it again; a later
-					// call must do that.
+					// call must do that. The collectibles are left unchecked, so none shows it again.
 					PositionPickUp();
-					break;
+					return;
 				}else{
 					Debug.Log("bound dont intersect " + spriteTemp.name);
 					// The pick-up is shown as soon as one object clears, but a later overlap still

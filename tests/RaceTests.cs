@@ -96,6 +96,25 @@ public class RaceTests : PlayerTest
 		Program.Feed("R1");
 		Program.Feed("wait 2.5");
 		Assert.False(bullet.isAvailable);
+
+		// A custom track of thin pieces but the start: no piece takes a pick-up, and the race starts without one
+		foreach (string key in new[] { "", "Waypoints", "OnTrackAssets", "TrackCollectible" })
+		{
+			string file = key == "" ? "Layout" : key == "Waypoints" ? "Waypoints" : key == "OnTrackAssets" ? "Assets" : "Collectibles";
+			PlayerPrefs.SetString("ThinTrack" + key, Scenes.Data("Tracks/" + file + ".txt").text.Replace("Corner", "ThinCorner")
+				.Replace("Straight (UnityEngine.Transform),(900.0", "ThinStraight (UnityEngine.Transform),(900.0").Replace("StraightGrid Slot 11", "ThinStraightGrid Slot 11"));
+		}
+		PlayerPrefs.SetString("CustomTracks", "ThinTrack*");
+		PlayerPrefs.Save();
+		BuyFullGame();
+		Program.Boot();
+		foreach (string line in new[] { "U", "wait 5", "O", "DOWN", "O", "P2 U", "P2 DPAD_LEFT", "P2 DOWN", "O", "P2 O", "A" }
+			.Concat(Enumerable.Repeat("DOWN", 16)).Concat(new[] { "O", "O", "wait 10", "O", "P2 O" }))
+			Program.Feed(line);
+		RaceRun.WaitForStart();
+		Assert.Equal("ThinTrack", Gm.levelToLoad);
+		Assert.Equal(2, Race.ships.Count);
+		Assert.Empty(Race.weaponsPickUpList);
 	}
 
 	[Fact]
@@ -129,6 +148,8 @@ public class RaceTests : PlayerTest
 		// Both players of Team 3 give up: its standing is row 1, and Y restarts
 		TwoPlayerRace("DPAD_RIGHT", "DPAD_RIGHT", "P2 DPAD_RIGHT");
 		foreach (string line in new[] { "MENU", "U", "O", "O", "O", "O", "wait 4" }) Program.Feed(line);
+		// Level on points, the two keep the order they gave up in
+		Assert.Equal(new[] { "Player 1", "Player 3" }, Race.shipsGivenUp.Select(s => s.playerManager.playerName));
 		Assert.Equal(GameStatus.ShowingResults, Gm.gameStatus);
 		ShipResult team = Assert.Single(Object.FindObjectsOfType(typeof(ShipResult)).Cast<ShipResult>(), r => r.cachedPositionText.cachedRenderer.enabled);
 		Assert.Equal("1", team.cachedPositionText.text);
