@@ -207,9 +207,9 @@ public class PlatformManager : MonoBehaviour
 				}
 			}
 
-			// In the usual case the list is already empty here, so the loop breaks at once and the
-			// snap below moves the platform straight to minYPos.
-			if(shipControllerList.Count == 0)
+			// A ship that gets on during the return ends it: the snap below puts the platform at
+			// minYPos, where MovePlatform starts its travel.
+			if(shipControllerList.Count > 0)
 			{
 				break;
 			}

@@ -1142,7 +1142,7 @@ public class ShipController : MonoBehaviour
 
 		cameraOne.orthographicSize = cameraStartSize;
 
-		cachedRigidbody.velocity = Vector3.one;
+		cachedRigidbody.velocity = Vector3.zero;
 		
 		totalTime = 0;
 
@@ -3612,7 +3612,7 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 					}
 					else
 					{
-						if (controllerName.Contains("MICROSOFT"))
+						if (!controllerName.Contains("MICROSOFT"))
 						{
 							if (OuyaInput.GetButton(rightDPad, player))
 							{
