@@ -4,13 +4,14 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// Sorts ships by score, highest first. Equal scores return 1 both ways, so ties have no fixed
-/// order and never compare equal.
+/// Sorts ships by score, highest first. Equal scores compare equal, as List.Sort requires.
 /// </summary>
 public class ShipFinalStandings : IComparer<ShipController>
 {
     public int Compare(ShipController a, ShipController b)
     {
+        if (a.playerManager.score == b.playerManager.score)
+            return 0;
         return a.playerManager.score > b.playerManager.score ? -1 : 1;
     }
 }
@@ -21,6 +22,8 @@ public class ListOfTeamsStandings : IComparer<TeamManager>
 {
     public int Compare(TeamManager a, TeamManager b)
     {
+        if (a.totalPoints == b.totalPoints)
+            return 0;
         return a.totalPoints > b.totalPoints ? -1 : 1;
     }
 }
@@ -1139,7 +1142,7 @@ public class ShipController : MonoBehaviour
 
 		cameraOne.orthographicSize = cameraStartSize;
 
-		cachedRigidbody.velocity = Vector3.one;
+		cachedRigidbody.velocity = Vector3.zero;
 		
 		totalTime = 0;
 
@@ -2909,9 +2912,10 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 		}
 		else
 		{
-			// START SHIP DECAY
+			// START SHIP DECAY. The jump waits for the fall, so the ground check stays off until
+			// the fall is over.
 			StartCoroutine(coFlashSprite(cachedFlashFade, Color.white, 0.15f));
-			StartCoroutine(coShipFell());
+			yield return StartCoroutine(coShipFell());
 		}
 		
 		isJumping = false;
@@ -3608,7 +3612,7 @@ cachedRightBoostAssets[1].cachedTransform.localPosition = cachedLeftBoostAssets[
 					}
 					else
 					{
-						if (controllerName.Contains("MICROSOFT"))
+						if (!controllerName.Contains("MICROSOFT"))
 						{
 							if (OuyaInput.GetButton(rightDPad, player))
 							{

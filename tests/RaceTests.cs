@@ -85,6 +85,36 @@ public class RaceTests : PlayerTest
 		Assert.Equal(2, p1.bulletsRemaining);
 		Assert.Contains("Player 3 got shot by Player 1 using Frio", Gm.gameStats);
 		Assert.Empty(PlayerLoop.exceptions);
+
+		// The same bullet fired again flies on past ten seconds from its first shot
+		WeaponManager bullet = p1.weaponObjects[0];
+		Assert.True(bullet.isAvailable);
+		p2.transform.position = new Vector3(at.x, at.y - dir * 300, p2.transform.position.z);
+		Program.Feed("wait 8");
+		p1.transform.position = new Vector3(at.x, at.y, p1.transform.position.z);
+		p1.transform.localEulerAngles = new Vector3(0, 0, dir > 0 ? 0 : 180);
+		Program.Feed("R1");
+		Program.Feed("wait 2.5");
+		Assert.False(bullet.isAvailable);
+
+		// A custom track of thin pieces but the start: no piece takes a pick-up, and the race starts without one
+		foreach (string key in new[] { "", "Waypoints", "OnTrackAssets", "TrackCollectible" })
+		{
+			string file = key == "" ? "Layout" : key == "Waypoints" ? "Waypoints" : key == "OnTrackAssets" ? "Assets" : "Collectibles";
+			PlayerPrefs.SetString("ThinTrack" + key, Scenes.Data("Tracks/" + file + ".txt").text.Replace("Corner", "ThinCorner")
+				.Replace("Straight (UnityEngine.Transform),(900.0", "ThinStraight (UnityEngine.Transform),(900.0").Replace("StraightGrid Slot 11", "ThinStraightGrid Slot 11"));
+		}
+		PlayerPrefs.SetString("CustomTracks", "ThinTrack*");
+		PlayerPrefs.Save();
+		BuyFullGame();
+		Program.Boot();
+		foreach (string line in new[] { "U", "wait 5", "O", "DOWN", "O", "P2 U", "P2 DPAD_LEFT", "P2 DOWN", "O", "P2 O", "A" }
+			.Concat(Enumerable.Repeat("DOWN", 16)).Concat(new[] { "O", "O", "wait 10", "O", "P2 O" }))
+			Program.Feed(line);
+		RaceRun.WaitForStart();
+		Assert.Equal("ThinTrack", Gm.levelToLoad);
+		Assert.Equal(2, Race.ships.Count);
+		Assert.Empty(Race.weaponsPickUpList);
 	}
 
 	[Fact]
@@ -118,6 +148,8 @@ public class RaceTests : PlayerTest
 		// Both players of Team 3 give up: its standing is row 1, and Y restarts
 		TwoPlayerRace("DPAD_RIGHT", "DPAD_RIGHT", "P2 DPAD_RIGHT");
 		foreach (string line in new[] { "MENU", "U", "O", "O", "O", "O", "wait 4" }) Program.Feed(line);
+		// Level on points, the two keep the order they gave up in
+		Assert.Equal(new[] { "Player 1", "Player 3" }, Race.shipsGivenUp.Select(s => s.playerManager.playerName));
 		Assert.Equal(GameStatus.ShowingResults, Gm.gameStatus);
 		ShipResult team = Assert.Single(Object.FindObjectsOfType(typeof(ShipResult)).Cast<ShipResult>(), r => r.cachedPositionText.cachedRenderer.enabled);
 		Assert.Equal("1", team.cachedPositionText.text);
@@ -278,6 +310,20 @@ public class RaceTests : PlayerTest
 		Program.Feed("wait 2.5");
 		Vector2 back = ship.transform.position - (ship.previousWaypoint ?? Gm.startPiece).transform.position;
 		Assert.InRange(back.magnitude, 0f, 30f);
+
+		// A jump that lands off the track is one more fall, not two
+		System.Reflection.FieldInfo fellOff = typeof(ShipController).GetField("fellOff", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		int falls = (int)fellOff.GetValue(ship);
+		GameObject takeOff = new GameObject("JumpTakeOff");
+		takeOff.tag = "JumpTakeOff";
+		takeOff.transform.position = ship.transform.position;
+		BoxCollider box = takeOff.AddComponent<BoxCollider>();
+		box.size = new Vector3(100, 100, 10);
+		box.isTrigger = true;
+		Program.Feed("wait 0.2");
+		ship.transform.position = new Vector3(3000, 0, ship.transform.position.z);
+		Program.Feed("wait 4");
+		Assert.Equal(falls + 1, (int)fellOff.GetValue(ship));
 	}
 
 	static string Get(string path)
