@@ -95,12 +95,12 @@ public class TestAPICalls : MonoBehaviour {
 			}
 			
 			string culture = System.Globalization.CultureInfo.CurrentCulture.EnglishName;
-			string country = culture.Substring(culture.IndexOf('(') + 1, culture.LastIndexOf(')') - culture.IndexOf('(') - 1);
+			string country = (culture.LastIndexOf(')') > culture.IndexOf('(')) ? culture.Substring(culture.IndexOf('(') + 1, culture.LastIndexOf(')') - culture.IndexOf('(') - 1) : string.Empty;
 			
 			Debug.Log(country + "*/*");
 			
 			string jsonText = "{'data':{'dateAndTime':'" + dateTime + "','trackID':'" + trackID.ToString() + "','shipID':'" + shipID.ToString() + "','userGUID':'" + userGUID + 
-				"','profileName':'" + profileName + "','country':'" + country + "','platform':'OUYA','numLaps':'" + numOfLaps.ToString() + "','totalTime':'" + totalTime.ToString() + "\'}";
+				"','profileName':'" + JsonText(profileName) + "','country':'" + country + "','platform':'OUYA','numLaps':'" + numOfLaps.ToString() + "','totalTime':'" + totalTime.ToString() + "\'}";
 			
 			jsonText += ",'magicPassword':'" + returnValue.ToString().ToLower() + "'}";
 			
@@ -109,7 +109,7 @@ public class TestAPICalls : MonoBehaviour {
 			Debug.Log(jsonText);
 			Debug.Log(returnValue.ToString().ToLower());
 			
-			byte[] pData = System.Text.Encoding.ASCII.GetBytes(jsonText.ToCharArray());
+			byte[] pData = System.Text.Encoding.UTF8.GetBytes(jsonText.ToCharArray());
 			
 			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + url + "leaderboard";
 			
@@ -169,12 +169,12 @@ public class TestAPICalls : MonoBehaviour {
 			}
 			
 			string culture = System.Globalization.CultureInfo.CurrentCulture.EnglishName;
-			string country = culture.Substring(culture.IndexOf('(') + 1, culture.LastIndexOf(')') - culture.IndexOf('(') - 1);
+			string country = (culture.LastIndexOf(')') > culture.IndexOf('(')) ? culture.Substring(culture.IndexOf('(') + 1, culture.LastIndexOf(')') - culture.IndexOf('(') - 1) : string.Empty;
 			
 			Debug.Log(country + "*/*");
 			
 			string jsonText = "{'data':{'dateAndTime':'" + dateTime + "','trackID':'" + trackID.ToString() + "','shipID':'" + shipID.ToString() + "','userGUID':'" + userGUID + 
-				"','profileName':'" + profileName + "','country':'" + country + "','platform':'OUYA','numLaps':'" + numOfLaps.ToString() + "','totalTime':'" + totalTime.ToString() + "','ghost':'" + ghostString + "'}";
+				"','profileName':'" + JsonText(profileName) + "','country':'" + country + "','platform':'OUYA','numLaps':'" + numOfLaps.ToString() + "','totalTime':'" + totalTime.ToString() + "','ghost':'" + ghostString + "'}";
 			jsonText += ",'magicPassword':'" + returnValue.ToString().ToLower() + "'}";
 			
 			jsonText = jsonText.Replace("'", "\"");
@@ -182,7 +182,7 @@ public class TestAPICalls : MonoBehaviour {
 			Debug.Log(jsonText);
 			Debug.Log(returnValue.ToString().ToLower());
 			
-			byte[] pData = System.Text.Encoding.ASCII.GetBytes(jsonText.ToCharArray());
+			byte[] pData = System.Text.Encoding.UTF8.GetBytes(jsonText.ToCharArray());
 			
 			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + url + "leaderboard";
 			
@@ -242,12 +242,12 @@ public class TestAPICalls : MonoBehaviour {
 			}
 			
 			string culture = System.Globalization.CultureInfo.CurrentCulture.EnglishName;
-			string country = culture.Substring(culture.IndexOf('(') + 1, culture.LastIndexOf(')') - culture.IndexOf('(') - 1);
+			string country = (culture.LastIndexOf(')') > culture.IndexOf('(')) ? culture.Substring(culture.IndexOf('(') + 1, culture.LastIndexOf(')') - culture.IndexOf('(') - 1) : string.Empty;
 			
 			Debug.Log(country + "*/*");
 			
 			string jsonText = "{'data':{'dateAndTime':'" + dateTime + "','trackID':'" + trackID.ToString() + "','shipID':'" + shipID.ToString() + "','userGUID':'" + userGUID + 
-				"','profileName':'" + profileName + "','country':'" + country + "','platform':'OUYA','numLaps':'" + numOfLaps.ToString() + "','totalTime':'" + totalTime.ToString() + "','lapTimes':[" + 
+				"','profileName':'" + JsonText(profileName) + "','country':'" + country + "','platform':'OUYA','numLaps':'" + numOfLaps.ToString() + "','totalTime':'" + totalTime.ToString() + "','lapTimes':[" + 
 					"{'lap':'1','time':'" + lap1 + "'},{'lap':'2','time':'" + lap2 + "'},{'lap':'3','time':'" + lap3 + "'}]}";
 			
 			jsonText += ",'magicPassword':'" + returnValue.ToString().ToLower() + "'}";
@@ -257,7 +257,7 @@ public class TestAPICalls : MonoBehaviour {
 			Debug.Log(jsonText);
 			Debug.Log(returnValue.ToString().ToLower());
 			
-			byte[] pData = System.Text.Encoding.ASCII.GetBytes(jsonText.ToCharArray());
+			byte[] pData = System.Text.Encoding.UTF8.GetBytes(jsonText.ToCharArray());
 			
 			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + url + "leaderboard";
 			
@@ -317,12 +317,12 @@ public class TestAPICalls : MonoBehaviour {
 			}
 			
 			string culture = System.Globalization.CultureInfo.CurrentCulture.EnglishName;
-			string country = culture.Substring(culture.IndexOf('(') + 1, culture.LastIndexOf(')') - culture.IndexOf('(') - 1);
+			string country = (culture.LastIndexOf(')') > culture.IndexOf('(')) ? culture.Substring(culture.IndexOf('(') + 1, culture.LastIndexOf(')') - culture.IndexOf('(') - 1) : string.Empty;
 			
 			Debug.Log(country + "*/*");
 			
 			string jsonText = "{'data':{'dateAndTime':'" + dateTime + "','trackID':'" + trackID.ToString() + "','shipID':'" + shipID.ToString() + "','userGUID':'" + userGUID + 
-				"','profileName':'" + profileName + "','country':'" + country + "','platform':'OUYA','numLaps':'" + numOfLaps.ToString() + "','totalTime':'" + totalTime.ToString() + "','ghost':'" + ghostString + "','lapTimes':[" + 
+				"','profileName':'" + JsonText(profileName) + "','country':'" + country + "','platform':'OUYA','numLaps':'" + numOfLaps.ToString() + "','totalTime':'" + totalTime.ToString() + "','ghost':'" + ghostString + "','lapTimes':[" + 
 					"{'lap':'1','time':'" + lap1 + "'},{'lap':'2','time':'" + lap2 + "'},{'lap':'3','time':'" + lap3 + "'}]}";
 			
 			jsonText += ",'magicPassword':'" + returnValue.ToString().ToLower() + "'}";
@@ -331,7 +331,7 @@ public class TestAPICalls : MonoBehaviour {
 			
 			Debug.Log(jsonText);
 			
-			byte[] pData = System.Text.Encoding.ASCII.GetBytes(jsonText.ToCharArray());
+			byte[] pData = System.Text.Encoding.UTF8.GetBytes(jsonText.ToCharArray());
 			
 			string bigURL = "http://" + WWW.EscapeURL(username) + ":" + WWW.EscapeURL(password) + "@" + url + "leaderboard";
 			
@@ -411,6 +411,12 @@ public class TestAPICalls : MonoBehaviour {
 			
 			yield return 0;
 		}
+	}
+	
+	// User text as the inside of a JSON string. The bodies are written with ' for " and turned at the end, so the
+	// encoder's escapes of ' and " (\u0027, \u0022) keep the text's own quotes from ending the string.
+	static string JsonText(string text) {
+		return System.Text.Json.JsonEncodedText.Encode(text ?? string.Empty, System.Text.Encodings.Web.JavaScriptEncoder.Create(System.Text.Unicode.UnicodeRanges.All)).ToString();
 	}
 	
 	public IEnumerator CheckConnection()

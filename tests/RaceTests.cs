@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -200,6 +202,32 @@ public class RaceTests : PlayerTest
 		RaceRun.Drive();
 		string total = (RaceRun.Ship.totalTime * 1000).ToString("0");
 		Assert.True(LeaderboardServer.FramesUntil(() => Get("leaderboard/1/3").Contains(total)));
+	}
+
+	[Fact]
+	public void J20_ResultPostedWithTheGamerNameAsWrittenInALanguageWithNoCountry()
+	{
+		// The gamer name kept from an earlier sign-in, with an apostrophe, quotes and an accent; the console set to
+		// a language alone ("English"), whose name has no country in parentheses
+		string name = "Zoë O'Brien \"Ace\"";
+		PlayerPrefs.SetString("PlayerUsername", name);
+		PlayerPrefs.Save();
+		LeaderboardServer.Start();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("en");
+		try
+		{
+			RaceRun.Start();
+			RaceRun.Drive();
+			Assert.True(LeaderboardServer.FramesUntil(() => Get("leaderboard/1/3").Contains("totalTime")));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+		JsonNode row = JsonNode.Parse(Get("leaderboard/1/3"))["leaderboard"][0];
+		Assert.Equal(name, (string)row["profileName"]);
+		Assert.Equal("", (string)row["country"]);
 	}
 
 	[Fact]
