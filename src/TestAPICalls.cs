@@ -396,7 +396,9 @@ public class TestAPICalls : MonoBehaviour {
 			if(r.response != null)
 			{
 				GameManager.Current.textFromServer = r.response.Text;
-				GameManager.Current.textFromServer = GameManager.Current.textFromServer.Substring(GameManager.Current.textFromServer.IndexOf('{'));
+				// An answer with no JSON in it (an error page, an empty body) is an error as no answer is.
+				int jsonStart = GameManager.Current.textFromServer.IndexOf('{');
+				GameManager.Current.textFromServer = (jsonStart >= 0) ? GameManager.Current.textFromServer.Substring(jsonStart) : "ERROR";
 			}
 			else
 			{
