@@ -296,10 +296,11 @@ public class Tutorial : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns control to the main menu; -1 keeps any step still running from being advanced.
+	/// Returns control to the main menu; a step still running (O pressed with A) stops, and -1 ignores input.
 	/// </summary>
 	public void EndTutorial()
 	{
+		StopAllCoroutines();
 		tutorialStatus = -1;
 		mainMenu.enabled = true;
 		mainMenu.TutorialsClosedPressed();
