@@ -90,6 +90,7 @@ public class CustomMessages : MonoBehaviour {
 			}
 		}
 		else {
+			listOfObjects.Remove(gameObjectToAnimate);
 			DestroyObject(gameObjectToAnimate);
 		}
 		
@@ -97,6 +98,7 @@ public class CustomMessages : MonoBehaviour {
 	}
 	
 	public void RemoveMessages() {
+		StopAllCoroutines();
 		foreach(GameObject obj in listOfObjects) {
 			Destroy(obj);
 		}

@@ -7,7 +7,7 @@ using UnityEngine;
 // through the menu to the start of the race (the "# race" line), Drive() the rest, to the results.
 public static class RaceRun
 {
-	static string[] Input()
+	public static string[] Input()
 	{
 		string dir = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(dir, "Game.slnx"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));

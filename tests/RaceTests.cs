@@ -167,6 +167,15 @@ public class RaceTests : PlayerTest
 		Assert.Null(Object.FindObjectOfType(typeof(RaceMaster)));
 		Assert.NotNull(Object.FindObjectOfType(typeof(MainMenu)));
 		Assert.Equal(2, Gm.gameStatus);
+
+		// Change track as the results come in, while "Submitting Race Details!" still shows: the new track clears
+		// the messages, whose animations stop with them
+		RaceRun.Start();
+		foreach (string line in RaceRun.Input().SkipWhile(l => !l.StartsWith("# race")).TakeWhile(l => !l.StartsWith("# results")))
+			Program.Feed(line);
+		foreach (string line in new[] { "U", "DOWN", "O", "wait 6" }) Program.Feed(line);
+		Assert.Equal("Vortx", Gm.levelToLoad);
+		Assert.Empty(PlayerLoop.exceptions);
 	}
 
 	[Fact]
