@@ -91,13 +91,13 @@ public class MenuAnimations : MonoBehaviour
 	{
 		float t = 0;
 
-		while(animate == true)
+		while(animate == true && totalAnimationDuration > 0)
 		{
 			t = 0;
 			while (t < totalAnimationDuration)
 			{
-				// t is clamped to the duration so the last frame lands exactly on the end value; a
-				// duration of zero or less skips the inner loop entirely.
+				// t is clamped to the duration so the last frame lands exactly on the end value; with a
+				// duration of zero or less the outer loop does not run, so nothing animates.
 				t += Time.deltaTime;
 				if (t >= totalAnimationDuration)
 				{
@@ -119,7 +119,7 @@ public class MenuAnimations : MonoBehaviour
 		float t = 0;
 		var valToStart = startPos;
 
-		while (animate == true)
+		while (animate == true && totalAnimationDuration > 0)
 		{
 			t = 0;
 			while (t < totalAnimationDuration)
@@ -157,7 +157,7 @@ public class MenuAnimations : MonoBehaviour
 		float t = 0;
 		var valToStart = startPos;
 
-		while (animate == true)
+		while (animate == true && totalAnimationDuration > 0)
 		{
 			t = 0;
 			while (t < totalAnimationDuration)
@@ -199,7 +199,7 @@ public class MenuAnimations : MonoBehaviour
 		// to in the inspector.
 		colToStart = cachedTK2DGUIElement.cachedSprite.color.a;
 
-		while (animate == true)
+		while (animate == true && totalAnimationDuration > 0)
 		{
 			t = 0;
 			while (t < totalAnimationDuration)
@@ -224,7 +224,7 @@ public class MenuAnimations : MonoBehaviour
 		var valToStart = startPos;
 		colToStart = cachedTK2DGUIElement.cachedSprite.color.a;
 
-		while (animate == true)
+		while (animate == true && totalAnimationDuration > 0)
 		{
 			t = 0;
 			while (t < totalAnimationDuration)
@@ -294,7 +294,7 @@ public class MenuAnimations : MonoBehaviour
 			colToStart = cachedTK2DGUIElement.cachedSprite.color.a;
 		}
 
-		while (animate == true)
+		while (animate == true && totalAnimationDuration > 0)
 		{
 			t = 0;
 			while (t < totalAnimationDuration)

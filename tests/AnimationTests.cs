@@ -34,5 +34,10 @@ public class AnimationTests : PlayerTest
 		Assert.Equal(0.2f, lowest);
 		fade.ManualStop();
 		Assert.Equal(1f, sprite.color.a);
+
+		// A duration of zero has nothing to ease: the frame ends and the element keeps its colour
+		fade.totalAnimationDuration = 0f;
+		Assert.True(System.Threading.Tasks.Task.Run(() => { fade.ManualStart(); PlayerLoop.Frame(); }).Wait(5000));
+		Assert.Equal(1f, sprite.color.a);
 	}
 }
