@@ -472,7 +472,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 			Debug.Log("New Player Joined");							  //for debugging purposes
 			
 			//Ensure that all new controllers have been added...
-			for (int i = (GameManager.Current.playersRegistered - previousCount), n = previousCount; n < i; n++)
+			for (int i = (GameManager.Current.playersRegistered - previousCount), n = previousCount; n < previousCount + i; n++)
 			{
 				CustomMessages.Current.ShowMessage(joystickNames[n] + " Added", false, 1f);
 			}
@@ -705,13 +705,19 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 				{
 					OptionsClosePressed();
 				}
-				else if((OuyaInput.GetAxis(OuyaAxis.LS_Y, observedPlayer) >= analogueRegister))
+				else if((OuyaInput.GetAxis(OuyaAxis.LS_Y, observedPlayer) >= analogueRegister) && canScroll)
 				{
+					canScroll = false;
 					NavigateOptionsUp();
 				}
-				else if((OuyaInput.GetAxis(OuyaAxis.LS_Y, observedPlayer) <= -analogueRegister))
+				else if((OuyaInput.GetAxis(OuyaAxis.LS_Y, observedPlayer) <= -analogueRegister) && canScroll)
 				{
+					canScroll = false;
 					NavigateOptionsDown();
+				}
+				else if(OuyaInput.GetAxis(OuyaAxis.LS_Y, observedPlayer) == 0)
+				{
+					canScroll = true;
 				}
 			}
 			else if(GameManager.Current.gameStatus == 7)
@@ -2533,8 +2539,8 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	}
 	
 	/// <summary>
-	/// Steps to the next profile name, wrapping past the end. A resulting index of 0, which is also
-	/// what a name missing from the list yields, leaves the text unchanged.
+	/// Steps to the next profile name, wrapping past the end. A name missing from the list, as one
+	/// another player took when getting ready, steps to the first name.
 	/// </summary>
 	void ScrollThroughPlayerProfilesDown(OuyaPlayer player)
 	{
@@ -2550,7 +2556,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 			m_PlayerName.Commit();
 			currentProfileIndex -= GameManager.Current.profileNames.Count;
 		}
-		else if (currentProfileIndex > 0)
+		else if (currentProfileIndex >= 0)
 		{
 			string tmpString = GameManager.Current.profileNames[currentProfileIndex];
 			m_PlayerName.text = tmpString;
