@@ -166,7 +166,7 @@ public class CloudTiler : MonoBehaviour
 			}
 			else
 			{
-				if (useGlobalPosition) o.position = new Vector3(o.position.x, o.localPosition.y, firstObj.position.z + (distanceBetweenObjects*x));
+				if (useGlobalPosition) o.position = new Vector3(o.position.x, o.position.y, firstObj.position.z + (distanceBetweenObjects*x));
 				else o.localPosition = new Vector3(o.localPosition.x, o.localPosition.y, firstObj.localPosition.z + (distanceBetweenObjects*x));
 			}
 			x++;
@@ -218,7 +218,7 @@ public class CloudTiler : MonoBehaviour
 					if (Repeated != null)
 						Repeated(this);
 					
-					if (m_NumRepeats > numberOfSingleRepeats && ReachedFinalRepeat != null)
+					if (numberOfSingleRepeats != -1 && m_NumRepeats > numberOfSingleRepeats && ReachedFinalRepeat != null)
 						ReachedFinalRepeat(this);
 				}
 				else 
@@ -254,7 +254,7 @@ public class CloudTiler : MonoBehaviour
 					if (Repeated != null)
 						Repeated(this);
 					
-					if (m_NumRepeats > numberOfSingleRepeats && ReachedFinalRepeat != null)
+					if (numberOfSingleRepeats != -1 && m_NumRepeats > numberOfSingleRepeats && ReachedFinalRepeat != null)
 						ReachedFinalRepeat(this);
 				}
 				else 
@@ -290,7 +290,7 @@ public class CloudTiler : MonoBehaviour
 					if (Repeated != null)
 						Repeated(this);
 					
-					if (m_NumRepeats > numberOfSingleRepeats && ReachedFinalRepeat != null)
+					if (numberOfSingleRepeats != -1 && m_NumRepeats > numberOfSingleRepeats && ReachedFinalRepeat != null)
 						ReachedFinalRepeat(this);
 				}
 				else 
@@ -302,6 +302,10 @@ public class CloudTiler : MonoBehaviour
 				}
 			}
 		}
+		// A wrap in the loop's last pass changes the queue, so the front is read again.
+		ie = cachedObjectQueue.GetEnumerator();
+		ie.MoveNext();
+		o = (Transform)ie.Current;
 		if(randomizeOrder && !m_WasRandomized)
 		{	
 			if(repeatAxis == RepeatAxis.X)
@@ -389,7 +393,7 @@ public class CloudTiler : MonoBehaviour
 					{
 						cachedObjectQueue.Enqueue(arr[i]);
 					}
-					if (useGlobalPosition) arr[0].position = new Vector3(arr[0].position.x, arr[0].localPosition.y, pos + distanceBetweenObjects);
+					if (useGlobalPosition) arr[0].position = new Vector3(arr[0].position.x, arr[0].position.y, pos + distanceBetweenObjects);
 					else arr[0].localPosition = new Vector3(arr[0].localPosition.x, arr[0].localPosition.y, pos + distanceBetweenObjects);
 
 					ie = cachedObjectQueue.GetEnumerator();
@@ -414,7 +418,7 @@ public class CloudTiler : MonoBehaviour
 			}
 			else
 			{
-				if (useGlobalPosition) o3.position = new Vector3(o3.position.x, o3.localPosition.y, o.localPosition.z + (distanceBetweenObjects*z));
+				if (useGlobalPosition) o3.position = new Vector3(o3.position.x, o3.position.y, o.position.z + (distanceBetweenObjects*z));
 				else o3.localPosition = new Vector3(o3.localPosition.x, o3.localPosition.y, o.localPosition.z + (distanceBetweenObjects*z));
 			}
 			z++;

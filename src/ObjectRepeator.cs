@@ -187,9 +187,8 @@ public class ObjectRepeator : MonoBehaviour
 							Repeated.Invoke(this);
 						}
 
-						// With numberOfSingleRepeats at -1 this test is true after every wrap, so
-						// ReachedFinalRepeat also fires on each wrap when repeating forever.
-						if (m_NumRepeats > numberOfSingleRepeats)
+						// Repeating forever (-1) has no final repeat.
+						if (numberOfSingleRepeats != -1 && m_NumRepeats > numberOfSingleRepeats)
 						{
 							if (ReachedFinalRepeat != null)
 							{
@@ -243,7 +242,7 @@ public class ObjectRepeator : MonoBehaviour
 							Repeated.Invoke(this);
 						}
 
-						if (m_NumRepeats > numberOfSingleRepeats)
+						if (numberOfSingleRepeats != -1 && m_NumRepeats > numberOfSingleRepeats)
 						{
 							if (ReachedFinalRepeat != null)
 							{
@@ -258,7 +257,12 @@ public class ObjectRepeator : MonoBehaviour
 				}
 			}
 
-			// This relies on the loop having set firstElem, so objectsToTile must not be empty.
+			// A wrap in the loop's last pass changes the queue, so the front is read again.
+			queueEnumerator = cachedObjectQueue.GetEnumerator();
+			queueEnumerator.MoveNext();
+			firstElem = (Transform)queueEnumerator.Current;
+
+			// This relies on objectsToTile not being empty.
 			if (randomizeOrder)
 			{
 				if (!m_WasRandomized)

@@ -27,4 +27,61 @@ public class ObjectRepeatorTests : PlayerTest
 		Assert.InRange(tiles[0].localPosition.x, 23f, 25f);
 		Assert.True(tiles[0].localPosition.x > tiles[2].localPosition.x);
 	}
+
+	static Transform[] Tiles(GameObject row, int count)
+	{
+		Transform[] tiles = new Transform[count];
+		for (int i = 0; i < count; i++)
+		{
+			tiles[i] = new GameObject("Tile" + i).transform;
+			tiles[i].parent = row.transform;
+		}
+		return tiles;
+	}
+
+	[Fact]
+	public void SingleTileWrapsWithoutError()
+	{
+		GameObject row = new GameObject("Row");
+		ObjectRepeator repeator = row.AddComponent<ObjectRepeator>();
+		repeator.objectsToTile = Tiles(row, 1);
+		repeator.distanceBetweenObjects = 10f;
+		repeator.moveSpeed = -60f;
+		repeator.minimumValue = -5f;
+
+		PlayerLoop.Seconds(0.1f);
+
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void CloudTilerKeepsWorldHeightsAndEndlessHasNoFinalRepeat()
+	{
+		// Z axis in world positions under a raised parent: heights kept, 10 apart in world z
+		GameObject sky = new GameObject("Sky");
+		CloudTiler clouds = sky.AddComponent<CloudTiler>();
+		clouds.objectsToTile = Tiles(sky, 3);
+		sky.transform.position = new Vector3(0f, 100f, 50f);
+		clouds.repeatAxis = CloudTiler.RepeatAxis.Z;
+		clouds.useGlobalPosition = true;
+		clouds.distanceBetweenObjects = 10f;
+		clouds.minimumValue = -1000f;
+		PlayerLoop.Frame();
+		Assert.All(clouds.objectsToTile, t => Assert.Equal(100f, t.position.y));
+		Assert.Equal(60f, clouds.objectsToTile[1].position.z);
+
+		// Repeating forever (-1): a wrap is no final repeat
+		GameObject row = new GameObject("Row");
+		CloudTiler endless = row.AddComponent<CloudTiler>();
+		endless.objectsToTile = Tiles(row, 3);
+		endless.distanceBetweenObjects = 10f;
+		endless.moveSpeed = -60f;
+		endless.minimumValue = -5f;
+		int repeats = 0, finals = 0;
+		endless.Repeated += sender => repeats++;
+		endless.ReachedFinalRepeat += sender => finals++;
+		PlayerLoop.Seconds(0.1f);
+		Assert.Equal(1, repeats);
+		Assert.Equal(0, finals);
+	}
 }
