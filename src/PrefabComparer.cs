@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class PrefabComparer : IComparer<Transform> {
 
     public int Compare(Transform a, Transform b) {
-        // Sorts by descending y. It never returns 0, so equal heights give -1.
-        return a.localPosition.y < b.localPosition.y ? 1 : -1;
+        // Sorts by descending y; equal heights give 0.
+        return b.localPosition.y.CompareTo(a.localPosition.y);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -83,5 +84,18 @@ public class ObjectRepeatorTests : PlayerTest
 		PlayerLoop.Seconds(0.1f);
 		Assert.Equal(1, repeats);
 		Assert.Equal(0, finals);
+	}
+
+	[Fact]
+	public void PrefabComparerSortsEqualHeights()
+	{
+		List<Transform> row = new List<Transform>();
+		for (int i = 0; i < 20; i++)
+		{
+			row.Add(new GameObject("P" + i).transform);
+			row[i].localPosition = new Vector3(i, i % 2, 0f);
+		}
+		row.Sort(new PrefabComparer());
+		Assert.Equal(new[] { 1f, 0f }, new[] { row[0].localPosition.y, row[19].localPosition.y });
 	}
 }
