@@ -89,6 +89,9 @@ public class TiledLevelControllerY : MonoBehaviour {
 	/// </summary>
 	public void Setup() {
 		Debug.Log ("Deleting Old up Backgrounds");
+		m_BackgroundTransforms.Clear();
+		m_MiddlegroundTransforms.Clear();
+		m_ForegroundTransforms.Clear();
 		this.enabled = false;
 
 		Debug.Log ("Setting up new Backgrounds");
@@ -172,6 +175,7 @@ public class TiledLevelControllerY : MonoBehaviour {
 		if (nextIndex == startIndex + m_TilesInSet) {
 			nextIndex = startIndex;
 		}
+		sprite.spriteId = nextIndex;
 		
 		layer.Add(part);
 	}
@@ -278,24 +282,24 @@ public class TiledLevelControllerY : MonoBehaviour {
 		
 		foreach (Tile tile in layer) {	
 			int i = layer.IndexOf(tile);
-			// A tile leaving the vertical bounds jumps to the opposite side at ±valToMove. Its z
-			// is reset to 0 here and in the x wrap below.
-			if (layer[i].cachedTransform.localPosition.y > yMaxPos) {
-				layer[i].cachedTransform.localPosition = new Vector3(layer[i].cachedTransform.localPosition.x, -valToMove, 0);
+			// A tile more than half a tile (512) past the vertical bounds moves valToMove to the
+			// opposite side. Its z is reset to 0 here and in the x wrap below.
+			if (layer[i].cachedTransform.localPosition.y > yMaxPos + 512.0f) {
+				layer[i].cachedTransform.localPosition = new Vector3(layer[i].cachedTransform.localPosition.x, layer[i].cachedTransform.localPosition.y - valToMove, 0);
 			}
-			else if (layer[i].cachedTransform.localPosition.y < yMinPos)
+			else if (layer[i].cachedTransform.localPosition.y < yMinPos - 512.0f)
 			{
-				layer[i].cachedTransform.localPosition = new Vector3(layer[i].cachedTransform.localPosition.x, valToMove, 0);
+				layer[i].cachedTransform.localPosition = new Vector3(layer[i].cachedTransform.localPosition.x, layer[i].cachedTransform.localPosition.y + valToMove, 0);
 			}
 			
-			// The x wrap snaps to the far bound itself. Any overshoot past the edge is dropped,
-			// not carried over.
-			if (layer[i].cachedTransform.localPosition.x > xMaxPos) {
-				layer[i].cachedTransform.localPosition = new Vector3(xMinPos, layer[i].cachedTransform.localPosition.y, 0);
+			// Likewise past the x bounds a tile moves one row length, four tiles 1024 apart, so it
+			// lands 1024 beyond the tile at the other end.
+			if (layer[i].cachedTransform.localPosition.x > xMaxPos + 512.0f) {
+				layer[i].cachedTransform.localPosition = new Vector3(layer[i].cachedTransform.localPosition.x - 4 * 1024.0f, layer[i].cachedTransform.localPosition.y, 0);
 			}
-			else if (layer[i].cachedTransform.localPosition.x < xMinPos)
+			else if (layer[i].cachedTransform.localPosition.x < xMinPos - 512.0f)
 			{
-				layer[i].cachedTransform.localPosition = new Vector3(xMaxPos, layer[i].cachedTransform.localPosition.y, 0);
+				layer[i].cachedTransform.localPosition = new Vector3(layer[i].cachedTransform.localPosition.x + 4 * 1024.0f, layer[i].cachedTransform.localPosition.y, 0);
 			}
 		}
 	}
@@ -342,11 +346,13 @@ public class TiledLevelControllerY : MonoBehaviour {
 					// SmoothStep clamps its t value, so deltaTime × factor at or above 1 reaches
 					// the target in a single frame.
 					m_LayerSpeeds[i] = Mathf.SmoothStep(m_LayerSpeeds[i], 0.0f, Time.deltaTime * m_SpeedReductionFactor);
+					m_LayerSpeedsY[i] = Mathf.SmoothStep(m_LayerSpeedsY[i], 0.0f, Time.deltaTime * m_SpeedReductionFactor);
 				}
 			}
 			else if (m_BeginSpeedup) {
 				for (int i = 0; i < m_LayerSpeeds.Length; i++) {
 					m_LayerSpeeds[i] = Mathf.SmoothStep(m_LayerSpeeds[i], m_InitialLayerSpeeds[i], Time.deltaTime * m_SpeedReductionFactor);
+					m_LayerSpeedsY[i] = Mathf.SmoothStep(m_LayerSpeedsY[i], m_InitialLayerSpeedsY[i], Time.deltaTime * m_SpeedReductionFactor);
 				}
 			}
 		}

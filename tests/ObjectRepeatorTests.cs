@@ -87,6 +87,30 @@ public class ObjectRepeatorTests : PlayerTest
 	}
 
 	[Fact]
+	public void TiledLevelControllerYRampsVerticalSpeeds()
+	{
+		TiledLevelControllerY tiles = Scene.Add<TiledLevelControllerY>(null, "Tiles");
+		tiles.m_Background = new List<GameObject> { Scene.Make(tiles.transform, "Background1", typeof(tk2dSprite)) };
+		tiles.m_Middleground = new List<GameObject> { Scene.Make(tiles.transform, "Middleground1", typeof(tk2dSprite)) };
+		tiles.m_Foreground = new List<GameObject> { Scene.Make(tiles.transform, "Foreground1", typeof(tk2dSprite)) };
+		tiles.m_LayerSpeedsY = new[] { 1f, 2f, 3f };
+		PlayerLoop.Frame();
+		tiles.BeginSpeedup(1000f);
+		PlayerLoop.Frame();
+		Assert.Equal(new[] { 1f, 2f, 3f }, tiles.m_LayerSpeedsY);
+
+		// Setup again, as the race start does: each tile still moves once a frame
+		tiles.Setup();
+		PlayerLoop.Frame();
+		Assert.Equal(-20f * Time.deltaTime, tiles.m_Background[0].transform.localPosition.y, 3);
+
+		// Slowdown brings the vertical speeds to rest too
+		tiles.BeginSlowdown(1000f);
+		PlayerLoop.Frame();
+		Assert.Equal(new[] { 0f, 0f, 0f }, tiles.m_LayerSpeedsY);
+	}
+
+	[Fact]
 	public void PrefabComparerSortsEqualHeights()
 	{
 		List<Transform> row = new List<Transform>();

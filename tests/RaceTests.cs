@@ -31,6 +31,11 @@ public class RaceTests : PlayerTest
 		Assert.False(RaceRun.Ship.pause);
 		Assert.Contains("Game Started", Gm.gameStats);
 		Assert.Empty(PlayerLoop.exceptions);
+
+		// The background: cloned tiles cycle through the sprite set; the lower row stays where the layout puts it
+		TiledLevelControllerY tiles = RaceRun.Ship.tiledBackgrounds;
+		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 0, 1 }, tiles.m_Background.Select(g => g.GetComponent<tk2dSprite>().spriteId));
+		Assert.All(tiles.m_Background.Skip(4), g => Assert.Equal(-900f, g.transform.localPosition.y));
 	}
 
 	[Fact]
@@ -45,6 +50,9 @@ public class RaceTests : PlayerTest
 		Assert.Equal("3/3", ship.cachedLapText.text);
 		Assert.Equal("1/1", ship.cachedPositionText.text);
 		Assert.Equal(3, Gm.lapTimes.Count);
+		// The background row scrolled past its bounds: its four tiles stay 1024 apart
+		float[] xs = ship.tiledBackgrounds.m_Background.Take(4).Select(g => g.transform.localPosition.x).OrderBy(x => x).ToArray();
+		Assert.All(new[] { 1, 2, 3 }, i => Assert.Equal(1024f, xs[i] - xs[i - 1], 0.1f));
 
 		// Two ships heading for the same waypoint: the one nearer to it ranks first
 		TwoPlayerRace("P2 DPAD_LEFT");
