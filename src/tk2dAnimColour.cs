@@ -29,10 +29,7 @@ public class tk2dAnimColour : tk2dAnimation
         base.Reset();
 
         // Set the properties to the from values
-        m_FromColour = Color.white;
-        // Both endpoints are white after Reset, so every channel takes the equality branch and the
-        // colour stays white until new endpoints are set.
-        m_ToColour = Color.white;
+        m_CachedSprite.color = m_FromColour;
 
         // Check for any start pauses
         foreach (tk2dPause pause in m_Pauses)
@@ -139,7 +136,7 @@ public class tk2dAnimColour : tk2dAnimation
 
         // Check for any continuous pauses
         foreach (tk2dPause pause in m_Pauses)
-            if (pause.triggerEvent == TriggerEvent.FixedUpdate)
+            if (pause.triggerEvent == TriggerEvent.Update)
                 m_PauseTime = pause.pauseDuration;
     }
 

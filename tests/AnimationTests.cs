@@ -35,4 +35,33 @@ public class AnimationTests : PlayerTest
 		fade.ManualStop();
 		Assert.Equal(1f, sprite.color.a);
 	}
+
+	// Sets the animation values, which have no setter.
+	class ColourAnim : tk2dAnimColour
+	{
+		public void Set(LoopType loop, TriggerEvent pause)
+		{
+			m_FromColour = Color.red; m_ToColour = Color.blue; m_Duration = 0.5f; m_LoopType = loop;
+			if (pause != TriggerEvent.None) m_Pauses.Add(new tk2dPause { triggerEvent = pause, pauseDuration = 1f });
+		}
+	}
+	static tk2dSprite Colour(LoopType loop, TriggerEvent pause)
+	{
+		GameObject go = new GameObject("Colour");
+		tk2dSprite sprite = go.AddComponent<tk2dSprite>();
+		go.AddComponent<ColourAnim>().Set(loop, pause);
+		return sprite;
+	}
+
+	[Fact]
+	public void ColourAnimationKeepsItsColoursWhenItLoopsAndPausesOnItsOwnStep()
+	{
+		tk2dSprite looping = Colour(LoopType.Reset, TriggerEvent.None);
+		tk2dSprite framePause = Colour(LoopType.Once, TriggerEvent.Update);
+		tk2dSprite fixedPause = Colour(LoopType.Once, TriggerEvent.FixedUpdate);
+		PlayerLoop.Seconds(0.75f);
+		Assert.InRange(looping.color.b, 0.2f, 0.8f);
+		Assert.InRange(framePause.color.b, 0f, 0.2f);
+		Assert.Equal(Color.blue, fixedPause.color);
+	}
 }
