@@ -5,16 +5,16 @@ public class tk2dUtils
 {
 	public static bool RectIntersectsRect(Rect rect1, Rect rect2)
 	{
-		// Tests whether either edge of rect1 lies strictly inside rect2 on each axis; Min/Max make
-		// it work for rects with negative width or height.
-		bool xOverlap = ((rect1.xMin > Mathf.Min(rect2.xMin, rect2.xMax) && rect1.xMin < Mathf.Max(rect2.xMin, rect2.xMax)) ||
-						 (rect1.xMax > Mathf.Min(rect2.xMin, rect2.xMax) && rect1.xMax < Mathf.Max(rect2.xMin, rect2.xMax)));
-		bool yOverlap = ((rect1.yMin > Mathf.Min(rect2.yMin, rect2.yMax) && rect1.yMin < Mathf.Max(rect2.yMin, rect2.yMax)) ||
-						 (rect1.yMax > Mathf.Min(rect2.yMin, rect2.yMax) && rect1.yMax < Mathf.Max(rect2.yMin, rect2.yMax)));
+		// Tests whether the two spans overlap on each axis (each starts before the other ends); Min/Max
+		// make it work for rects with negative width or height.
+		bool xOverlap = (Mathf.Min(rect1.xMin, rect1.xMax) < Mathf.Max(rect2.xMin, rect2.xMax) &&
+						 Mathf.Max(rect1.xMin, rect1.xMax) > Mathf.Min(rect2.xMin, rect2.xMax));
+		bool yOverlap = (Mathf.Min(rect1.yMin, rect1.yMax) < Mathf.Max(rect2.yMin, rect2.yMax) &&
+						 Mathf.Max(rect1.yMin, rect1.yMax) > Mathf.Min(rect2.yMin, rect2.yMax));
 		if (xOverlap && yOverlap) return true;
 		
-		// Repeats the test the other way round so a rect fully containing the other still counts.
-		// Shared edges, or identical rects, don't count as overlapping.
+		// Tests whether either edge of rect2 lies strictly inside rect1 on each axis; the span test
+		// above already finds any such overlap. Rects that only share an edge don't count.
 		xOverlap = ((rect2.xMin > Mathf.Min(rect1.xMin, rect1.xMax) && rect2.xMin < Mathf.Max(rect1.xMin, rect1.xMax)) ||
 			 		(rect2.xMax > Mathf.Min(rect1.xMin, rect1.xMax) && rect2.xMax < Mathf.Max(rect1.xMin, rect1.xMax)));
 		yOverlap = ((rect2.yMin > Mathf.Min(rect1.yMin, rect1.yMax) && rect2.yMin < Mathf.Max(rect1.yMin, rect1.yMax)) ||
@@ -42,8 +42,8 @@ public class tk2dUtils
 			m = l + l - v;
 			sv = (v - m ) / v;
 			h *= 6.0f;
-			// The hue is split into six sextants of 60 degrees each. h = 1 gives sextant 6, which
-			// no case matches, so the result stays grey at l.
+			// The hue is split into six sextants of 60 degrees each. h = 1 gives sextant 6, the
+			// same hue as 0 (RGB2HSL gives it for red).
 			sextant = (int)h;
 			fract = h - sextant;
 			vsf = v * sv * fract;
@@ -51,6 +51,7 @@ public class tk2dUtils
   
 			switch (sextant) {
 			case 0: 
+			case 6: 
 					r = v;
 					g = vsfm;
 					b = m;

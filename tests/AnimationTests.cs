@@ -64,4 +64,14 @@ public class AnimationTests : PlayerTest
 		Assert.InRange(framePause.color.b, 0f, 0.2f);
 		Assert.Equal(Color.blue, fixedPause.color);
 	}
+
+	[Fact]
+	public void RectsOverlapInACrossAndWithTheSameSidesAndRedKeepsItsHue()
+	{
+		Assert.True(tk2dUtils.RectIntersectsRect(new Rect(0, 4, 10, 2), new Rect(4, 0, 2, 10)));
+		Assert.True(tk2dUtils.RectIntersectsRect(new Rect(0, 0, 10, 4), new Rect(0, 2, 10, 4)));
+		float h, s, l;
+		tk2dUtils.RGB2HSL(Color.red, out h, out s, out l);
+		Assert.Equal(Color.red, tk2dUtils.HSL2RGB(h, s, l));
+	}
 }
