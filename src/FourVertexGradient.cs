@@ -25,6 +25,8 @@ public class FourVertexGradient : tk2dGuiElement
 	[HideInInspector]public bool premultipliedAlpha = true;
 	
 	bool m_IsSetup = false;
+	// Counts the coColour runs started; a run that is no longer the latest ends itself.
+	int m_ColourAnimation = 0;
 
     // Properties
 	public static Material cachedWhiteMaterial {
@@ -64,8 +66,10 @@ public class FourVertexGradient : tk2dGuiElement
 	
     protected void OnDestroy() {
         if (mesh) {
-            // The mesh is created in Setup, so it is destroyed here.
-            Destroy(mesh);
+            // The mesh is created in Setup, so it is destroyed here (at once outside play mode,
+            // where Destroy isn't allowed).
+            if (Application.isPlaying) Destroy(mesh);
+            else DestroyImmediate(mesh);
         }
     }
 	
@@ -172,10 +176,8 @@ public class FourVertexGradient : tk2dGuiElement
 		if (cachedTransform == null) {
             return new Bounds(Vector3.zero, Vector3.zero);	
 		}
-        // The box is centred at minus the scaled extent and its size is twice that extent.
-        return new Bounds(new Vector3( - (_scale.x * cachedTransform.localScale.x), 
-									  - (_scale.y * cachedTransform.localScale.y), 
-								      - (_scale.z * cachedTransform.localScale.z)),
+        // The box is centred at the origin, as the quad is, and its size is twice the scaled extent.
+        return new Bounds(Vector3.zero,
 						  new Vector3( (_scale.x * cachedTransform.localScale.x * 2), 
 									   (_scale.y * cachedTransform.localScale.y * 2), 
 								       (_scale.z * cachedTransform.localScale.z * 2)));
@@ -223,8 +225,8 @@ public class FourVertexGradient : tk2dGuiElement
 	{
 		// A hidden quad doesn't animate, and isAnimatingColour stays unchanged.
 		if (renderer.enabled == false) return;
-		// StopCoroutine by name only stops coroutines started by name, so a previous coColour may
-		// keep running alongside this one.
+		// StopCoroutine by name only stops coroutines started by name; a previous coColour ends
+		// itself on its next frame once this one has started.
 		if (isAnimatingColour) StopCoroutine("coColour");
 		isAnimatingColour = true;
 		// This passes the same colour twice, so both gradient ends fade to a single colour.
@@ -273,6 +275,7 @@ public class FourVertexGradient : tk2dGuiElement
 		Color endColour1 = new Color(r1,g1,b1,a1);
 		Color endColour2 = new Color(r2,g2,b2,a2);
 		float t = 0f;
+		int animation = ++m_ColourAnimation;
 		
 		while (t < duration) 
 		{
@@ -301,8 +304,9 @@ public class FourVertexGradient : tk2dGuiElement
 			color2 = tmpColour2;
 			
 			// This yields once per frame. A zero or negative duration skips the loop, so the
-			// colours stay put.
+			// colours stay put. A newer coColour takes over the colours, the flag and the renderer.
 			yield return 0;
+			if (animation != m_ColourAnimation) yield break;
 		}
 		
 		isAnimatingColour = false;
@@ -315,6 +319,7 @@ public class FourVertexGradient : tk2dGuiElement
 		Color endColour1 = new Color(r1,g1,b1,a1);
 		Color endColour2 = new Color(r2,g2,b2,a2);
 		float t = 0f;
+		int animation = ++m_ColourAnimation;
 
 		while (t < duration) 
 		{
@@ -339,11 +344,12 @@ public class FourVertexGradient : tk2dGuiElement
 			color2 = tmpColour2;
 			
 			yield return 0;	
+			if (animation != m_ColourAnimation) yield break;
 		}
 
 		isAnimatingColour = false;
-		// The renderer is only hidden after the fade completes. A stopped coroutine never hides
-		// it.
+		// The renderer is only hidden after the fade completes. A stopped or overtaken coroutine
+		// never hides it.
 		if (disableRendererAfter) renderer.enabled = false;
 	}
 

@@ -74,4 +74,16 @@ public class AnimationTests : PlayerTest
 		tk2dUtils.RGB2HSL(Color.red, out h, out s, out l);
 		Assert.Equal(Color.red, tk2dUtils.HSL2RGB(h, s, l));
 	}
+
+	[Fact]
+	public void NewColourAnimationTakesOverFromTheRunningOne()
+	{
+		FourVertexGradient quad = new GameObject("Quad").AddComponent<FourVertexGradient>();
+		quad.PlayColourAnimation(1, 0, 0, 1, 1, 0, 0, 1, 0.5f, true);
+		PlayerLoop.Seconds(0.25f);
+		quad.PlayColourAnimation(0, 0, 1, 1, 0, 0, 1, 1, 1f);
+		PlayerLoop.Seconds(0.5f);
+		Assert.True(quad.renderer.enabled);
+		Assert.True(quad.isAnimatingColour);
+	}
 }
