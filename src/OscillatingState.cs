@@ -10,7 +10,8 @@ public abstract class OscillatingState<T> : State<T> where T : BaseEntity
         objectType.oscillatingMoveUp = UnityEngine.Random.Range(0, 2) == 0 ? true : false;
         objectType.oscillatingVelocity = 2f;
         objectType.oscillatingMoveSpeed = 0.5f;
-        objectType.oscillatingMaxMoveSpeed = 1f;
+        // The sign of the max speed follows the direction (see Oscillation).
+        objectType.oscillatingMaxMoveSpeed = objectType.oscillatingMoveUp ? 1f : -1f;
         objectType.oscillatingHeightPercentage = 0.5f;
         // Cleared so Oscillation caches the transform again on its next call.
         objectType.oscillatingTransform = null;
@@ -39,10 +40,11 @@ public abstract class OscillatingState<T> : State<T> where T : BaseEntity
         }
 
         //adjust the height of the lerp
+        float previousOffset = Mathf.Lerp(-1f, 1f, objectType.oscillatingHeightPercentage);
         objectType.oscillatingHeightPercentage += objectType.oscillatingMoveSpeed * Time.deltaTime;
 
-        //set the position
-        objectType.oscillatingTransform.position += new Vector3(0f, Mathf.Lerp(-1f, 1f, objectType.oscillatingHeightPercentage));
+        //set the position: moved by the change of offset, so it keeps to the offset from its middle height
+        objectType.oscillatingTransform.position += new Vector3(0f, Mathf.Lerp(-1f, 1f, objectType.oscillatingHeightPercentage) - previousOffset);
 
         //switch directions
         if (objectType.oscillatingMoveUp && objectType.oscillatingHeightPercentage >= 1f)

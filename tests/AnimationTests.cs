@@ -86,4 +86,43 @@ public class AnimationTests : PlayerTest
 		Assert.True(quad.renderer.enabled);
 		Assert.True(quad.isAnimatingColour);
 	}
+
+	class Bobber : BaseEntity
+	{
+		public override void Reset() { }
+		public override Vector3 TrySpawn() { return Vector3.zero; }
+		public override Bounds GetBounds() { return new Bounds(); }
+		public override Bounds GetSpawnBounds() { return new Bounds(); }
+		public override void SetIdle() { }
+		public override bool Available() { return true; }
+		public override bool ShouldOverlap() { return true; }
+		public override System.Type ObjectType() { return GetType(); }
+		public override void SetShot() { }
+		public override void FadeOutOver(float duration) { }
+	}
+	class Bob : OscillatingState<Bobber>
+	{
+		public override void Enter(Bobber b) { }
+		public override void Execute(Bobber b) { }
+		public override void FixedExecute(Bobber b) { }
+		public override void Exit(Bobber b) { }
+	}
+
+	[Fact]
+	public void OscillationStartingDownBobsOneUnitEachWay()
+	{
+		Bobber bobber = new GameObject("Bobber").AddComponent<Bobber>();
+		Bob bob = new Bob();
+		do bob.RestartOscillation(bobber); while (bobber.oscillatingMoveUp);
+		float low = 0f, high = 0f;
+		for (int i = 0; i < 300; i++)
+		{
+			PlayerLoop.Frame();
+			bob.Oscillation(bobber);
+			low = Mathf.Min(low, bobber.transform.position.y);
+			high = Mathf.Max(high, bobber.transform.position.y);
+		}
+		Assert.InRange(low, -1.001f, -0.9f);
+		Assert.InRange(high, 0.9f, 1.001f);
+	}
 }
