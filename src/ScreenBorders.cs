@@ -104,12 +104,21 @@ public class ScreenBorders : MonoBehaviour {
 			cachedBorderLeft.cachedTransform.localPosition = new Vector3(cachedBorderLeft.cachedTransform.localScale.x - maxScreenWidth, cachedTransform.localPosition.y ,10f);
 			cachedBorderRight.cachedTransform.localPosition = new Vector3(cachedBorderRight.cachedTransform.localScale.x + maxScreenWidth, cachedTransform.localPosition.y ,10f);
 			
-			// Only the side bars are re-shown here. Start has already disabled this component in
-			// play when the aspect was below 1.5.
+			// Start has already disabled this component in play when the aspect was below 1.5; a
+			// window resized below it later hides the bars here, as Start does, until it widens again.
 			if (cachedCamera.aspect > 1.5f)
 			{
 				cachedBorderLeft.cachedRenderer.enabled = true;
 				cachedBorderRight.cachedRenderer.enabled = true;		
+				cachedBorderBottom.cachedRenderer.enabled = true;
+				cachedBorderTop.cachedRenderer.enabled = true;
+			}
+			else if (cachedCamera.aspect < 1.5f)
+			{
+				cachedBorderLeft.cachedRenderer.enabled = false;
+				cachedBorderRight.cachedRenderer.enabled = false;
+				cachedBorderBottom.cachedRenderer.enabled = false;
+				cachedBorderTop.cachedRenderer.enabled = false;
 			}
 			
 			cachedBorderBottom.cachedTransform.localScale = new Vector3(cachedBorderLeft.cachedTransform.localScale.x - maxScreenWidth, (m_CamHeight * cachedCamera.aspect - maxScreenWidth) * -1f, 1f);

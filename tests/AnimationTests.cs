@@ -125,4 +125,22 @@ public class AnimationTests : PlayerTest
 		Assert.InRange(low, -1.001f, -0.9f);
 		Assert.InRange(high, 0.9f, 1.001f);
 	}
+
+	[Fact]
+	public void ScreenBordersHideWhenTheWindowNarrowsAndShowWhenItWidens()
+	{
+		Camera camera = new GameObject("Camera").AddComponent<Camera>();
+		GameObject borders = Scene.Make(camera.transform, "Borders");
+		FourVertexGradient[] bars = new FourVertexGradient[4];
+		string[] names = { "BorderLeft", "BorderRight", "BorderBottom", "BorderTop" };
+		for (int i = 0; i < 4; i++) bars[i] = Scene.Add<FourVertexGradient>(borders.transform, names[i]);
+		borders.AddComponent<ScreenBorders>();
+		PlayerLoop.Frame();
+		camera.rect = new Rect(0, 0, 0.5f, 1);
+		PlayerLoop.Frame();
+		foreach (FourVertexGradient bar in bars) Assert.False(bar.renderer.enabled);
+		camera.rect = new Rect(0, 0, 1, 0.5f);
+		PlayerLoop.Frame();
+		foreach (FourVertexGradient bar in bars) Assert.True(bar.renderer.enabled);
+	}
 }
