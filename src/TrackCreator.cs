@@ -584,18 +584,8 @@ public class TrackCreator : MonoBehaviour
                 GameObject _object = new GameObject();
                 _object.transform.localScale = Vector3.one;
                 _object.transform.parent = cachedStartingBackground.cachedTransform;
-                if (i < 10)
-                {
-                    _object.transform.localPosition = new Vector3(-0.9f, 0.8f + (i * -0.15f), -1f);
-                }
-                else if (i < 20)
-                {
-                    _object.transform.localPosition = new Vector3(-0.29999995f, 0.8f + ((i - 10) * -0.15f), -1f);
-                }
-                else if (i < 30)
-                {
-                    _object.transform.localPosition = new Vector3(0.30000007f, 0.8f + ((i - 20) * -0.15f), -1f);
-                }
+                // Ten names a column, as CreateListView lays them out
+                _object.transform.localPosition = new Vector3(-0.9f + (i / 10) * 0.6f, 0.8f + ((i % 10) * -0.15f), -1f);
                 _object.AddComponent<tk2dTextMesh>();
                 _object.name = customTrackNames[i];
                 tk2dTextMesh text = _object.GetComponent<tk2dTextMesh>();

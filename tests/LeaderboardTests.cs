@@ -23,13 +23,8 @@ public class LeaderboardTests : PlayerTest
 		api.StartCoroutine(api.GetLeaderboard(7, 3));
 		Assert.True(LeaderboardServer.FramesUntil(() => GameManager.Current.textFromServer != null));
 		Assert.Equal("ERROR", GameManager.Current.textFromServer);
-	}
 
-	[Fact]
-	public void J11_AnErrorPageFromTheServerGivesError()
-	{
 		// A server that is there but answers the leaderboard with an error page, not JSON
-		LeaderboardServer.Stop();
 		HttpListener server = new HttpListener();
 		server.Prefixes.Add(System.Environment.GetEnvironmentVariable("LEADERBOARD_URL") + "/");
 		server.Start();
@@ -48,7 +43,6 @@ public class LeaderboardTests : PlayerTest
 					context.Response.Close();
 				}
 			});
-			TestAPICalls api = Api();
 			GameManager.Current.textFromServer = null;
 			api.StartCoroutine(api.GetLeaderboard(7, 3));
 			Assert.True(LeaderboardServer.FramesUntil(() => GameManager.Current.textFromServer != null));

@@ -246,16 +246,6 @@ public class RaceTests : PlayerTest
 	[Fact]
 	public void J20_ResultPostedToLeaderboard()
 	{
-		LeaderboardServer.Start();
-		RaceRun.Start();
-		RaceRun.Drive();
-		string total = (RaceRun.Ship.totalTime * 1000).ToString("0");
-		Assert.True(LeaderboardServer.FramesUntil(() => Get("leaderboard/1/3").Contains(total)));
-	}
-
-	[Fact]
-	public void J20_ResultPostedWithTheGamerNameAsWrittenInALanguageWithNoCountry()
-	{
 		// The gamer name kept from an earlier sign-in, with an apostrophe, quotes and an accent; the console set to
 		// a language alone ("English"), whose name has no country in parentheses
 		string name = "Zoë O'Brien \"Ace\"";
@@ -268,7 +258,8 @@ public class RaceTests : PlayerTest
 		{
 			RaceRun.Start();
 			RaceRun.Drive();
-			Assert.True(LeaderboardServer.FramesUntil(() => Get("leaderboard/1/3").Contains("totalTime")));
+			string total = (RaceRun.Ship.totalTime * 1000).ToString("0");
+			Assert.True(LeaderboardServer.FramesUntil(() => Get("leaderboard/1/3").Contains(total)));
 		}
 		finally
 		{
