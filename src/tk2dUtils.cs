@@ -6,19 +6,11 @@ public class tk2dUtils
 	public static bool RectIntersectsRect(Rect rect1, Rect rect2)
 	{
 		// Tests whether the two spans overlap on each axis (each starts before the other ends); Min/Max
-		// make it work for rects with negative width or height.
+		// make it work for rects with negative width or height. Rects that only share an edge don't count.
 		bool xOverlap = (Mathf.Min(rect1.xMin, rect1.xMax) < Mathf.Max(rect2.xMin, rect2.xMax) &&
 						 Mathf.Max(rect1.xMin, rect1.xMax) > Mathf.Min(rect2.xMin, rect2.xMax));
 		bool yOverlap = (Mathf.Min(rect1.yMin, rect1.yMax) < Mathf.Max(rect2.yMin, rect2.yMax) &&
 						 Mathf.Max(rect1.yMin, rect1.yMax) > Mathf.Min(rect2.yMin, rect2.yMax));
-		if (xOverlap && yOverlap) return true;
-		
-		// Tests whether either edge of rect2 lies strictly inside rect1 on each axis; the span test
-		// above already finds any such overlap. Rects that only share an edge don't count.
-		xOverlap = ((rect2.xMin > Mathf.Min(rect1.xMin, rect1.xMax) && rect2.xMin < Mathf.Max(rect1.xMin, rect1.xMax)) ||
-			 		(rect2.xMax > Mathf.Min(rect1.xMin, rect1.xMax) && rect2.xMax < Mathf.Max(rect1.xMin, rect1.xMax)));
-		yOverlap = ((rect2.yMin > Mathf.Min(rect1.yMin, rect1.yMax) && rect2.yMin < Mathf.Max(rect1.yMin, rect1.yMax)) ||
-					(rect2.yMax > Mathf.Min(rect1.yMin, rect1.yMax) && rect2.yMax < Mathf.Max(rect1.yMin, rect1.yMax)));
 		if (xOverlap && yOverlap) return true;
 		
 		return false;
