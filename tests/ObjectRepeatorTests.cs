@@ -8,12 +8,7 @@ public class ObjectRepeatorTests : PlayerTest
 	public void FrontObjectPastTheMinimumWrapsOneRowAhead()
 	{
 		GameObject row = new GameObject("Row");
-		Transform[] tiles = new Transform[3];
-		for (int i = 0; i < 3; i++)
-		{
-			tiles[i] = new GameObject("Tile" + i).transform;
-			tiles[i].parent = row.transform;
-		}
+		Transform[] tiles = Tiles(row, 3);
 		ObjectRepeator repeator = row.AddComponent<ObjectRepeator>();
 		repeator.objectsToTile = tiles;
 		repeator.distanceBetweenObjects = 10f;

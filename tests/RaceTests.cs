@@ -20,6 +20,18 @@ public class RaceTests : PlayerTest
 		RaceRun.WaitForStart();
 	}
 
+	// Saves the built-in track data, edited, as the one custom track of that name.
+	static void SaveCustomTrack(string name, System.Func<string, string> edit)
+	{
+		foreach (string key in new[] { "", "Waypoints", "OnTrackAssets", "TrackCollectible" })
+		{
+			string file = key == "" ? "Layout" : key == "Waypoints" ? "Waypoints" : key == "OnTrackAssets" ? "Assets" : "Collectibles";
+			PlayerPrefs.SetString(name + key, edit(Scenes.Data("Tracks/" + file + ".txt").text));
+		}
+		PlayerPrefs.SetString("CustomTracks", name + "*");
+		PlayerPrefs.Save();
+	}
+
 	[Fact]
 	public void J12_StartRaceLoadsTrackSpawnsShipsCountdown()
 	{
@@ -108,14 +120,8 @@ public class RaceTests : PlayerTest
 		Assert.False(bullet.isAvailable);
 
 		// A custom track of thin pieces but the start: no piece takes a pick-up, and the race starts without one
-		foreach (string key in new[] { "", "Waypoints", "OnTrackAssets", "TrackCollectible" })
-		{
-			string file = key == "" ? "Layout" : key == "Waypoints" ? "Waypoints" : key == "OnTrackAssets" ? "Assets" : "Collectibles";
-			PlayerPrefs.SetString("ThinTrack" + key, Scenes.Data("Tracks/" + file + ".txt").text.Replace("Corner", "ThinCorner")
-				.Replace("Straight (UnityEngine.Transform),(900.0", "ThinStraight (UnityEngine.Transform),(900.0").Replace("StraightGrid Slot 11", "ThinStraightGrid Slot 11"));
-		}
-		PlayerPrefs.SetString("CustomTracks", "ThinTrack*");
-		PlayerPrefs.Save();
+		SaveCustomTrack("ThinTrack", text => text.Replace("Corner", "ThinCorner")
+			.Replace("Straight (UnityEngine.Transform),(900.0", "ThinStraight (UnityEngine.Transform),(900.0").Replace("StraightGrid Slot 11", "ThinStraightGrid Slot 11"));
 		BuyFullGame();
 		Program.Boot();
 		foreach (string line in new[] { "U", "wait 5", "O", "DOWN", "O", "P2 U", "P2 DPAD_LEFT", "P2 DOWN", "O", "P2 O", "A" }
@@ -273,13 +279,7 @@ public class RaceTests : PlayerTest
 	[Fact]
 	public void J23_CustomTrackLoadsWhereSaved()
 	{
-		foreach (string key in new[] { "", "Waypoints", "OnTrackAssets", "TrackCollectible" })
-		{
-			string file = key == "" ? "Layout" : key == "Waypoints" ? "Waypoints" : key == "OnTrackAssets" ? "Assets" : "Collectibles";
-			PlayerPrefs.SetString("MyTrack" + key, Scenes.Data("Tracks/" + file + ".txt").text.Replace("Boost", "Shield"));
-		}
-		PlayerPrefs.SetString("CustomTracks", "MyTrack*");
-		PlayerPrefs.Save();
+		SaveCustomTrack("MyTrack", text => text.Replace("Boost", "Shield"));
 		BuyFullGame();
 		Program.Boot();
 		Program.Feed("U");
