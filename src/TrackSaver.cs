@@ -139,94 +139,94 @@ public class TrackSaver : MonoBehaviour
 
                 trackCollectibleParent.transform.name = "OnTrackCollectibleParent";
 
-                string s1 = trackPartsInfo[(j * 11) + 1];
-                string s2 = trackPartsInfo[(j * 11) + 2];
-                string s3 = trackPartsInfo[(j * 11) + 3];
-                string s4 = trackPartsInfo[(j * 11) + 4];
-                string s5 = trackPartsInfo[(j * 11) + 5];
-                string s6 = trackPartsInfo[(j * 11) + 6];
-                string s7 = trackPartsInfo[(j * 11) + 7];
-                string s8 = trackPartsInfo[(j * 11) + 8];
-                string s9 = trackPartsInfo[(j * 11) + 9];
+                string xPosString = trackPartsInfo[(j * 11) + 1];
+                string yPosString = trackPartsInfo[(j * 11) + 2];
+                string zPosString = trackPartsInfo[(j * 11) + 3];
+                string xRotString = trackPartsInfo[(j * 11) + 4];
+                string yRotString = trackPartsInfo[(j * 11) + 5];
+                string zRotString = trackPartsInfo[(j * 11) + 6];
+                string xScaleString = trackPartsInfo[(j * 11) + 7];
+                string yScaleString = trackPartsInfo[(j * 11) + 8];
+                string zScaleString = trackPartsInfo[(j * 11) + 9];
 
                 // Strips the vector punctuation left over from the comma split, so "(12.0" becomes
                 // "12" and " 3.0)" becomes " 3". This same cleanup is repeated for every numeric
                 // field below.
-                s1 = s1.Replace("(", string.Empty);
-                s1 = s1.Replace(")", string.Empty);
-                s1 = s1.Replace(".0", string.Empty);
-                s1 = s1.Replace(",", string.Empty);
+                xPosString = xPosString.Replace("(", string.Empty);
+                xPosString = xPosString.Replace(")", string.Empty);
+                xPosString = xPosString.Replace(".0", string.Empty);
+                xPosString = xPosString.Replace(",", string.Empty);
 
-                s2 = s2.Replace("(", string.Empty);
-                s2 = s2.Replace(")", string.Empty);
-                s2 = s2.Replace(".0", string.Empty);
-                s2 = s2.Replace(",", string.Empty);
+                yPosString = yPosString.Replace("(", string.Empty);
+                yPosString = yPosString.Replace(")", string.Empty);
+                yPosString = yPosString.Replace(".0", string.Empty);
+                yPosString = yPosString.Replace(",", string.Empty);
 
-                s3 = s3.Replace("(", string.Empty);
-                s3 = s3.Replace(")", string.Empty);
-                s3 = s3.Replace(".0", string.Empty);
-                s3 = s3.Replace(",", string.Empty);
+                zPosString = zPosString.Replace("(", string.Empty);
+                zPosString = zPosString.Replace(")", string.Empty);
+                zPosString = zPosString.Replace(".0", string.Empty);
+                zPosString = zPosString.Replace(",", string.Empty);
 
-                s4 = s4.Replace("(", string.Empty);
-                s4 = s4.Replace(")", string.Empty);
-                s4 = s4.Replace(".0", string.Empty);
-                s4 = s4.Replace(",", string.Empty);
+                xRotString = xRotString.Replace("(", string.Empty);
+                xRotString = xRotString.Replace(")", string.Empty);
+                xRotString = xRotString.Replace(".0", string.Empty);
+                xRotString = xRotString.Replace(",", string.Empty);
 
-                s5 = s5.Replace("(", string.Empty);
-                s5 = s5.Replace(")", string.Empty);
-                s5 = s5.Replace(".0", string.Empty);
-                s5 = s5.Replace(",", string.Empty);
+                yRotString = yRotString.Replace("(", string.Empty);
+                yRotString = yRotString.Replace(")", string.Empty);
+                yRotString = yRotString.Replace(".0", string.Empty);
+                yRotString = yRotString.Replace(",", string.Empty);
 
-                s6 = s6.Replace("(", string.Empty);
-                s6 = s6.Replace(")", string.Empty);
-                s6 = s6.Replace(".0", string.Empty);
-                s6 = s6.Replace(",", string.Empty);
+                zRotString = zRotString.Replace("(", string.Empty);
+                zRotString = zRotString.Replace(")", string.Empty);
+                zRotString = zRotString.Replace(".0", string.Empty);
+                zRotString = zRotString.Replace(",", string.Empty);
 
-                s7 = s7.Replace("(", string.Empty);
-                s7 = s7.Replace(")", string.Empty);
-                s7 = s7.Replace(".0", string.Empty);
-                s7 = s7.Replace(",", string.Empty);
+                xScaleString = xScaleString.Replace("(", string.Empty);
+                xScaleString = xScaleString.Replace(")", string.Empty);
+                xScaleString = xScaleString.Replace(".0", string.Empty);
+                xScaleString = xScaleString.Replace(",", string.Empty);
 
-                s8 = s8.Replace("(", string.Empty);
-                s8 = s8.Replace(")", string.Empty);
-                s8 = s8.Replace(".0", string.Empty);
-                s8 = s8.Replace(",", string.Empty);
+                yScaleString = yScaleString.Replace("(", string.Empty);
+                yScaleString = yScaleString.Replace(")", string.Empty);
+                yScaleString = yScaleString.Replace(".0", string.Empty);
+                yScaleString = yScaleString.Replace(",", string.Empty);
 
-                s9 = s9.Replace("(", string.Empty);
-                s9 = s9.Replace(")", string.Empty);
-                s9 = s9.Replace(".0", string.Empty);
-                s9 = s9.Replace(",", string.Empty);
+                zScaleString = zScaleString.Replace("(", string.Empty);
+                zScaleString = zScaleString.Replace(")", string.Empty);
+                zScaleString = zScaleString.Replace(".0", string.Empty);
+                zScaleString = zScaleString.Replace(",", string.Empty);
 
-                string s11 = trackPartsInfo[(j * 11) + 10];
+                string parentId = trackPartsInfo[(j * 11) + 10];
 
                 float xPosition;
                 // A field that fails to parse leaves the value at 0. A bad scale field therefore
                 // yields a zero-size piece rather than an error.
-                float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
+                float.TryParse(xPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
                 float yPosition;
-                float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
+                float.TryParse(yPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
                 float zPosition;
-                float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
+                float.TryParse(zPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
                 float xRot;
-                float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
+                float.TryParse(xRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
                 float yRot;
-                float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
+                float.TryParse(yRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
                 float zRot;
-                float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
+                float.TryParse(zRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
                 float xScale;
-                float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
+                float.TryParse(xScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
                 float yScale;
-                float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
+                float.TryParse(yScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
                 float zScale;
-                float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
+                float.TryParse(zScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
                 trackPart.transform.localPosition = new Vector3(xPosition, yPosition, zPosition);
                 trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
@@ -235,7 +235,7 @@ public class TrackSaver : MonoBehaviour
                 // The "MINIMAP" suffix keeps overview copies from sharing names with the real
                 // pieces. Later stages look real pieces up by name with GameObject.Find, which
                 // returns whichever match it meets first.
-                trackPart.transform.name = resourceName + s11 + "MINIMAP";
+                trackPart.transform.name = resourceName + parentId + "MINIMAP";
 
                 // Overview pieces have their borders switched off, since only the outline of the
                 // track is wanted here.
@@ -342,89 +342,89 @@ public class TrackSaver : MonoBehaviour
 
                 waypointParent.transform.name = "WaypointParent";
 
-                string s1 = trackPartsInfo[(j * 11) + 1];
-                string s2 = trackPartsInfo[(j * 11) + 2];
-                string s3 = trackPartsInfo[(j * 11) + 3];
-                string s4 = trackPartsInfo[(j * 11) + 4];
-                string s5 = trackPartsInfo[(j * 11) + 5];
-                string s6 = trackPartsInfo[(j * 11) + 6];
-                string s7 = trackPartsInfo[(j * 11) + 7];
-                string s8 = trackPartsInfo[(j * 11) + 8];
-                string s9 = trackPartsInfo[(j * 11) + 9];
+                string xPosString = trackPartsInfo[(j * 11) + 1];
+                string yPosString = trackPartsInfo[(j * 11) + 2];
+                string zPosString = trackPartsInfo[(j * 11) + 3];
+                string xRotString = trackPartsInfo[(j * 11) + 4];
+                string yRotString = trackPartsInfo[(j * 11) + 5];
+                string zRotString = trackPartsInfo[(j * 11) + 6];
+                string xScaleString = trackPartsInfo[(j * 11) + 7];
+                string yScaleString = trackPartsInfo[(j * 11) + 8];
+                string zScaleString = trackPartsInfo[(j * 11) + 9];
 
-                s1 = s1.Replace("(", string.Empty);
-                s1 = s1.Replace(")", string.Empty);
-                s1 = s1.Replace(".0", string.Empty);
-                s1 = s1.Replace(",", string.Empty);
+                xPosString = xPosString.Replace("(", string.Empty);
+                xPosString = xPosString.Replace(")", string.Empty);
+                xPosString = xPosString.Replace(".0", string.Empty);
+                xPosString = xPosString.Replace(",", string.Empty);
 
-                s2 = s2.Replace("(", string.Empty);
-                s2 = s2.Replace(")", string.Empty);
-                s2 = s2.Replace(".0", string.Empty);
-                s2 = s2.Replace(",", string.Empty);
+                yPosString = yPosString.Replace("(", string.Empty);
+                yPosString = yPosString.Replace(")", string.Empty);
+                yPosString = yPosString.Replace(".0", string.Empty);
+                yPosString = yPosString.Replace(",", string.Empty);
 
-                s3 = s3.Replace("(", string.Empty);
-                s3 = s3.Replace(")", string.Empty);
-                s3 = s3.Replace(".0", string.Empty);
-                s3 = s3.Replace(",", string.Empty);
+                zPosString = zPosString.Replace("(", string.Empty);
+                zPosString = zPosString.Replace(")", string.Empty);
+                zPosString = zPosString.Replace(".0", string.Empty);
+                zPosString = zPosString.Replace(",", string.Empty);
 
-                s4 = s4.Replace("(", string.Empty);
-                s4 = s4.Replace(")", string.Empty);
-                s4 = s4.Replace(".0", string.Empty);
-                s4 = s4.Replace(",", string.Empty);
+                xRotString = xRotString.Replace("(", string.Empty);
+                xRotString = xRotString.Replace(")", string.Empty);
+                xRotString = xRotString.Replace(".0", string.Empty);
+                xRotString = xRotString.Replace(",", string.Empty);
 
-                s5 = s5.Replace("(", string.Empty);
-                s5 = s5.Replace(")", string.Empty);
-                s5 = s5.Replace(".0", string.Empty);
-                s5 = s5.Replace(",", string.Empty);
+                yRotString = yRotString.Replace("(", string.Empty);
+                yRotString = yRotString.Replace(")", string.Empty);
+                yRotString = yRotString.Replace(".0", string.Empty);
+                yRotString = yRotString.Replace(",", string.Empty);
 
-                s6 = s6.Replace("(", string.Empty);
-                s6 = s6.Replace(")", string.Empty);
-                s6 = s6.Replace(".0", string.Empty);
-                s6 = s6.Replace(",", string.Empty);
+                zRotString = zRotString.Replace("(", string.Empty);
+                zRotString = zRotString.Replace(")", string.Empty);
+                zRotString = zRotString.Replace(".0", string.Empty);
+                zRotString = zRotString.Replace(",", string.Empty);
 
-                s7 = s7.Replace("(", string.Empty);
-                s7 = s7.Replace(")", string.Empty);
-                s7 = s7.Replace(".0", string.Empty);
-                s7 = s7.Replace(",", string.Empty);
+                xScaleString = xScaleString.Replace("(", string.Empty);
+                xScaleString = xScaleString.Replace(")", string.Empty);
+                xScaleString = xScaleString.Replace(".0", string.Empty);
+                xScaleString = xScaleString.Replace(",", string.Empty);
 
-                s8 = s8.Replace("(", string.Empty);
-                s8 = s8.Replace(")", string.Empty);
-                s8 = s8.Replace(".0", string.Empty);
-                s8 = s8.Replace(",", string.Empty);
+                yScaleString = yScaleString.Replace("(", string.Empty);
+                yScaleString = yScaleString.Replace(")", string.Empty);
+                yScaleString = yScaleString.Replace(".0", string.Empty);
+                yScaleString = yScaleString.Replace(",", string.Empty);
 
-                s9 = s9.Replace("(", string.Empty);
-                s9 = s9.Replace(")", string.Empty);
-                s9 = s9.Replace(".0", string.Empty);
-                s9 = s9.Replace(",", string.Empty);
+                zScaleString = zScaleString.Replace("(", string.Empty);
+                zScaleString = zScaleString.Replace(")", string.Empty);
+                zScaleString = zScaleString.Replace(".0", string.Empty);
+                zScaleString = zScaleString.Replace(",", string.Empty);
 
-                string s11 = trackPartsInfo[(j * 11) + 10];
+                string parentId = trackPartsInfo[(j * 11) + 10];
 
                 float xPosition;
-                float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
+                float.TryParse(xPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
                 float yPosition;
-                float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
+                float.TryParse(yPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
                 float zPosition;
-                float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
+                float.TryParse(zPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
                 float xRot;
-                float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
+                float.TryParse(xRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
                 float yRot;
-                float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
+                float.TryParse(yRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
                 float zRot;
-                float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
+                float.TryParse(zRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
                 float xScale;
-                float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
+                float.TryParse(xScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
                 float yScale;
-                float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
+                float.TryParse(yScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
                 float zScale;
-                float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
+                float.TryParse(zScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
                 trackPart.transform.localPosition = new Vector3(xPosition, yPosition, zPosition);
                 trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
@@ -433,13 +433,13 @@ public class TrackSaver : MonoBehaviour
                 // The piece name is the template name plus the saved suffix. Waypoints, assets and
                 // collectibles locate their parent piece by this name, so names must be unique in
                 // the scene.
-                trackPart.transform.name = resourceName + s11;
+                trackPart.transform.name = resourceName + parentId;
 
                 // In edit mode, each piece goes under the grid cell whose name equals the saved
                 // suffix. If no such object exists, Find returns null and this step throws.
                 if (trackEdit)
                 {
-                    GameObject gridParent = GameObject.Find(s11);
+                    GameObject gridParent = GameObject.Find(parentId);
                     trackPart.transform.parent = gridParent.transform;
                 }
 
@@ -542,87 +542,87 @@ public class TrackSaver : MonoBehaviour
             GameObject waypointParent = GameObject.Find(waypointParentName);
             trackPart.transform.parent = waypointParent.transform.FindChild("Track/WaypointParent").transform;
 
-            string s1 = trackPartsInfo[(j * 11) + 1];
-            string s2 = trackPartsInfo[(j * 11) + 2];
-            string s3 = trackPartsInfo[(j * 11) + 3];
-            string s4 = trackPartsInfo[(j * 11) + 4];
-            string s5 = trackPartsInfo[(j * 11) + 5];
-            string s6 = trackPartsInfo[(j * 11) + 6];
-            string s7 = trackPartsInfo[(j * 11) + 7];
-            string s8 = trackPartsInfo[(j * 11) + 8];
-            string s9 = trackPartsInfo[(j * 11) + 9];
+            string xPosString = trackPartsInfo[(j * 11) + 1];
+            string yPosString = trackPartsInfo[(j * 11) + 2];
+            string zPosString = trackPartsInfo[(j * 11) + 3];
+            string xRotString = trackPartsInfo[(j * 11) + 4];
+            string yRotString = trackPartsInfo[(j * 11) + 5];
+            string zRotString = trackPartsInfo[(j * 11) + 6];
+            string xScaleString = trackPartsInfo[(j * 11) + 7];
+            string yScaleString = trackPartsInfo[(j * 11) + 8];
+            string zScaleString = trackPartsInfo[(j * 11) + 9];
 
-            s1 = s1.Replace("(", string.Empty);
-            s1 = s1.Replace(")", string.Empty);
-            s1 = s1.Replace(".0", string.Empty);
-            s1 = s1.Replace(",", string.Empty);
+            xPosString = xPosString.Replace("(", string.Empty);
+            xPosString = xPosString.Replace(")", string.Empty);
+            xPosString = xPosString.Replace(".0", string.Empty);
+            xPosString = xPosString.Replace(",", string.Empty);
 
-            s2 = s2.Replace("(", string.Empty);
-            s2 = s2.Replace(")", string.Empty);
-            s2 = s2.Replace(".0", string.Empty);
-            s2 = s2.Replace(",", string.Empty);
+            yPosString = yPosString.Replace("(", string.Empty);
+            yPosString = yPosString.Replace(")", string.Empty);
+            yPosString = yPosString.Replace(".0", string.Empty);
+            yPosString = yPosString.Replace(",", string.Empty);
 
-            s3 = s3.Replace("(", string.Empty);
-            s3 = s3.Replace(")", string.Empty);
-            s3 = s3.Replace(".0", string.Empty);
-            s3 = s3.Replace(",", string.Empty);
+            zPosString = zPosString.Replace("(", string.Empty);
+            zPosString = zPosString.Replace(")", string.Empty);
+            zPosString = zPosString.Replace(".0", string.Empty);
+            zPosString = zPosString.Replace(",", string.Empty);
 
-            s4 = s4.Replace("(", string.Empty);
-            s4 = s4.Replace(")", string.Empty);
-            s4 = s4.Replace(".0", string.Empty);
-            s4 = s4.Replace(",", string.Empty);
+            xRotString = xRotString.Replace("(", string.Empty);
+            xRotString = xRotString.Replace(")", string.Empty);
+            xRotString = xRotString.Replace(".0", string.Empty);
+            xRotString = xRotString.Replace(",", string.Empty);
 
-            s5 = s5.Replace("(", string.Empty);
-            s5 = s5.Replace(")", string.Empty);
-            s5 = s5.Replace(".0", string.Empty);
-            s5 = s5.Replace(",", string.Empty);
+            yRotString = yRotString.Replace("(", string.Empty);
+            yRotString = yRotString.Replace(")", string.Empty);
+            yRotString = yRotString.Replace(".0", string.Empty);
+            yRotString = yRotString.Replace(",", string.Empty);
 
-            s6 = s6.Replace("(", string.Empty);
-            s6 = s6.Replace(")", string.Empty);
-            s6 = s6.Replace(".0", string.Empty);
-            s6 = s6.Replace(",", string.Empty);
+            zRotString = zRotString.Replace("(", string.Empty);
+            zRotString = zRotString.Replace(")", string.Empty);
+            zRotString = zRotString.Replace(".0", string.Empty);
+            zRotString = zRotString.Replace(",", string.Empty);
 
-            s7 = s7.Replace("(", string.Empty);
-            s7 = s7.Replace(")", string.Empty);
-            s7 = s7.Replace(".0", string.Empty);
-            s7 = s7.Replace(",", string.Empty);
+            xScaleString = xScaleString.Replace("(", string.Empty);
+            xScaleString = xScaleString.Replace(")", string.Empty);
+            xScaleString = xScaleString.Replace(".0", string.Empty);
+            xScaleString = xScaleString.Replace(",", string.Empty);
 
-            s8 = s8.Replace("(", string.Empty);
-            s8 = s8.Replace(")", string.Empty);
-            s8 = s8.Replace(".0", string.Empty);
-            s8 = s8.Replace(",", string.Empty);
+            yScaleString = yScaleString.Replace("(", string.Empty);
+            yScaleString = yScaleString.Replace(")", string.Empty);
+            yScaleString = yScaleString.Replace(".0", string.Empty);
+            yScaleString = yScaleString.Replace(",", string.Empty);
 
-            s9 = s9.Replace("(", string.Empty);
-            s9 = s9.Replace(")", string.Empty);
-            s9 = s9.Replace(".0", string.Empty);
-            s9 = s9.Replace(",", string.Empty);
+            zScaleString = zScaleString.Replace("(", string.Empty);
+            zScaleString = zScaleString.Replace(")", string.Empty);
+            zScaleString = zScaleString.Replace(".0", string.Empty);
+            zScaleString = zScaleString.Replace(",", string.Empty);
 
             float xPosition;
-            float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
+            float.TryParse(xPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
             float yPosition;
-            float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
+            float.TryParse(yPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
             float zPosition;
-            float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
+            float.TryParse(zPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
             float xRot;
-            float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
+            float.TryParse(xRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
             float yRot;
-            float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
+            float.TryParse(yRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
             float zRot;
-            float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
+            float.TryParse(zRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
             float xScale;
-            float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
+            float.TryParse(xScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
             float yScale;
-            float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
+            float.TryParse(yScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
             float zScale;
-            float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
+            float.TryParse(zScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
             trackPart.transform.localPosition = new Vector3(xPosition, yPosition, zPosition);
             trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
@@ -696,87 +696,87 @@ public class TrackSaver : MonoBehaviour
             trackPart.transform.parent = waypointParent.transform.FindChild("Track/OnTrackAssetParent").transform;
     
 
-            string s1 = trackPartsInfo[(j * 12) + 1];
-            string s2 = trackPartsInfo[(j * 12) + 2];
-            string s3 = trackPartsInfo[(j * 12) + 3];
-            string s4 = trackPartsInfo[(j * 12) + 4];
-            string s5 = trackPartsInfo[(j * 12) + 5];
-            string s6 = trackPartsInfo[(j * 12) + 6];
-            string s7 = trackPartsInfo[(j * 12) + 7];
-            string s8 = trackPartsInfo[(j * 12) + 8];
-            string s9 = trackPartsInfo[(j * 12) + 9];
+            string xPosString = trackPartsInfo[(j * 12) + 1];
+            string yPosString = trackPartsInfo[(j * 12) + 2];
+            string zPosString = trackPartsInfo[(j * 12) + 3];
+            string xRotString = trackPartsInfo[(j * 12) + 4];
+            string yRotString = trackPartsInfo[(j * 12) + 5];
+            string zRotString = trackPartsInfo[(j * 12) + 6];
+            string xScaleString = trackPartsInfo[(j * 12) + 7];
+            string yScaleString = trackPartsInfo[(j * 12) + 8];
+            string zScaleString = trackPartsInfo[(j * 12) + 9];
 
-            s1 = s1.Replace("(", string.Empty);
-            s1 = s1.Replace(")", string.Empty);
-            s1 = s1.Replace(".0", string.Empty);
-            s1 = s1.Replace(",", string.Empty);
+            xPosString = xPosString.Replace("(", string.Empty);
+            xPosString = xPosString.Replace(")", string.Empty);
+            xPosString = xPosString.Replace(".0", string.Empty);
+            xPosString = xPosString.Replace(",", string.Empty);
 
-            s2 = s2.Replace("(", string.Empty);
-            s2 = s2.Replace(")", string.Empty);
-            s2 = s2.Replace(".0", string.Empty);
-            s2 = s2.Replace(",", string.Empty);
+            yPosString = yPosString.Replace("(", string.Empty);
+            yPosString = yPosString.Replace(")", string.Empty);
+            yPosString = yPosString.Replace(".0", string.Empty);
+            yPosString = yPosString.Replace(",", string.Empty);
 
-            s3 = s3.Replace("(", string.Empty);
-            s3 = s3.Replace(")", string.Empty);
-            s3 = s3.Replace(".0", string.Empty);
-            s3 = s3.Replace(",", string.Empty);
+            zPosString = zPosString.Replace("(", string.Empty);
+            zPosString = zPosString.Replace(")", string.Empty);
+            zPosString = zPosString.Replace(".0", string.Empty);
+            zPosString = zPosString.Replace(",", string.Empty);
 
-            s4 = s4.Replace("(", string.Empty);
-            s4 = s4.Replace(")", string.Empty);
-            s4 = s4.Replace(".0", string.Empty);
-            s4 = s4.Replace(",", string.Empty);
+            xRotString = xRotString.Replace("(", string.Empty);
+            xRotString = xRotString.Replace(")", string.Empty);
+            xRotString = xRotString.Replace(".0", string.Empty);
+            xRotString = xRotString.Replace(",", string.Empty);
 
-            s5 = s5.Replace("(", string.Empty);
-            s5 = s5.Replace(")", string.Empty);
-            s5 = s5.Replace(".0", string.Empty);
-            s5 = s5.Replace(",", string.Empty);
+            yRotString = yRotString.Replace("(", string.Empty);
+            yRotString = yRotString.Replace(")", string.Empty);
+            yRotString = yRotString.Replace(".0", string.Empty);
+            yRotString = yRotString.Replace(",", string.Empty);
 
-            s6 = s6.Replace("(", string.Empty);
-            s6 = s6.Replace(")", string.Empty);
-            s6 = s6.Replace(".0", string.Empty);
-            s6 = s6.Replace(",", string.Empty);
+            zRotString = zRotString.Replace("(", string.Empty);
+            zRotString = zRotString.Replace(")", string.Empty);
+            zRotString = zRotString.Replace(".0", string.Empty);
+            zRotString = zRotString.Replace(",", string.Empty);
 
-            s7 = s7.Replace("(", string.Empty);
-            s7 = s7.Replace(")", string.Empty);
-            s7 = s7.Replace(".0", string.Empty);
-            s7 = s7.Replace(",", string.Empty);
+            xScaleString = xScaleString.Replace("(", string.Empty);
+            xScaleString = xScaleString.Replace(")", string.Empty);
+            xScaleString = xScaleString.Replace(".0", string.Empty);
+            xScaleString = xScaleString.Replace(",", string.Empty);
 
-            s8 = s8.Replace("(", string.Empty);
-            s8 = s8.Replace(")", string.Empty);
-            s8 = s8.Replace(".0", string.Empty);
-            s8 = s8.Replace(",", string.Empty);
+            yScaleString = yScaleString.Replace("(", string.Empty);
+            yScaleString = yScaleString.Replace(")", string.Empty);
+            yScaleString = yScaleString.Replace(".0", string.Empty);
+            yScaleString = yScaleString.Replace(",", string.Empty);
 
-            s9 = s9.Replace("(", string.Empty);
-            s9 = s9.Replace(")", string.Empty);
-            s9 = s9.Replace(".0", string.Empty);
-            s9 = s9.Replace(",", string.Empty);
+            zScaleString = zScaleString.Replace("(", string.Empty);
+            zScaleString = zScaleString.Replace(")", string.Empty);
+            zScaleString = zScaleString.Replace(".0", string.Empty);
+            zScaleString = zScaleString.Replace(",", string.Empty);
 
             float xPosition;
-            float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
+            float.TryParse(xPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
             float yPosition;
-            float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
+            float.TryParse(yPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
             float zPosition;
-            float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
+            float.TryParse(zPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
             float xRot;
-            float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
+            float.TryParse(xRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
             float yRot;
-            float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
+            float.TryParse(yRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
             float zRot;
-            float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
+            float.TryParse(zRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
             float xScale;
-            float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
+            float.TryParse(xScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
             float yScale;
-            float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
+            float.TryParse(yScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
             float zScale;
-            float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
+            float.TryParse(zScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
             // The saved z value is ignored. Assets always sit at local z -13, one unit beyond the
             // start backing's -12.
@@ -784,7 +784,7 @@ public class TrackSaver : MonoBehaviour
             trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
             trackPart.transform.localScale = new Vector3(xScale, yScale, zScale);
 
-            string s11 = trackPartsInfo[(j * 12) + 11];
+            string assetTypeString = trackPartsInfo[(j * 12) + 11];
 
             OnTrackAssetManager onTrackAssetMan = trackPart.GetComponent<OnTrackAssetManager>();
 
@@ -792,7 +792,7 @@ public class TrackSaver : MonoBehaviour
             // the template's existing type is kept; if several match, the last one wins.
             foreach (OnTrackAssets OTA in GameManager.Current.onTrackAssetList)
             {
-                if (OTA.ToString() == s11)
+                if (OTA.ToString() == assetTypeString)
                 {
                     onTrackAssetMan.trackAssetType = OTA;
                 }
@@ -963,87 +963,87 @@ public class TrackSaver : MonoBehaviour
 
         trackPart.transform.parent = transform.FindChild("_OnTrackCollectibleParent").transform;
 
-        string s1 = trackPartsInfo[(j * 12) + 1];
-        string s2 = trackPartsInfo[(j * 12) + 2];
-        string s3 = trackPartsInfo[(j * 12) + 3];
-        string s4 = trackPartsInfo[(j * 12) + 4];
-        string s5 = trackPartsInfo[(j * 12) + 5];
-        string s6 = trackPartsInfo[(j * 12) + 6];
-        string s7 = trackPartsInfo[(j * 12) + 7];
-        string s8 = trackPartsInfo[(j * 12) + 8];
-        string s9 = trackPartsInfo[(j * 12) + 9];
+        string xPosString = trackPartsInfo[(j * 12) + 1];
+        string yPosString = trackPartsInfo[(j * 12) + 2];
+        string zPosString = trackPartsInfo[(j * 12) + 3];
+        string xRotString = trackPartsInfo[(j * 12) + 4];
+        string yRotString = trackPartsInfo[(j * 12) + 5];
+        string zRotString = trackPartsInfo[(j * 12) + 6];
+        string xScaleString = trackPartsInfo[(j * 12) + 7];
+        string yScaleString = trackPartsInfo[(j * 12) + 8];
+        string zScaleString = trackPartsInfo[(j * 12) + 9];
 
-        s1 = s1.Replace("(", string.Empty);
-        s1 = s1.Replace(")", string.Empty);
-        s1 = s1.Replace(".0", string.Empty);
-        s1 = s1.Replace(",", string.Empty);
+        xPosString = xPosString.Replace("(", string.Empty);
+        xPosString = xPosString.Replace(")", string.Empty);
+        xPosString = xPosString.Replace(".0", string.Empty);
+        xPosString = xPosString.Replace(",", string.Empty);
 
-        s2 = s2.Replace("(", string.Empty);
-        s2 = s2.Replace(")", string.Empty);
-        s2 = s2.Replace(".0", string.Empty);
-        s2 = s2.Replace(",", string.Empty);
+        yPosString = yPosString.Replace("(", string.Empty);
+        yPosString = yPosString.Replace(")", string.Empty);
+        yPosString = yPosString.Replace(".0", string.Empty);
+        yPosString = yPosString.Replace(",", string.Empty);
 
-        s3 = s3.Replace("(", string.Empty);
-        s3 = s3.Replace(")", string.Empty);
-        s3 = s3.Replace(".0", string.Empty);
-        s3 = s3.Replace(",", string.Empty);
+        zPosString = zPosString.Replace("(", string.Empty);
+        zPosString = zPosString.Replace(")", string.Empty);
+        zPosString = zPosString.Replace(".0", string.Empty);
+        zPosString = zPosString.Replace(",", string.Empty);
 
-        s4 = s4.Replace("(", string.Empty);
-        s4 = s4.Replace(")", string.Empty);
-        s4 = s4.Replace(".0", string.Empty);
-        s4 = s4.Replace(",", string.Empty);
+        xRotString = xRotString.Replace("(", string.Empty);
+        xRotString = xRotString.Replace(")", string.Empty);
+        xRotString = xRotString.Replace(".0", string.Empty);
+        xRotString = xRotString.Replace(",", string.Empty);
 
-        s5 = s5.Replace("(", string.Empty);
-        s5 = s5.Replace(")", string.Empty);
-        s5 = s5.Replace(".0", string.Empty);
-        s5 = s5.Replace(",", string.Empty);
+        yRotString = yRotString.Replace("(", string.Empty);
+        yRotString = yRotString.Replace(")", string.Empty);
+        yRotString = yRotString.Replace(".0", string.Empty);
+        yRotString = yRotString.Replace(",", string.Empty);
 
-        s6 = s6.Replace("(", string.Empty);
-        s6 = s6.Replace(")", string.Empty);
-        s6 = s6.Replace(".0", string.Empty);
-        s6 = s6.Replace(",", string.Empty);
+        zRotString = zRotString.Replace("(", string.Empty);
+        zRotString = zRotString.Replace(")", string.Empty);
+        zRotString = zRotString.Replace(".0", string.Empty);
+        zRotString = zRotString.Replace(",", string.Empty);
 
-        s7 = s7.Replace("(", string.Empty);
-        s7 = s7.Replace(")", string.Empty);
-        s7 = s7.Replace(".0", string.Empty);
-        s7 = s7.Replace(",", string.Empty);
+        xScaleString = xScaleString.Replace("(", string.Empty);
+        xScaleString = xScaleString.Replace(")", string.Empty);
+        xScaleString = xScaleString.Replace(".0", string.Empty);
+        xScaleString = xScaleString.Replace(",", string.Empty);
 
-        s8 = s8.Replace("(", string.Empty);
-        s8 = s8.Replace(")", string.Empty);
-        s8 = s8.Replace(".0", string.Empty);
-        s8 = s8.Replace(",", string.Empty);
+        yScaleString = yScaleString.Replace("(", string.Empty);
+        yScaleString = yScaleString.Replace(")", string.Empty);
+        yScaleString = yScaleString.Replace(".0", string.Empty);
+        yScaleString = yScaleString.Replace(",", string.Empty);
 
-        s9 = s9.Replace("(", string.Empty);
-        s9 = s9.Replace(")", string.Empty);
-        s9 = s9.Replace(".0", string.Empty);
-        s9 = s9.Replace(",", string.Empty);
+        zScaleString = zScaleString.Replace("(", string.Empty);
+        zScaleString = zScaleString.Replace(")", string.Empty);
+        zScaleString = zScaleString.Replace(".0", string.Empty);
+        zScaleString = zScaleString.Replace(",", string.Empty);
 
         float xPosition;
-        float.TryParse(s1, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
+        float.TryParse(xPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out xPosition);
 
         float yPosition;
-        float.TryParse(s2, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
+        float.TryParse(yPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out yPosition);
 
         float zPosition;
-        float.TryParse(s3, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
+        float.TryParse(zPosString, NumberStyles.Float, CultureInfo.InvariantCulture, out zPosition);
 
         float xRot;
-        float.TryParse(s4, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
+        float.TryParse(xRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out xRot);
 
         float yRot;
-        float.TryParse(s5, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
+        float.TryParse(yRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out yRot);
 
         float zRot;
-        float.TryParse(s6, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
+        float.TryParse(zRotString, NumberStyles.Float, CultureInfo.InvariantCulture, out zRot);
 
         float xScale;
-        float.TryParse(s7, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
+        float.TryParse(xScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out xScale);
 
         float yScale;
-        float.TryParse(s8, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
+        float.TryParse(yScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out yScale);
 
         float zScale;
-        float.TryParse(s9, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
+        float.TryParse(zScaleString, NumberStyles.Float, CultureInfo.InvariantCulture, out zScale);
 
         // As in the other stages, the saved x and y are a local position under the 0.8-scaled
         // root. The z value is fixed at -13.
@@ -1051,7 +1051,7 @@ public class TrackSaver : MonoBehaviour
         trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
         trackPart.transform.localScale = new Vector3(xScale, yScale, zScale);
 
-        string s10 = trackPartsInfo[(j * 12) + 11];
+        string collectibleTypeString = trackPartsInfo[(j * 12) + 11];
 
         TrackCollectibleManager tcMan = trackPart.GetComponent<TrackCollectibleManager>();
 
@@ -1059,7 +1059,7 @@ public class TrackSaver : MonoBehaviour
         // template's type stays and is passed to SetAsset.
         foreach (TrackCollectibles TC in GameManager.Current.trackCollectiblesList)
         {
-            if (TC.ToString() == s10)
+            if (TC.ToString() == collectibleTypeString)
             {
                 tcMan.trackCollectibleType = TC;
             }
