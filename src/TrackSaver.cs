@@ -31,22 +31,19 @@ public class TrackSaver : MonoBehaviour
         // Built-in track data is stored four text assets per track, in a fixed order: layout,
         // waypoints, on-track assets, collectibles. Track index 2 reads entries 8, 9, 10 and 11.
         // The levelName argument is not used by these four getters; only index matters.
-        string tickpack = GameManager.Current.defaultTracksArray[(index*4)].text;
-        return tickpack;
+        return GameManager.Current.defaultTracksArray[(index*4)].text;
     }
 
     private string GetLevelWaypointsData(string levelName, int index)
     {
         // Slot +1 of the track's group of four holds the waypoint data.
-        string tickpack = GameManager.Current.defaultTracksArray[(index * 4)+1].text;
-        return tickpack;
+        return GameManager.Current.defaultTracksArray[(index * 4)+1].text;
     }
 
     private string GetLevelOTAData(string levelName, int index)
     {
         // Slot +2 of the track's group of four holds the on-track asset data.
-        string tickpack = GameManager.Current.defaultTracksArray[(index * 4)+2].text;
-        return tickpack;
+        return GameManager.Current.defaultTracksArray[(index * 4)+2].text;
     }
 
     private string GetLevelTCData(string levelName, int index)
@@ -54,9 +51,7 @@ public class TrackSaver : MonoBehaviour
         Debug.Log("Getting Track Collectibles");
 
         // Slot +3 of the track's group of four holds the collectible data.
-        string tickpack = GameManager.Current.defaultTracksArray[(index * 4)+3].text;
-
-        return tickpack;
+        return GameManager.Current.defaultTracksArray[(index * 4)+3].text;
     }
 
     public IEnumerator GenerateMiniMap(string levelName)
