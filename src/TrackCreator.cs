@@ -2978,10 +2978,10 @@ public class TrackCreator : MonoBehaviour
         for (int i = 0; i < trackPartCount; i++)
         {
             string resourceName = trackPartsInfo[i * 11].Replace(" (UnityEngine.Transform)", string.Empty);
-            string waypointParentName = trackPartsInfo[(i * 11) + 10];
+            string parentPieceName = trackPartsInfo[(i * 11) + 10];
             GameObject trackPart = Instantiate(Resources.Load("Prefabs/TrackSections/DefaultWaypoint")) as GameObject;
-            GameObject waypointParent = GameObject.Find(waypointParentName);
-            trackPart.transform.parent = waypointParent.transform.FindChild("Track/WaypointParent").transform;
+            GameObject parentPiece = GameObject.Find(parentPieceName);
+            trackPart.transform.parent = parentPiece.transform.FindChild("Track/WaypointParent").transform;
             string xPosString = trackPartsInfo[i * 11 + 1];
             xPosString = xPosString.Replace("(", string.Empty);
             xPosString = xPosString.Replace(")", string.Empty);
@@ -3095,13 +3095,13 @@ public class TrackCreator : MonoBehaviour
         for (int i = 0; i < trackPartCount; i++)
         {
             string resourceName = trackPartsInfo[i * 12].Replace(" (UnityEngine.Transform)", string.Empty);
-            string waypointParentName = trackPartsInfo[(i * 12) + 10];
+            string parentPieceName = trackPartsInfo[(i * 12) + 10];
 
             GameObject trackPart = Instantiate(Resources.Load("Prefabs/TrackSections/OnTrackAsset")) as GameObject;
-            GameObject waypointParent = GameObject.Find(waypointParentName);
-            waypointParent.transform.FindChild("Track/OnTrackAssetParent").transform.localScale = waypointParent.transform.localScale;
-            waypointParent.transform.FindChild("Track/OnTrackAssetParent").transform.localEulerAngles = waypointParent.transform.localEulerAngles;
-            trackPart.transform.parent = waypointParent.transform.FindChild("Track/OnTrackAssetParent").transform;
+            GameObject parentPiece = GameObject.Find(parentPieceName);
+            parentPiece.transform.FindChild("Track/OnTrackAssetParent").transform.localScale = parentPiece.transform.localScale;
+            parentPiece.transform.FindChild("Track/OnTrackAssetParent").transform.localEulerAngles = parentPiece.transform.localEulerAngles;
+            trackPart.transform.parent = parentPiece.transform.FindChild("Track/OnTrackAssetParent").transform;
             string xPosString = trackPartsInfo[i * 12 + 1];
             xPosString = xPosString.Replace("(", string.Empty);
             xPosString = xPosString.Replace(")", string.Empty);

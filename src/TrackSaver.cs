@@ -528,14 +528,14 @@ public class TrackSaver : MonoBehaviour
         for (int j = 0; j < trackPartCount; j++)
         {
             string resourceName = trackPartsInfo[(j * 11) + 0].Replace(" (UnityEngine.Transform)", string.Empty);
-            string waypointParentName = trackPartsInfo[(j * 11) + 10];
+            string parentPieceName = trackPartsInfo[(j * 11) + 10];
 
             GameObject trackPart = Instantiate(transform.FindChild("TrackPieces/DefaultWaypoint").gameObject) as GameObject;
 
             // The owning piece must already exist with a "Track/WaypointParent" child. Only
             // GenerateLevel creates that child, so the overview cannot host waypoints.
-            GameObject waypointParent = GameObject.Find(waypointParentName);
-            trackPart.transform.parent = waypointParent.transform.FindChild("Track/WaypointParent").transform;
+            GameObject parentPiece = GameObject.Find(parentPieceName);
+            trackPart.transform.parent = parentPiece.transform.FindChild("Track/WaypointParent").transform;
 
             string xPosString = trackPartsInfo[(j * 11) + 1];
             string yPosString = trackPartsInfo[(j * 11) + 2];
@@ -678,17 +678,17 @@ public class TrackSaver : MonoBehaviour
         for (int j = 0; j < trackPartCount; j++)
         {
             string resourceName = trackPartsInfo[(j * 12) + 0].Replace(" (UnityEngine.Transform)", string.Empty);
-            string waypointParentName = trackPartsInfo[(j * 12) + 10];
+            string parentPieceName = trackPartsInfo[(j * 12) + 10];
             GameObject trackPart = Instantiate(transform.FindChild("TrackPieces/OnTrackAsset").gameObject) as GameObject;
 
-            GameObject waypointParent = GameObject.Find(waypointParentName);
+            GameObject parentPiece = GameObject.Find(parentPieceName);
 
             // The asset holder copies the piece's own scale and rotation before the asset is
             // attached, so the asset's saved local values apply on top of them.
-            waypointParent.transform.FindChild("Track/OnTrackAssetParent").transform.localScale = waypointParent.transform.localScale;
-            waypointParent.transform.FindChild("Track/OnTrackAssetParent").transform.localEulerAngles = waypointParent.transform.localEulerAngles;
+            parentPiece.transform.FindChild("Track/OnTrackAssetParent").transform.localScale = parentPiece.transform.localScale;
+            parentPiece.transform.FindChild("Track/OnTrackAssetParent").transform.localEulerAngles = parentPiece.transform.localEulerAngles;
 
-            trackPart.transform.parent = waypointParent.transform.FindChild("Track/OnTrackAssetParent").transform;
+            trackPart.transform.parent = parentPiece.transform.FindChild("Track/OnTrackAssetParent").transform;
     
 
             string xPosString = trackPartsInfo[(j * 12) + 1];
@@ -857,7 +857,7 @@ public class TrackSaver : MonoBehaviour
             for (int j = 0; j < trackPartCount; j++)
             {
                 string resourceName = trackPartsInfo[(j * 12) + 0].Replace(" (UnityEngine.Transform)", string.Empty);
-                string waypointParentName = trackPartsInfo[(j * 12) + 10];
+                string parentPieceName = trackPartsInfo[(j * 12) + 10];
 
                 // Each known pickup name spawns only when its matching GameManager switch is on.
                 // Names outside this list always spawn.
@@ -865,47 +865,47 @@ public class TrackSaver : MonoBehaviour
                 {
                     if (GameManager.Current.boosts)
                     {
-                        InstantiateCollectible(resourceName, waypointParentName, j);
+                        InstantiateCollectible(resourceName, parentPieceName, j);
                     }
                 }
                 else if (resourceName == "EMP")
                 {
                     if (GameManager.Current.emps)
                     {
-                        InstantiateCollectible(resourceName, waypointParentName, j);
+                        InstantiateCollectible(resourceName, parentPieceName, j);
                     }
                 }
                 else if (resourceName == "Shield")
                 {
                     if (GameManager.Current.shields)
                     {
-                        InstantiateCollectible(resourceName, waypointParentName, j);
+                        InstantiateCollectible(resourceName, parentPieceName, j);
                     }
                 }
                 else if (resourceName == "Mine")
                 {
                     if (GameManager.Current.mines)
                     {
-                        InstantiateCollectible(resourceName, waypointParentName, j);
+                        InstantiateCollectible(resourceName, parentPieceName, j);
                     }
                 }
                 else if (resourceName == "Slw")
                 {
                     if (GameManager.Current.slows)
                     {
-                        InstantiateCollectible(resourceName, waypointParentName, j);
+                        InstantiateCollectible(resourceName, parentPieceName, j);
                     }
                 }
                 else if (resourceName == "Bump")
                 {
                     if (GameManager.Current.bumps)
                     {
-                        InstantiateCollectible(resourceName, waypointParentName, j);
+                        InstantiateCollectible(resourceName, parentPieceName, j);
                     }
                 }
                 else
                 {
-                    InstantiateCollectible(resourceName, waypointParentName, j);
+                    InstantiateCollectible(resourceName, parentPieceName, j);
                 }
             }
         }
@@ -950,7 +950,7 @@ public class TrackSaver : MonoBehaviour
     /// buffer holds the collectible data. All collectibles share the single
     /// "_OnTrackCollectibleParent" holder on this object.
     /// </summary>
-    void InstantiateCollectible(string resourceName, string waypointParentName, int j)
+    void InstantiateCollectible(string resourceName, string parentPieceName, int j)
     {
         GameObject trackPart = null;
 
