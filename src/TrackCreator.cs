@@ -122,7 +122,7 @@ public class TrackCreator : MonoBehaviour
         }
     }
 
-    Dictionary<string, string> dictionary;
+    Dictionary<string, string> flurryParams;
     private tk2dTextMesh m_TrackTitleText;
     public tk2dTextMesh cachedTrackTitleText
     {
@@ -151,8 +151,8 @@ public class TrackCreator : MonoBehaviour
         GameManager.Current.inEditor = true;
         SetGrid();
         PopulatePartsToSideMenu();
-        dictionary = new Dictionary<string, string>();
-        dictionary.Add("Platform", "OUYA");
+        flurryParams = new Dictionary<string, string>();
+        flurryParams.Add("Platform", "OUYA");
 
         string trackNamesString = PlayerPrefs.GetString("CustomTracks", "*");
         string[] namesStringArray = trackNamesString.Split('*');
@@ -259,24 +259,24 @@ public class TrackCreator : MonoBehaviour
         {
             for (int i = 0; i < customTrackNames.Count; i++)
             {
-                GameObject _object = new GameObject();
-                _object.transform.localScale = Vector3.one;
-                _object.transform.parent = cachedStartingBackground.cachedTransform;
+                GameObject nameObject = new GameObject();
+                nameObject.transform.localScale = Vector3.one;
+                nameObject.transform.parent = cachedStartingBackground.cachedTransform;
                 if (i < 10)
                 {
-                    _object.transform.localPosition = new Vector3(-0.9f, 0.8f + (i * -0.15f), -1f);
+                    nameObject.transform.localPosition = new Vector3(-0.9f, 0.8f + (i * -0.15f), -1f);
                 }
                 else if (i < 20)
                 {
-                    _object.transform.localPosition = new Vector3(-0.29999995f, 0.8f + ((i - 10) * -0.15f), -1f);
+                    nameObject.transform.localPosition = new Vector3(-0.29999995f, 0.8f + ((i - 10) * -0.15f), -1f);
                 }
                 else if (i < 30)
                 {
-                    _object.transform.localPosition = new Vector3(0.30000007f, 0.8f + ((i - 20) * -0.15f), -1f);
+                    nameObject.transform.localPosition = new Vector3(0.30000007f, 0.8f + ((i - 20) * -0.15f), -1f);
                 }
-                _object.AddComponent<tk2dTextMesh>();
-                _object.name = customTrackNames[i];
-                tk2dTextMesh text = _object.GetComponent<tk2dTextMesh>();
+                nameObject.AddComponent<tk2dTextMesh>();
+                nameObject.name = customTrackNames[i];
+                tk2dTextMesh text = nameObject.GetComponent<tk2dTextMesh>();
                 text.cachedRenderer.enabled = false;
                 text.font = fontData;
                 text.color = new Color(1f,1f,1f,0f);
@@ -537,8 +537,8 @@ public class TrackCreator : MonoBehaviour
         cachedTrackTitleText.text = trackName;
         cachedTrackTitleText.Commit();
         begin = true;
-        FlurryAndroid.logEvent("Loading Existing Track => " + trackName, dictionary, false);
-        FlurryAndroid.logEvent("In Track Creator", dictionary, true);
+        FlurryAndroid.logEvent("Loading Existing Track => " + trackName, flurryParams, false);
+        FlurryAndroid.logEvent("In Track Creator", flurryParams, true);
 		
         canScrollY = true;
         canScrollX = true;
@@ -564,12 +564,12 @@ public class TrackCreator : MonoBehaviour
         PlayerPrefs.DeleteKey(trackName + "TrackCollectible");
         PlayerPrefs.Save();
         customTrackNames.Remove(trackName);
-        string s = string.Empty;
+        string trackNames = string.Empty;
         foreach (string item in customTrackNames)
         {
-            s += item + "*";
+            trackNames += item + "*";
         }
-        PlayerPrefs.SetString("CustomTracks", s);
+        PlayerPrefs.SetString("CustomTracks", trackNames);
         PlayerPrefs.Save();
         foreach (tk2dTextMesh text in customTracksTextMesh)
         {
@@ -581,14 +581,14 @@ public class TrackCreator : MonoBehaviour
         {
             for (int i = 0; i < customTrackNames.Count; i++)
             {
-                GameObject _object = new GameObject();
-                _object.transform.localScale = Vector3.one;
-                _object.transform.parent = cachedStartingBackground.cachedTransform;
+                GameObject nameObject = new GameObject();
+                nameObject.transform.localScale = Vector3.one;
+                nameObject.transform.parent = cachedStartingBackground.cachedTransform;
                 // Ten names a column, as CreateListView lays them out
-                _object.transform.localPosition = new Vector3(-0.9f + (i / 10) * 0.6f, 0.8f + ((i % 10) * -0.15f), -1f);
-                _object.AddComponent<tk2dTextMesh>();
-                _object.name = customTrackNames[i];
-                tk2dTextMesh text = _object.GetComponent<tk2dTextMesh>();
+                nameObject.transform.localPosition = new Vector3(-0.9f + (i / 10) * 0.6f, 0.8f + ((i % 10) * -0.15f), -1f);
+                nameObject.AddComponent<tk2dTextMesh>();
+                nameObject.name = customTrackNames[i];
+                tk2dTextMesh text = nameObject.GetComponent<tk2dTextMesh>();
                 text.cachedRenderer.enabled = false;
                 text.font = fontData;
                 text.color = new Color(1f, 1f, 1f, 0f);
@@ -646,7 +646,7 @@ public class TrackCreator : MonoBehaviour
             cachedTrackTitleText.Commit();
             builderStatus = oldStatus;
             begin = true;
-            FlurryAndroid.logEvent("In Track Creator", dictionary, true);
+            FlurryAndroid.logEvent("In Track Creator", flurryParams, true);
             foreach (tk2dGuiElement element in controlsHelp.GetComponentsInChildren<tk2dGuiElement>())
             {
                 element.cachedRenderer.enabled = true;
@@ -669,8 +669,8 @@ public class TrackCreator : MonoBehaviour
                 cachedTrackTitleText.Commit();
                 builderStatus = oldStatus;
                 begin = true;
-                FlurryAndroid.logEvent("Creating New Track => " + trackName, dictionary, false);
-                FlurryAndroid.logEvent("In Track Creator", dictionary, true);
+                FlurryAndroid.logEvent("Creating New Track => " + trackName, flurryParams, false);
+                FlurryAndroid.logEvent("In Track Creator", flurryParams, true);
                 canScrollY = true;
                 canScrollX = true;
                 foreach (tk2dGuiElement element in controlsHelp.GetComponentsInChildren<tk2dGuiElement>())
@@ -2583,7 +2583,7 @@ public class TrackCreator : MonoBehaviour
 
     
 
-    private void CreateTextFile(string par1, string trackName)
+    private void CreateTextFile(string data, string trackName)
     {
 
     }
@@ -2598,15 +2598,15 @@ public class TrackCreator : MonoBehaviour
             string newData;
             if (i != trackParts.Count - 1)
             {                
-                string t1 = (trackParts[i]).ToString().Replace(trackParts[i].parent.name, string.Empty);
+                string pieceName = (trackParts[i]).ToString().Replace(trackParts[i].parent.name, string.Empty);
                 newData = trackData;
-                trackData = newData + t1  + "," + trackParts[i].parent.localPosition.ToString() + "," + trackParts[i].localEulerAngles.ToString() + "," + trackParts[i].localScale.ToString() + "," + trackParts[i].parent.name + "*";
+                trackData = newData + pieceName  + "," + trackParts[i].parent.localPosition.ToString() + "," + trackParts[i].localEulerAngles.ToString() + "," + trackParts[i].localScale.ToString() + "," + trackParts[i].parent.name + "*";
             }
             else
             {
-                string t2 = (trackParts[i]).ToString().Replace(trackParts[i].parent.name, string.Empty);
+                string pieceName = (trackParts[i]).ToString().Replace(trackParts[i].parent.name, string.Empty);
                 newData = trackData;
-                trackData = newData  + t2 + "," + trackParts[i].parent.localPosition.ToString() + "," + trackParts[i].localEulerAngles.ToString() + "," + trackParts[i].localScale.ToString() + "," + trackParts[i].parent.name + "*";
+                trackData = newData  + pieceName + "," + trackParts[i].parent.localPosition.ToString() + "," + trackParts[i].localEulerAngles.ToString() + "," + trackParts[i].localScale.ToString() + "," + trackParts[i].parent.name + "*";
             }
         }
         string newNames = PlayerPrefs.GetString("CustomTracks", string.Empty);
@@ -2785,23 +2785,23 @@ public class TrackCreator : MonoBehaviour
     public IEnumerator GenerateLevel(string levelName)
     {
         trackName = levelName;
-        string temp1 = PlayerPrefs.GetString(levelName);
+        string levelPacked = PlayerPrefs.GetString(levelName);
         int index = GameManager.Current.defaultTracks.IndexOf(levelName);
         //Default Track
         if(GameManager.Current.defaultTracks.Exists(delegate(string element) {
 				return element == levelName;
 		}))
         {
-            temp1 = GetLevelData(levelName, index);
+            levelPacked = GetLevelData(levelName, index);
         }
         else
         {
-            temp1 = PlayerPrefs.GetString(levelName);
+            levelPacked = PlayerPrefs.GetString(levelName);
         }        
-        if (temp1.Length > 1)
+        if (levelPacked.Length > 1)
         {
             string[] tempArray;
-            tempArray = temp1.Split('*');
+            tempArray = levelPacked.Split('*');
             trackPartCount = tempArray.Length - 1;
             for (int i = 0; i < tempArray.Length; i++)
             {
@@ -2825,19 +2825,19 @@ public class TrackCreator : MonoBehaviour
                 tk2dSprite trackSprite = trackPart.transform.FindChild("Track").GetComponent<tk2dSprite>();
                 trackPart.transform.parent = transform;
 
-                GameObject newObj1 = new GameObject();
-                newObj1.transform.parent = trackSprite.cachedTransform;
-                newObj1.transform.localPosition = new Vector3(0f, 0f, 0f);
-                newObj1.transform.name = "OnTrackAssetParent";
-                GameObject newObj2 = new GameObject();
-                newObj2.transform.parent = trackSprite.cachedTransform;
-                newObj2.transform.localPosition = new Vector3(0f, 0f, 0f);
-                newObj2.transform.name = "OnTrackCollectibleParent";
-                GameObject newObj3 = new GameObject();
-                newObj3.transform.parent = trackSprite.cachedTransform;
-                newObj3.transform.localPosition = new Vector3(0f, 0f, 0f);
-                newObj3.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
-                newObj3.transform.name = "WaypointParent";
+                GameObject onTrackAssetParent = new GameObject();
+                onTrackAssetParent.transform.parent = trackSprite.cachedTransform;
+                onTrackAssetParent.transform.localPosition = new Vector3(0f, 0f, 0f);
+                onTrackAssetParent.transform.name = "OnTrackAssetParent";
+                GameObject trackCollectibleParent = new GameObject();
+                trackCollectibleParent.transform.parent = trackSprite.cachedTransform;
+                trackCollectibleParent.transform.localPosition = new Vector3(0f, 0f, 0f);
+                trackCollectibleParent.transform.name = "OnTrackCollectibleParent";
+                GameObject waypointParent = new GameObject();
+                waypointParent.transform.parent = trackSprite.cachedTransform;
+                waypointParent.transform.localPosition = new Vector3(0f, 0f, 0f);
+                waypointParent.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
+                waypointParent.transform.name = "WaypointParent";
 
                 string xPosString = trackPartsInfo[i * 11 + 1];
                 xPosString = xPosString.Replace("(", string.Empty);
@@ -2938,7 +2938,7 @@ public class TrackCreator : MonoBehaviour
         else
         {
             builderStatus = 100;
-            FlurryAndroid.logEvent("Could Not Find Track => " + trackName, dictionary, false);
+            FlurryAndroid.logEvent("Could Not Find Track => " + trackName, flurryParams, false);
             HelperText("Could not find Track");
             AllButtonsText("-", "-", "-", "-", "Quit", "-");
         }
@@ -2947,21 +2947,21 @@ public class TrackCreator : MonoBehaviour
     public IEnumerator GenerateWaypoints(string levelName)
     {        
         int index = GameManager.Current.defaultTracks.IndexOf(levelName);
-        string temp1 = PlayerPrefs.GetString(levelName + "Waypoints");
+        string levelPacked = PlayerPrefs.GetString(levelName + "Waypoints");
         //Default Track
         if (GameManager.Current.defaultTracks.Exists(delegate(string element)
         {
             return element == levelName;
         }))
         {
-            temp1 = GetLevelWaypointsData(levelName, index);
+            levelPacked = GetLevelWaypointsData(levelName, index);
         }
         else
         {
-            temp1 = PlayerPrefs.GetString(levelName + "Waypoints");
+            levelPacked = PlayerPrefs.GetString(levelName + "Waypoints");
         }
         string[] tempArray;
-        tempArray = temp1.Split('*');
+        tempArray = levelPacked.Split('*');
         trackPartCount = tempArray.Length - 1;
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)
@@ -3064,21 +3064,21 @@ public class TrackCreator : MonoBehaviour
     public IEnumerator GenerateOnTrackAssets(string levelName)
     {
         int index = GameManager.Current.defaultTracks.IndexOf(levelName);
-        string temp1 = PlayerPrefs.GetString(levelName + "OnTrackAssets");
+        string levelPacked = PlayerPrefs.GetString(levelName + "OnTrackAssets");
         //Default Track
         if (GameManager.Current.defaultTracks.Exists(delegate(string element)
         {
             return element == levelName;
         }))
         {
-            temp1 = GetLevelOTAData(levelName, index);
+            levelPacked = GetLevelOTAData(levelName, index);
         }
         else
         {
-            temp1 = PlayerPrefs.GetString(levelName + "OnTrackAssets");
+            levelPacked = PlayerPrefs.GetString(levelName + "OnTrackAssets");
         }
         string[] tempArray;
-        tempArray = temp1.Split('*');
+        tempArray = levelPacked.Split('*');
         trackPartCount = tempArray.Length - 1;
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)
@@ -3194,21 +3194,21 @@ public class TrackCreator : MonoBehaviour
     public IEnumerator GenerateTrackCollectibleAssets(string levelName)
     {
         int index = GameManager.Current.defaultTracks.IndexOf(levelName);
-        string temp1 = PlayerPrefs.GetString(levelName + "TrackCollectible");
+        string levelPacked = PlayerPrefs.GetString(levelName + "TrackCollectible");
         //Default Track
         if (GameManager.Current.defaultTracks.Exists(delegate(string element)
         {
             return element == levelName;
         }))
         {
-            temp1 = GetLevelTCData(levelName, index);
+            levelPacked = GetLevelTCData(levelName, index);
         }
         else
         {
-            temp1 = PlayerPrefs.GetString(levelName + "TrackCollectible");
+            levelPacked = PlayerPrefs.GetString(levelName + "TrackCollectible");
         }
         string[] tempArray;
-        tempArray = temp1.Split('*');
+        tempArray = levelPacked.Split('*');
         trackPartCount = tempArray.Length - 1;
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)
@@ -3222,7 +3222,7 @@ public class TrackCreator : MonoBehaviour
                 }
             }
         }
-        Debug.Log(temp1);
+        Debug.Log(levelPacked);
         for (int i = 0; i < trackPartCount; i++)
         {
             string resourceName = trackPartsInfo[i * 12].Replace(" (UnityEngine.Transform)", string.Empty);
