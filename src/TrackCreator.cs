@@ -3169,11 +3169,11 @@ public class TrackCreator : MonoBehaviour
             trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
             trackPart.transform.localScale = new Vector3(xSca, ySca, zSca);
 
-            string trackTypeString = trackPartsInfo[i * 12 + 11];
+            string assetTypeString = trackPartsInfo[i * 12 + 11];
             OnTrackAssetManager onTrackAssetMan = trackPart.GetComponent<OnTrackAssetManager>();
             foreach (OnTrackAssets item in GameManager.Current.onTrackAssetList)
             {
-                if (item.ToString() == trackTypeString)
+                if (item.ToString() == assetTypeString)
                 {
                     onTrackAssetMan.trackAssetType = item;
                 }
@@ -3295,13 +3295,13 @@ public class TrackCreator : MonoBehaviour
             trackPart.transform.localEulerAngles = new Vector3(xRot, yRot, zRot);
             trackPart.transform.localScale = new Vector3(xSca, ySca, zSca);
 
-            string trackTypeString = trackPartsInfo[i * 12 + 11];
-            TrackCollectibleManager onTrackAssetMan = trackPart.GetComponent<TrackCollectibleManager>();
+            string collectibleTypeString = trackPartsInfo[i * 12 + 11];
+            TrackCollectibleManager collectibleManager = trackPart.GetComponent<TrackCollectibleManager>();
             foreach (TrackCollectibles item in GameManager.Current.trackCollectiblesList)
             {
-                if (item.ToString() == trackTypeString)
+                if (item.ToString() == collectibleTypeString)
                 {
-                    onTrackAssetMan.trackCollectibleType = item;
+                    collectibleManager.trackCollectibleType = item;
                 }
             }
             
@@ -3311,7 +3311,7 @@ public class TrackCreator : MonoBehaviour
             {
                 trackPart.transform.GetChild(ii).gameObject.layer = 30;
             }
-            onTrackAssetMan.SetAsset(onTrackAssetMan.trackCollectibleType);
+            collectibleManager.SetAsset(collectibleManager.trackCollectibleType);
             trackCollectibleAssets.Add(trackPart.transform);
             CheckThePart(trackPart.transform);
         }

@@ -785,11 +785,11 @@ public class TrackSaver : MonoBehaviour
 
             // The type is matched by comparing the enum's text to field 11. If nothing matches,
             // the template's existing type is kept; if several match, the last one wins.
-            foreach (OnTrackAssets OTA in GameManager.Current.onTrackAssetList)
+            foreach (OnTrackAssets assetType in GameManager.Current.onTrackAssetList)
             {
-                if (OTA.ToString() == assetTypeString)
+                if (assetType.ToString() == assetTypeString)
                 {
-                    onTrackAssetMan.trackAssetType = OTA;
+                    onTrackAssetMan.trackAssetType = assetType;
                 }
             }
 
@@ -1052,11 +1052,11 @@ public class TrackSaver : MonoBehaviour
 
         // The type is matched by the enum's text against field 11. If nothing matches, the
         // template's type stays and is passed to SetAsset.
-        foreach (TrackCollectibles TC in GameManager.Current.trackCollectiblesList)
+        foreach (TrackCollectibles collectibleType in GameManager.Current.trackCollectiblesList)
         {
-            if (TC.ToString() == collectibleTypeString)
+            if (collectibleType.ToString() == collectibleTypeString)
             {
-                tcMan.trackCollectibleType = TC;
+                tcMan.trackCollectibleType = collectibleType;
             }
         }
 
