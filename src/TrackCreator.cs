@@ -1227,7 +1227,7 @@ public class TrackCreator : MonoBehaviour
                 }
                 if (OuyaInput.GetButtonDown(OuyaButton.R3, observedPlayer))
                 {
-                    SaveOnTrackAssetsInfoToPlayerPrefs2(trackName);
+                    SaveOnTrackAssetsInfoToPlayerPrefsAndStay(trackName);
                 }
                 if (OuyaInput.GetButtonDown(OuyaButton.A, observedPlayer))//Go Back
                 {
@@ -1338,7 +1338,7 @@ public class TrackCreator : MonoBehaviour
                 }
                 if (OuyaInput.GetButtonDown(OuyaButton.R3, observedPlayer))
                 {
-                    SaveTrackCollectiblesInfoToPlayerPrefs2(trackName);
+                    SaveTrackCollectiblesInfoToPlayerPrefsAndStay(trackName);
                 }
                 if (OuyaInput.GetButtonDown(OuyaButton.A, observedPlayer))//Go Back
                 {
@@ -1818,9 +1818,9 @@ public class TrackCreator : MonoBehaviour
         waypointCounter.Commit();
         currentTrackPieceAssets.Clear();
         currentTrackPieceCollectibles.Clear();
-        SaveWaypointDetails2(trackName);
-        SaveOnTrackAssetsInfoToPlayerPrefs2(trackName);
-        SaveTrackCollectiblesInfoToPlayerPrefs2(trackName);
+        SaveWaypointDetailsAndStay(trackName);
+        SaveOnTrackAssetsInfoToPlayerPrefsAndStay(trackName);
+        SaveTrackCollectiblesInfoToPlayerPrefsAndStay(trackName);
     }
 
     private void GetAllDetailsForTrackPiece(GameObject trackPieceToAnalyse)
@@ -2654,7 +2654,7 @@ public class TrackCreator : MonoBehaviour
         AllButtonsText("Navigate", "Select", "Remove", "Save Progress", "Back", "Navigate");
     }
 
-    private void SaveWaypointDetails2(string trackSaveName)
+    private void SaveWaypointDetailsAndStay(string trackSaveName)
     {
         string waypointData = string.Empty;
         for (int i = 0; i < waypoints.Count; i++)
@@ -2698,7 +2698,7 @@ public class TrackCreator : MonoBehaviour
         AllButtonsText("Navigate", "Select", "Remove", "Save Progress", "Back", "Navigate");
     }
 
-    private void SaveOnTrackAssetsInfoToPlayerPrefs2(string trackSaveName)
+    private void SaveOnTrackAssetsInfoToPlayerPrefsAndStay(string trackSaveName)
     {
         string assetData = string.Empty;
         for (int i = 0; i < onTrackAssets.Count; i++)
@@ -2734,7 +2734,7 @@ public class TrackCreator : MonoBehaviour
         builderStatus = 100;
     }
 
-    private void SaveTrackCollectiblesInfoToPlayerPrefs2(string trackSaveName)
+    private void SaveTrackCollectiblesInfoToPlayerPrefsAndStay(string trackSaveName)
     {
         string assetData = string.Empty;
         for (int i = 0; i < trackCollectibleAssets.Count; i++)
