@@ -2595,18 +2595,15 @@ public class TrackCreator : MonoBehaviour
         string trackData = string.Empty;
         for (int i = 0; i < trackParts.Count; i++)
         {
-            string newData;
             if (i != trackParts.Count - 1)
             {                
-                string pieceName = (trackParts[i]).ToString().Replace(trackParts[i].parent.name, string.Empty);
-                newData = trackData;
-                trackData = newData + pieceName  + "," + trackParts[i].parent.localPosition.ToString() + "," + trackParts[i].localEulerAngles.ToString() + "," + trackParts[i].localScale.ToString() + "," + trackParts[i].parent.name + "*";
+                string pieceName = trackParts[i].ToString().Replace(trackParts[i].parent.name, string.Empty);
+                trackData += pieceName + "," + trackParts[i].parent.localPosition.ToString() + "," + trackParts[i].localEulerAngles.ToString() + "," + trackParts[i].localScale.ToString() + "," + trackParts[i].parent.name + "*";
             }
             else
             {
-                string pieceName = (trackParts[i]).ToString().Replace(trackParts[i].parent.name, string.Empty);
-                newData = trackData;
-                trackData = newData  + pieceName + "," + trackParts[i].parent.localPosition.ToString() + "," + trackParts[i].localEulerAngles.ToString() + "," + trackParts[i].localScale.ToString() + "," + trackParts[i].parent.name + "*";
+                string pieceName = trackParts[i].ToString().Replace(trackParts[i].parent.name, string.Empty);
+                trackData += pieceName + "," + trackParts[i].parent.localPosition.ToString() + "," + trackParts[i].localEulerAngles.ToString() + "," + trackParts[i].localScale.ToString() + "," + trackParts[i].parent.name + "*";
             }
         }
         string newNames = PlayerPrefs.GetString("CustomTracks", string.Empty);
@@ -2632,16 +2629,13 @@ public class TrackCreator : MonoBehaviour
         string waypointData = string.Empty;
         for (int i = 0; i < waypoints.Count; i++)
         {
-            string newData;
             if (i != waypoints.Count - 1)
             {
-                newData = waypointData;
-                waypointData = newData + (waypoints[i]).ToString() + "," + waypoints[i].localPosition.ToString() + "," + waypoints[i].localEulerAngles.ToString() + "," + waypoints[i].localScale.ToString() + "," + waypoints[i].parent.parent.parent.name + "*";//parent = waypointparent,  parent/parent = track, parent/parent/parent = piece
+                waypointData += waypoints[i].ToString() + "," + waypoints[i].localPosition.ToString() + "," + waypoints[i].localEulerAngles.ToString() + "," + waypoints[i].localScale.ToString() + "," + waypoints[i].parent.parent.parent.name + "*";//parent = waypointparent,  parent/parent = track, parent/parent/parent = piece
             }
             else
             {
-                newData = waypointData;
-                waypointData = newData + (waypoints[i]).ToString() + "," + waypoints[i].localPosition.ToString() + "," + waypoints[i].localEulerAngles.ToString() + "," + waypoints[i].localScale.ToString() + "," + waypoints[i].parent.parent.parent.name + "*";
+                waypointData += waypoints[i].ToString() + "," + waypoints[i].localPosition.ToString() + "," + waypoints[i].localEulerAngles.ToString() + "," + waypoints[i].localScale.ToString() + "," + waypoints[i].parent.parent.parent.name + "*";
             }
         }
         Debug.Log("Track: " + trackSaveName + " was : " + PlayerPrefs.GetString(trackSaveName + "Waypoints") + "***");
@@ -2659,16 +2653,13 @@ public class TrackCreator : MonoBehaviour
         string waypointData = string.Empty;
         for (int i = 0; i < waypoints.Count; i++)
         {
-            string newData;
             if (i != waypoints.Count - 1)
             {
-                newData = waypointData;
-                waypointData = newData + (waypoints[i]).ToString() + "," + waypoints[i].localPosition.ToString() + "," + waypoints[i].localEulerAngles.ToString() + "," + waypoints[i].localScale.ToString() + "," + waypoints[i].parent.parent.parent.name + "*";//parent = waypointparent,  parent/parent = track, parent/parent/parent = piece
+                waypointData += waypoints[i].ToString() + "," + waypoints[i].localPosition.ToString() + "," + waypoints[i].localEulerAngles.ToString() + "," + waypoints[i].localScale.ToString() + "," + waypoints[i].parent.parent.parent.name + "*";//parent = waypointparent,  parent/parent = track, parent/parent/parent = piece
             }
             else
             {
-                newData = waypointData;
-                waypointData = newData + (waypoints[i]).ToString() + "," + waypoints[i].localPosition.ToString() + "," + waypoints[i].localEulerAngles.ToString() + "," + waypoints[i].localScale.ToString() + "," + waypoints[i].parent.parent.parent.name + "*";
+                waypointData += waypoints[i].ToString() + "," + waypoints[i].localPosition.ToString() + "," + waypoints[i].localEulerAngles.ToString() + "," + waypoints[i].localScale.ToString() + "," + waypoints[i].parent.parent.parent.name + "*";
             }
         }
         Debug.Log("Track: " + trackSaveName + " was : " + PlayerPrefs.GetString(trackSaveName + "Waypoints") + "***");
@@ -2684,9 +2675,7 @@ public class TrackCreator : MonoBehaviour
         for (int i = 0; i < onTrackAssets.Count; i++)
         {
             OnTrackAssetManager assetManager = onTrackAssets[i].GetComponent<OnTrackAssetManager>();
-            string newData;
-            newData = assetData;
-            assetData = newData + (onTrackAssets[i]).ToString() + "," + onTrackAssets[i].localPosition.ToString() + "," + onTrackAssets[i].localEulerAngles.ToString() + "," + onTrackAssets[i].localScale.ToString() + "," + onTrackAssets[i].parent.parent.parent.name + "," + assetManager.trackAssetType.ToString() + "*";//parent = OTAParent,  parent/parent = track, parent/parent/parent = piece
+            assetData += onTrackAssets[i].ToString() + "," + onTrackAssets[i].localPosition.ToString() + "," + onTrackAssets[i].localEulerAngles.ToString() + "," + onTrackAssets[i].localScale.ToString() + "," + onTrackAssets[i].parent.parent.parent.name + "," + assetManager.trackAssetType.ToString() + "*";//parent = OTAParent,  parent/parent = track, parent/parent/parent = piece
         }
         Debug.Log("Track: " + trackSaveName + " was : " + PlayerPrefs.GetString(trackSaveName + "OnTrackAssets") + "***");
         PlayerPrefs.SetString(trackSaveName + "OnTrackAssets", assetData);
@@ -2704,9 +2693,7 @@ public class TrackCreator : MonoBehaviour
         for (int i = 0; i < onTrackAssets.Count; i++)
         {
             OnTrackAssetManager assetManager = onTrackAssets[i].GetComponent<OnTrackAssetManager>();
-            string newData;
-            newData = assetData;
-            assetData = newData + (onTrackAssets[i]).ToString() + "," + onTrackAssets[i].localPosition.ToString() + "," + onTrackAssets[i].localEulerAngles.ToString() + "," + onTrackAssets[i].localScale.ToString() + "," + onTrackAssets[i].parent.parent.parent.name + "," + assetManager.trackAssetType.ToString() + "*";//parent = OTAParent,  parent/parent = track, parent/parent/parent = piece
+            assetData += onTrackAssets[i].ToString() + "," + onTrackAssets[i].localPosition.ToString() + "," + onTrackAssets[i].localEulerAngles.ToString() + "," + onTrackAssets[i].localScale.ToString() + "," + onTrackAssets[i].parent.parent.parent.name + "," + assetManager.trackAssetType.ToString() + "*";//parent = OTAParent,  parent/parent = track, parent/parent/parent = piece
         }
         Debug.Log("Track: " + trackSaveName + " was : " + PlayerPrefs.GetString(trackSaveName + "OnTrackAssets") + "***");
         PlayerPrefs.SetString(trackSaveName + "OnTrackAssets", assetData);
@@ -2720,9 +2707,7 @@ public class TrackCreator : MonoBehaviour
         for (int i = 0; i < trackCollectibleAssets.Count; i++)
         {
             TrackCollectibleManager colMan = trackCollectibleAssets[i].GetComponent<TrackCollectibleManager>();
-            string newData;
-            newData = assetData;
-            assetData = newData + (trackCollectibleAssets[i]).ToString() + "," + trackCollectibleAssets[i].position.ToString() + "," + trackCollectibleAssets[i].localEulerAngles.ToString() + "," + trackCollectibleAssets[i].localScale.ToString() + "," + trackCollectibleAssets[i].parent.parent.parent.name + "," + colMan.trackCollectibleType.ToString() + "*";//parent = OTAParent,  parent/parent = track, parent/parent/parent = piece
+            assetData += trackCollectibleAssets[i].ToString() + "," + trackCollectibleAssets[i].position.ToString() + "," + trackCollectibleAssets[i].localEulerAngles.ToString() + "," + trackCollectibleAssets[i].localScale.ToString() + "," + trackCollectibleAssets[i].parent.parent.parent.name + "," + colMan.trackCollectibleType.ToString() + "*";//parent = OTAParent,  parent/parent = track, parent/parent/parent = piece
         }
         Debug.Log("Track: " + trackSaveName + " was : " + PlayerPrefs.GetString(trackSaveName + "TrackCollectible") + "***");
         PlayerPrefs.SetString(trackSaveName + "TrackCollectible", assetData);
@@ -2740,9 +2725,7 @@ public class TrackCreator : MonoBehaviour
         for (int i = 0; i < trackCollectibleAssets.Count; i++)
         {
             TrackCollectibleManager colMan = trackCollectibleAssets[i].GetComponent<TrackCollectibleManager>();
-            string newData;
-            newData = assetData;
-            assetData = newData + (trackCollectibleAssets[i]).ToString() + "," + trackCollectibleAssets[i].position.ToString() + "," + trackCollectibleAssets[i].localEulerAngles.ToString() + "," + trackCollectibleAssets[i].localScale.ToString() + "," + trackCollectibleAssets[i].parent.parent.parent.name + "," + colMan.trackCollectibleType.ToString() + "*";//parent = OTAParent,  parent/parent = track, parent/parent/parent = piece
+            assetData += trackCollectibleAssets[i].ToString() + "," + trackCollectibleAssets[i].position.ToString() + "," + trackCollectibleAssets[i].localEulerAngles.ToString() + "," + trackCollectibleAssets[i].localScale.ToString() + "," + trackCollectibleAssets[i].parent.parent.parent.name + "," + colMan.trackCollectibleType.ToString() + "*";//parent = OTAParent,  parent/parent = track, parent/parent/parent = piece
         }
         Debug.Log("Track: " + trackSaveName + " was : " + PlayerPrefs.GetString(trackSaveName + "TrackCollectible") + "***");
         PlayerPrefs.SetString(trackSaveName + "TrackCollectible", assetData);
