@@ -2788,9 +2788,9 @@ public class TrackCreator : MonoBehaviour
             trackPartCount = tempArray.Length - 1;
             for (int i = 0; i < tempArray.Length; i++)
             {
-                if (tempArray[i].ToString().Length > 0)
+                if (tempArray[i].Length > 0)
                 {
-                    string[] lines = tempArray[i].ToString().Split(","[0]);
+                    string[] lines = tempArray[i].Split(","[0]);
                     for (int ii = 0; ii < lines.Length; ii++)
                     {
                         trackPartsInfo.Add(lines[ii]);
@@ -2949,9 +2949,9 @@ public class TrackCreator : MonoBehaviour
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)
         {
-            if (tempArray[i].ToString().Length > 0)
+            if (tempArray[i].Length > 0)
             {
-                string[] lines = tempArray[i].ToString().Split(","[0]);
+                string[] lines = tempArray[i].Split(","[0]);
                 for (int ii = 0; ii < lines.Length; ii++)
                 {
                     trackPartsInfo.Add(lines[ii]);
@@ -3066,9 +3066,9 @@ public class TrackCreator : MonoBehaviour
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)
         {
-            if (tempArray[i].ToString().Length > 0)
+            if (tempArray[i].Length > 0)
             {
-                string[] lines = tempArray[i].ToString().Split(","[0]);
+                string[] lines = tempArray[i].Split(","[0]);
                 for (int ii = 0; ii < lines.Length; ii++)
                 {
                     trackPartsInfo.Add(lines[ii]);
@@ -3196,9 +3196,9 @@ public class TrackCreator : MonoBehaviour
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)
         {
-            if (tempArray[i].ToString().Length > 0)
+            if (tempArray[i].Length > 0)
             {
-                string[] lines = tempArray[i].ToString().Split(","[0]);
+                string[] lines = tempArray[i].Split(","[0]);
                 for (int ii = 0; ii < lines.Length; ii++)
                 {
                     trackPartsInfo.Add(lines[ii]);

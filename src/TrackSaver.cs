@@ -94,13 +94,13 @@ public class TrackSaver : MonoBehaviour
 
             for (int k = 0; k < tempArray.Length; k++)
             {
-                if (tempArray[k].ToString().Length > 0)
+                if (tempArray[k].Length > 0)
                 {
                     // Each record is flattened into trackPartsInfo on commas, so a vector like
                     // "(1.0, 2.0, 3.0)" spreads across three fields. Fields for part j start at j
                     // * 11: name, three position, three rotation, three scale, then the part's
                     // name suffix.
-                    string[] lines = tempArray[k].ToString().Split(","[0]);
+                    string[] lines = tempArray[k].Split(","[0]);
                     for (int j = 0; j < lines.Length; j++)
                     {
                         trackPartsInfo.Add(lines[j]);
@@ -241,7 +241,7 @@ public class TrackSaver : MonoBehaviour
             }
         }
 
-        foreach (Transform trans in ((Transform[])transform.FindChild("TrackMakerMiniMap").GetComponentsInChildren<Transform>()))
+        foreach (Transform trans in transform.FindChild("TrackMakerMiniMap").GetComponentsInChildren<Transform>())
         {
             // Every object under the overview, including the container, is moved to layer 31,
             // keeping it apart from the race scene's layers.
@@ -291,9 +291,9 @@ public class TrackSaver : MonoBehaviour
 
             for (int k = 0; k < tempArray.Length; k++)
             {
-                if (tempArray[k].ToString().Length > 0)
+                if (tempArray[k].Length > 0)
                 {
-                    string[] lines = tempArray[k].ToString().Split(","[0]);
+                    string[] lines = tempArray[k].Split(","[0]);
                     for (int j = 0; j < lines.Length; j++)
                     {
                         trackPartsInfo.Add(lines[j]);
@@ -515,9 +515,9 @@ public class TrackSaver : MonoBehaviour
 
         for (int k = 0; k < tempArray.Length; k++)
         {
-            if (tempArray[k].ToString().Length > 0)
+            if (tempArray[k].Length > 0)
             {
-                string[] lines = tempArray[k].ToString().Split(","[0]);
+                string[] lines = tempArray[k].Split(","[0]);
                 for (int j = 0; j < lines.Length; j++)
                 {
                     trackPartsInfo.Add(lines[j]);
@@ -665,9 +665,9 @@ public class TrackSaver : MonoBehaviour
 
         for (int k = 0; k < tempArray.Length; k++)
         {
-            if (tempArray[k].ToString().Length > 0)
+            if (tempArray[k].Length > 0)
             {
-                string[] lines = tempArray[k].ToString().Split(","[0]);
+                string[] lines = tempArray[k].Split(","[0]);
                 for (int j = 0; j < lines.Length; j++)
                 {
                     trackPartsInfo.Add(lines[j]);
@@ -842,9 +842,9 @@ public class TrackSaver : MonoBehaviour
 
         for (int k = 0; k < tempArray.Length; k++)
         {
-            if (tempArray[k].ToString().Length > 0)
+            if (tempArray[k].Length > 0)
             {
-                string[] lines = tempArray[k].ToString().Split(","[0]);
+                string[] lines = tempArray[k].Split(","[0]);
                 for (int j = 0; j < lines.Length; j++)
                 {
                     trackPartsInfo.Add(lines[j]);
