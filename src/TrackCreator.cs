@@ -2783,8 +2783,7 @@ public class TrackCreator : MonoBehaviour
         }        
         if (levelPacked.Length > 1)
         {
-            string[] tempArray;
-            tempArray = levelPacked.Split('*');
+            string[] tempArray = levelPacked.Split('*');
             trackPartCount = tempArray.Length - 1;
             for (int i = 0; i < tempArray.Length; i++)
             {
@@ -2943,8 +2942,7 @@ public class TrackCreator : MonoBehaviour
         {
             levelPacked = PlayerPrefs.GetString(levelName + "Waypoints");
         }
-        string[] tempArray;
-        tempArray = levelPacked.Split('*');
+        string[] tempArray = levelPacked.Split('*');
         trackPartCount = tempArray.Length - 1;
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)
@@ -3060,8 +3058,7 @@ public class TrackCreator : MonoBehaviour
         {
             levelPacked = PlayerPrefs.GetString(levelName + "OnTrackAssets");
         }
-        string[] tempArray;
-        tempArray = levelPacked.Split('*');
+        string[] tempArray = levelPacked.Split('*');
         trackPartCount = tempArray.Length - 1;
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)
@@ -3190,8 +3187,7 @@ public class TrackCreator : MonoBehaviour
         {
             levelPacked = PlayerPrefs.GetString(levelName + "TrackCollectible");
         }
-        string[] tempArray;
-        tempArray = levelPacked.Split('*');
+        string[] tempArray = levelPacked.Split('*');
         trackPartCount = tempArray.Length - 1;
         trackPartsInfo.Clear();
         for (int i = 0; i < tempArray.Length; i++)

@@ -952,9 +952,7 @@ public class TrackSaver : MonoBehaviour
     /// </summary>
     void InstantiateCollectible(string resourceName, string parentPieceName, int j)
     {
-        GameObject trackPart = null;
-
-        trackPart = Instantiate(transform.FindChild("TrackPieces/ZTrackCollectible").gameObject) as GameObject;
+        GameObject trackPart = Instantiate(transform.FindChild("TrackPieces/ZTrackCollectible").gameObject) as GameObject;
 
         trackPart.transform.parent = transform.FindChild("_OnTrackCollectibleParent").transform;
 
