@@ -24,8 +24,6 @@ public class TrackAssetsGenerator : MonoBehaviour
     {
     }
 
-    static Dictionary<string, int> ko;
-
     public void GenerateCoins(string levelToLoad)
     {
         // Pieces from the previous call are destroyed first, so calling this again rebuilds the
