@@ -66,7 +66,7 @@ public class StartCreator : MonoBehaviour
 				case TrackType.ThinFunnel:
 				{
 					transform.localPosition = new Vector3(0, 0, -1);
-					transform.localEulerAngles = new Vector3(0, 0, 000f);
+					transform.localEulerAngles = new Vector3(0, 0, 0f);
 					break;
 				}
 				case TrackType.Y:
