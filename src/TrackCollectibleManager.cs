@@ -328,7 +328,6 @@ public class TrackCollectibleManager : MonoBehaviour
         {
             GameObject sprite = Instantiate(Resources.Load("Prefabs/Misc/AnimatedSprite")) as GameObject;
             animSprite = sprite.GetComponent<tk2dAnimatedSprite>();
-            animSprite.cachedTransform.name = animSprite.cachedTransform.name;
             animSprite.cachedTransform.parent = cachedSprite.cachedTransform;
             animSprite.cachedTransform.localPosition = new Vector3(0, 0, -1);
         }
