@@ -109,10 +109,8 @@ public class TrackAssetsGenerator : MonoBehaviour
     public int CountNonSpaceChars(string val)
     {
         int myNonSpaceCharCount = 0;
-        char currentChar;
-        foreach (var item in val)
+        foreach (char currentChar in val)
         {
-            currentChar = item;
             if (!char.IsWhiteSpace(currentChar))
             {
                 myNonSpaceCharCount++;
