@@ -44,7 +44,7 @@ public class TrackAssetGenerator : MonoBehaviour
 	
 	private void GenerateCollectible()
 	{
-		int iconToGererate = Random.Range(0, collectibles.Length);
+		int iconToGenerate = Random.Range(0, collectibles.Length);
 		float randYPosLimit = 0f;
 
 		float randomY = 0;
@@ -56,7 +56,7 @@ public class TrackAssetGenerator : MonoBehaviour
 
 		float randomInstantiateX = Random.Range(randomX, cachedSprite.size.x/2f);
 		
-		GameObject tempCollectible = Instantiate(collectibles[iconToGererate]) as GameObject;
+		GameObject tempCollectible = Instantiate(collectibles[iconToGenerate]) as GameObject;
 		tk2dSprite tmpSprite = tempCollectible.transform.FindChild("Object").GetComponent<tk2dSprite>();
 		tempCollectible.transform.parent = transform;
 		// The y random is used as x and the x random as y, so the two ranges come from swapped
@@ -72,7 +72,7 @@ public class TrackAssetGenerator : MonoBehaviour
 	
 	private void GenerateAvoidable()
 	{
-		int iconToGererate = Random.Range(0, avoidables.Length);
+		int iconToGenerate = Random.Range(0, avoidables.Length);
 		float randYPosLimit = 0f;
 		
 		float randomY = 0;
@@ -81,7 +81,7 @@ public class TrackAssetGenerator : MonoBehaviour
 		randomY = Random.Range(randYPosLimit, cachedSprite.size.y/2);
 		float randomInstantiateX = Random.Range(randomX, cachedSprite.size.x/2);
 		
-		GameObject tempAvoidable = Instantiate(avoidables[iconToGererate]) as GameObject;
+		GameObject tempAvoidable = Instantiate(avoidables[iconToGenerate]) as GameObject;
 		tk2dSprite tmpSprite = tempAvoidable.transform.FindChild("Object").GetComponent<tk2dSprite>();
 		tempAvoidable.transform.parent = transform;
 		tempAvoidable.transform.localPosition = new Vector3(randomY, randomInstantiateX, -2);
