@@ -109,12 +109,12 @@ public class GameUI : MonoBehaviour
         }
         totalScores.Sort();
         // Cameras are turned off for every finisher, in both single-player and multiplayer.
-        foreach (ShipController ship2 in RaceMaster.Current.shipsFinished)
+        foreach (ShipController ship in RaceMaster.Current.shipsFinished)
         {
-            Camera cameraTwo = ship2.cameraTwo;
+            Camera cameraTwo = ship.cameraTwo;
             bool flag = false;
-            ship2.cameraThree.enabled = flag;
-            ship2.cameraOne.enabled = flag;
+            ship.cameraThree.enabled = flag;
+            ship.cameraOne.enabled = flag;
             cameraTwo.enabled = flag;
             if (!GameManager.Current.multiplayer)
             {
@@ -122,52 +122,52 @@ public class GameUI : MonoBehaviour
                 // first-placed ship becomes the new record holder.
                 if (GameManager.Current.previousGlobalBest == 0f)
                 {
-                    if (ship2.position == 1)
+                    if (ship.position == 1)
                     {
-                        StartCoroutine(ship2.SendResultsWithGhost());
-                        ship2.cachedPlayerID.text = "Loading..";
-                        ship2.cachedPlayerID.Commit();
+                        StartCoroutine(ship.SendResultsWithGhost());
+                        ship.cachedPlayerID.text = "Loading..";
+                        ship.cachedPlayerID.Commit();
                         // The record and ghost lists are updated here as well as on the server, so
                         // later checks in this session compare against the new time. The lists are
                         // assigned, not copied.
-                        GameManager.Current.previousGlobalBest = ship2.totalTime;
-                        GameManager.Current.globalBestGhostPosList = ship2.playerGhostPos;
-                        GameManager.Current.globalBestGhostRotList = ship2.playerGhostRot;
+                        GameManager.Current.previousGlobalBest = ship.totalTime;
+                        GameManager.Current.globalBestGhostPosList = ship.playerGhostPos;
+                        GameManager.Current.globalBestGhostRotList = ship.playerGhostRot;
                     }
                     else
                     {
-                        StartCoroutine(ship2.SendResults());
+                        StartCoroutine(ship.SendResults());
                     }
                 }
-                else if (GameManager.Current.previousGlobalBest > ship2.totalTime)
+                else if (GameManager.Current.previousGlobalBest > ship.totalTime)
                 {
-                    if (ship2.position == 1)
+                    if (ship.position == 1)
                     {
                         // Both branches do the same work; the ghost length check changes nothing
                         // here.
-                        if (ship2.playerGhostPos.Count <= ship2.GLOBAL_GHOST_POS.Count)
+                        if (ship.playerGhostPos.Count <= ship.GLOBAL_GHOST_POS.Count)
                         {
-                            ship2.cachedPlayerID.text = "Loading..";
-                            ship2.cachedPlayerID.Commit();
-                            StartCoroutine(ship2.SendResultsWithGhost());
-                            GameManager.Current.previousGlobalBest = ship2.totalTime;
-                            GameManager.Current.globalBestGhostPosList = ship2.playerGhostPos;
-                            GameManager.Current.globalBestGhostRotList = ship2.playerGhostRot;
+                            ship.cachedPlayerID.text = "Loading..";
+                            ship.cachedPlayerID.Commit();
+                            StartCoroutine(ship.SendResultsWithGhost());
+                            GameManager.Current.previousGlobalBest = ship.totalTime;
+                            GameManager.Current.globalBestGhostPosList = ship.playerGhostPos;
+                            GameManager.Current.globalBestGhostRotList = ship.playerGhostRot;
                         }
                         else
                         {
-                            StartCoroutine(ship2.SendResultsWithGhost());
-                            ship2.cachedPlayerID.text = "Loading..";
-                            ship2.cachedPlayerID.Commit();
-                            GameManager.Current.previousGlobalBest = ship2.totalTime;
-                            GameManager.Current.globalBestGhostPosList = ship2.playerGhostPos;
-                            GameManager.Current.globalBestGhostRotList = ship2.playerGhostRot;
+                            StartCoroutine(ship.SendResultsWithGhost());
+                            ship.cachedPlayerID.text = "Loading..";
+                            ship.cachedPlayerID.Commit();
+                            GameManager.Current.previousGlobalBest = ship.totalTime;
+                            GameManager.Current.globalBestGhostPosList = ship.playerGhostPos;
+                            GameManager.Current.globalBestGhostRotList = ship.playerGhostRot;
                         }
                     }
                 }
                 else
                 {
-                    StartCoroutine(ship2.SendResults());
+                    StartCoroutine(ship.SendResults());
                 }
             }
         }
@@ -191,12 +191,12 @@ public class GameUI : MonoBehaviour
         }
         else
         {
-            float num = GameManager.Current.GetCurrentTrackGlobalRecord();
+            float globalRecord = GameManager.Current.GetCurrentTrackGlobalRecord();
             string currentTrackGlobalRecordHolder = GameManager.Current.GetCurrentTrackGlobalRecordHolder();
             // The global record is stored in milliseconds; 83450 becomes 83.45 seconds for
             // display.
-            num /= 1000f;
-            if (num == 0f)
+            globalRecord /= 1000f;
+            if (globalRecord == 0f)
             {
                 // With no stored record, the best finisher of this race is shown instead, if any.
                 if (RaceMaster.Current.shipsFinished.Count > 0)
@@ -210,7 +210,7 @@ public class GameUI : MonoBehaviour
             }
             else
             {
-                cachedTrackInfoText.text = "Track: " + GameManager.Current.levelToLoad.ToString() + " - Best Time: " + num.ToString("0.00") + " (" + currentTrackGlobalRecordHolder + ")";
+                cachedTrackInfoText.text = "Track: " + GameManager.Current.levelToLoad.ToString() + " - Best Time: " + globalRecord.ToString("0.00") + " (" + currentTrackGlobalRecordHolder + ")";
             }
             cachedTrackInfoText.Commit();
         }
@@ -246,9 +246,9 @@ public class GameUI : MonoBehaviour
         GameManager.Current.gameStatus = 5;
         // Team standings are shown only when at least one team has more than one ship; one
         // coroutine is enough, so the loop stops.
-        foreach (TeamManager listOfTeam in GameManager.Current.listOfTeams)
+        foreach (TeamManager team in GameManager.Current.listOfTeams)
         {
-            if (listOfTeam.shipControllers.Count > 1)
+            if (team.shipControllers.Count > 1)
             {
                 StartCoroutine(coShowTeamScores());
                 break;
