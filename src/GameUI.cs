@@ -111,11 +111,7 @@ public class GameUI : MonoBehaviour
         // Cameras are turned off for every finisher, in both single-player and multiplayer.
         foreach (ShipController ship in RaceMaster.Current.shipsFinished)
         {
-            Camera cameraTwo = ship.cameraTwo;
-            bool flag = false;
-            ship.cameraThree.enabled = flag;
-            ship.cameraOne.enabled = flag;
-            cameraTwo.enabled = flag;
+            ship.cameraThree.enabled = ship.cameraOne.enabled = ship.cameraTwo.enabled = false;
             if (!GameManager.Current.multiplayer)
             {
                 // A previous global best of exactly zero means no record exists yet, so the
@@ -225,7 +221,7 @@ public class GameUI : MonoBehaviour
             shipResult.SetDetails(i + 1, RaceMaster.Current.shipsFinished[i].playerManager.playerName, RaceMaster.Current.shipsFinished[i].playerManager.totalTime, RaceMaster.Current.shipsFinished[i].playerManager.score);
             shipResult.transform.parent = transform.FindChild("ResultScreen/ResultsBacking/Headings").transform;
             // Rows are 150 units apart: row 0 at y -150, row 1 at -300, and so on.
-            shipResult.transform.localPosition = new Vector3(150f, -150f - (float)i * 150f, -1f);
+            shipResult.transform.localPosition = new Vector3(150f, -150f - i * 150f, -1f);
             shipResult.transform.localScale = new Vector3(1f, 1f, 1f);
             results.Add(shipResult);
         }
@@ -236,7 +232,7 @@ public class GameUI : MonoBehaviour
             // With 3 finishers, the first ship that gave up is shown at position 4.
             disconnectedResult.SetDetails(j + (1 + RaceMaster.Current.shipsFinished.Count), RaceMaster.Current.shipsGivenUp[j].playerManager.playerName, 0f, RaceMaster.Current.shipsGivenUp[j].playerManager.score);
             disconnectedResult.transform.parent = transform.FindChild("ResultScreen/ResultsBacking/Headings").transform;
-            disconnectedResult.transform.localPosition = new Vector3(150f, -150f - (float)(j + RaceMaster.Current.shipsFinished.Count) * 150f, -1f);
+            disconnectedResult.transform.localPosition = new Vector3(150f, -150f - (j + RaceMaster.Current.shipsFinished.Count) * 150f, -1f);
             disconnectedResult.transform.localScale = new Vector3(1f, 1f, 1f);
             results.Add(disconnectedResult);
         }
