@@ -237,9 +237,9 @@ public class GameUI : MonoBehaviour
             results.Add(disconnectedResult);
         }
         RaceMaster.Current.countdownCamera.enabled = true;
-        // gameStatus 5 marks the results as shown; coShowTeamScores sets it to -1 while it waits.
+        // ShowingResults marks the results as shown; coShowTeamScores sets it to -1 while it waits.
         GameManager.Current.bestLapTimeForTrack.Clear();
-        GameManager.Current.gameStatus = 5;
+        GameManager.Current.gameStatus = GameStatus.ShowingResults;
         // Team standings are shown only when at least one team has more than one ship; one
         // coroutine is enough, so the loop stops.
         foreach (TeamManager team in GameManager.Current.listOfTeams)
@@ -279,7 +279,7 @@ public class GameUI : MonoBehaviour
                 shown++;
             }
         }
-        GameManager.Current.gameStatus = 5;
+        GameManager.Current.gameStatus = GameStatus.ShowingResults;
     }
 
     /// <summary>
