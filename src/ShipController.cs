@@ -1075,18 +1075,18 @@ public class ShipController : MonoBehaviour
 		UI.gameObject.layer = 19 + ID;
 		background.gameObject.layer = 11 + ID;
 		
-		GameObject kk = cachedTopBorder.gameObject;
-		int junk = 19 + ID;
+		GameObject topBorderObject = cachedTopBorder.gameObject;
+		int uiLayer = 19 + ID;
 		
-		cachedLeftBorder.cachedTransform.parent.gameObject.layer = junk;
-	    cachedBotBorder.cachedTransform.parent.gameObject.layer = junk;
-	  	cachedRightBorder.cachedTransform.parent.gameObject.layer = junk;
-	  	cachedTopBorder.cachedTransform.parent.gameObject.layer = junk;
-	    cachedLeftBorder.gameObject.layer = junk;
-	    cachedRightBorder.gameObject.layer = junk;
-	    cachedBotBorder.gameObject.layer = junk;
+		cachedLeftBorder.cachedTransform.parent.gameObject.layer = uiLayer;
+	    cachedBotBorder.cachedTransform.parent.gameObject.layer = uiLayer;
+	  	cachedRightBorder.cachedTransform.parent.gameObject.layer = uiLayer;
+	  	cachedTopBorder.cachedTransform.parent.gameObject.layer = uiLayer;
+	    cachedLeftBorder.gameObject.layer = uiLayer;
+	    cachedRightBorder.gameObject.layer = uiLayer;
+	    cachedBotBorder.gameObject.layer = uiLayer;
 			
-		kk.layer = junk;
+		topBorderObject.layer = uiLayer;
 		
 		// Child objects do not inherit a layer from their parent, so every descendant is assigned
 		// one by one.
