@@ -1023,28 +1023,28 @@ public class ShipController : MonoBehaviour
 
 		// Linear remap of a stat on a 1..15 scale: 0.06428571 * a + (1 - 0.06428571 * 15). A stat
 		// of 1 gives 0.1 and 15 gives 1.0.
-		float start = 0.06428571f;
-		float eq = 1 - (start) * 15;
+		float accelerationSlope = 0.06428571f;
+		float accelerationOffset = 1 - (accelerationSlope) * 15;
 		
-		// multiply value by start, (because speed is high only up to 2 i.e) 
-		acceleration = (start * acceleration) + eq;
+		// multiply value by the slope, (because speed is high only up to 2 i.e) 
+		acceleration = (accelerationSlope * acceleration) + accelerationOffset;
 		
 		// Same remap for thrust: 107.14286 * t + 392.857. A stat of 1 gives 500 and 15 gives 2000.
 		// maxSpeed copies it, so the HUD bar and the audio pitch scale against top thrust.
-		float start1 = 107.14286f;
-		float eq1 = 2000 - (start1) * 15;
+		float thrustSlope = 107.14286f;
+		float thrustOffset = 2000 - (thrustSlope) * 15;
 		
-		// multiply value by start, 
-		thrustSpeed = (start1 * thrustSpeed) + eq1;
+		// multiply value by the slope, 
+		thrustSpeed = (thrustSlope * thrustSpeed) + thrustOffset;
 		maxSpeed = thrustSpeed;
 		
 		// Handling remap: 1 gives 0.01 and 15 gives 0.1. It multiplies every steering rotation in
 		// Update.
-		float start2 = 0.006428572f;
-		float eq2 = 0.1f - (start2) * 15;
+		float handlingSlope = 0.006428572f;
+		float handlingOffset = 0.1f - (handlingSlope) * 15;
 		
-		// multiply value by start, 
-		handling = (start2 * handling) + eq2;
+		// multiply value by the slope, 
+		handling = (handlingSlope * handling) + handlingOffset;
 
 
 		// Must run after thrustSpeed is remapped, because the acceleration and brake rates are
