@@ -22,8 +22,6 @@ public class WeaponManager : MonoBehaviour {
 	
 	private Vector3 weaponDirection;
 	
-	private static Dictionary<string, int>ks;
-	
 	void OnTriggerEnter(Collider col)
 	{
 		switch (col.tag) {
