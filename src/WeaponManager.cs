@@ -64,8 +64,7 @@ public class WeaponManager : MonoBehaviour {
 	/// </summary>
 	void ToggleWeapon(bool on)
 	{
-		MeshRenderer[] tempMeshRenderer = cachedTransform.GetComponentsInChildren<MeshRenderer>();
-		foreach(MeshRenderer mesh in tempMeshRenderer)
+		foreach(MeshRenderer mesh in cachedTransform.GetComponentsInChildren<MeshRenderer>())
 		{
 			mesh.enabled = on;	
 		}
