@@ -24,37 +24,37 @@ public class WeaponPickUpManager : MonoBehaviour {
 	public void FindSpaceForAsset(){
 		this.enabled = false;
 		
-		Bounds tempBoundPickups = new Bounds(cachedTransform.position, new Vector3(
+		Bounds pickUpBounds = new Bounds(cachedTransform.position, new Vector3(
 			cachedSprite.size.x,
 			cachedSprite.size.y,
 			50));
 		
-		Bounds tempBoundsAssets;
-		Bounds tempBoundCollectibles;
+		Bounds assetBounds;
+		Bounds collectibleBounds;
 		foreach(GameObject asset in RaceMaster.Current.trackMaker.onTrackAssets){
 			
 			//if the asset is on the same track as the weapon pickup
 			if(asset.transform.parent.parent.parent.name == cachedTransform.parent.name){
-				OnTrackAssetManager onTrackTemp = asset.GetComponent<OnTrackAssetManager>();
-				tk2dSprite spriteTemp = onTrackTemp.cachedSprite;
+				OnTrackAssetManager onTrackAsset = asset.GetComponent<OnTrackAssetManager>();
+				tk2dSprite sprite = onTrackAsset.cachedSprite;
 				
 				//Create bounds
-				tempBoundsAssets = new Bounds(onTrackTemp.transform.position, new Vector3(
-					spriteTemp.size.x * 2,
-					spriteTemp.size.y * 2,
+				assetBounds = new Bounds(onTrackAsset.transform.position, new Vector3(
+					sprite.size.x * 2,
+					sprite.size.y * 2,
 					1));
 					
-				Debug.Log(tempBoundsAssets.extents);
+				Debug.Log(assetBounds.extents);
 				
-				if(tempBoundsAssets.Intersects(tempBoundPickups)){
-					Debug.Log("Something is there so dont Spawn " + spriteTemp.name);
+				if(assetBounds.Intersects(pickUpBounds)){
+					Debug.Log("Something is there so dont Spawn " + sprite.name);
 					TogglePickUp(false);
 					// Moves the pick-up to a new random spot but does not check it again; a later
 					// call must do that. The collectibles are left unchecked, so none shows it again.
 					PositionPickUp();
 					return;
 				}else{
-					Debug.Log("bound dont intersect " + spriteTemp.name);
+					Debug.Log("bound dont intersect " + sprite.name);
 					// The pick-up is shown as soon as one object clears, but a later overlap still
 					// hides it again.
 					TogglePickUp(true);
@@ -62,27 +62,27 @@ public class WeaponPickUpManager : MonoBehaviour {
 			}
 		}
 		
-		foreach(GameObject collec in RaceMaster.Current.trackMaker.trackCollectibles){
-			if(collec.transform.parent.parent.parent.name == cachedTransform.parent.name){
+		foreach(GameObject collectibleObject in RaceMaster.Current.trackMaker.trackCollectibles){
+			if(collectibleObject.transform.parent.parent.parent.name == cachedTransform.parent.name){
 				
-				TrackCollectibleManager trackCollec = collec.GetComponent<TrackCollectibleManager>();
-				tk2dSprite spriteTemp = trackCollec.cachedSprite;
+				TrackCollectibleManager collectible = collectibleObject.GetComponent<TrackCollectibleManager>();
+				tk2dSprite sprite = collectible.cachedSprite;
 				
 				//Create bounds
-				tempBoundCollectibles = new Bounds(trackCollec.transform.position, new Vector3(
-					spriteTemp.size.x * 2,
-					spriteTemp.size.y * 2,
+				collectibleBounds = new Bounds(collectible.transform.position, new Vector3(
+					sprite.size.x * 2,
+					sprite.size.y * 2,
 					1));
 					
-				Debug.Log(tempBoundCollectibles.extents);
+				Debug.Log(collectibleBounds.extents);
 				
-				if(tempBoundCollectibles.Intersects(tempBoundPickups)){
-					Debug.Log("Something is there so dont Spawn 2 " + trackCollec.name);
+				if(collectibleBounds.Intersects(pickUpBounds)){
+					Debug.Log("Something is there so dont Spawn 2 " + collectible.name);
 					TogglePickUp(false);
 					PositionPickUp();
 					break;
 				}else{
-					Debug.Log("bound dont intersect 2 " + trackCollec.name);
+					Debug.Log("bound dont intersect 2 " + collectible.name);
 					TogglePickUp(true);
 				}
 			}
