@@ -41,16 +41,16 @@ public class PlatformManager : MonoBehaviour
 		// Nothing blocks adding the same ship twice, so a second enter without an exit leaves a
 		// duplicate entry that one exit will not remove.
 		shipControllerList.Add(col.GetComponent<ShipController>());
-		Transform shipController = col.GetComponent<ShipController>().cachedTransform;
-		Transform tmpTransform = cachedTransform;
+		Transform shipTransform = col.GetComponent<ShipController>().cachedTransform;
+		Transform platformTransform = cachedTransform;
 		
 		// The cameras are reparented together with the ship so they ride the platform instead of
 		// lagging behind it.
-		col.GetComponent<ShipController>().cameraThree.transform.parent = tmpTransform;
-		col.GetComponent<ShipController>().cameraTwo.transform.parent = tmpTransform;
-		col.GetComponent<ShipController>().cameraOne.transform.parent = tmpTransform;
+		col.GetComponent<ShipController>().cameraThree.transform.parent = platformTransform;
+		col.GetComponent<ShipController>().cameraTwo.transform.parent = platformTransform;
+		col.GetComponent<ShipController>().cameraOne.transform.parent = platformTransform;
 		
-		shipController.parent = tmpTransform;
+		shipTransform.parent = platformTransform;
 		col.GetComponent<ShipController>().belowRayNeeded = false;
 		col.GetComponent<ShipController>().onPlatform = true;
 
@@ -227,17 +227,17 @@ public class PlatformManager : MonoBehaviour
 		{
 			return;
 		}
-		Transform shipController = shipControllerList[index].cachedTransform;
+		Transform shipTransform = shipControllerList[index].cachedTransform;
 		// Ship and cameras go back to the ship's own playerParent, not to whatever parent they had
 		// before.
-		Transform tmpTransform = shipControllerList[index].playerParent;
+		Transform playerParent = shipControllerList[index].playerParent;
 		
 		
-		shipControllerList[index].cameraThree.transform.parent = tmpTransform;
-		shipControllerList[index].cameraTwo.transform.parent = tmpTransform;
-		shipControllerList[index].cameraOne.transform.parent = tmpTransform;
+		shipControllerList[index].cameraThree.transform.parent = playerParent;
+		shipControllerList[index].cameraTwo.transform.parent = playerParent;
+		shipControllerList[index].cameraOne.transform.parent = playerParent;
 		
-		shipController.parent = tmpTransform;
+		shipTransform.parent = playerParent;
 		shipControllerList.Remove(col.GetComponent<ShipController>());
 		col.GetComponent<ShipController>().belowRayNeeded = true;
 		col.GetComponent<ShipController>().onPlatform = false;
