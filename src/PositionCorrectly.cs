@@ -12,7 +12,7 @@ public class PositionCorrectly : MonoBehaviour {
 	public bool toRight;
 	public bool toTop;
 
-	private tk2dTextMesh m_Sprite;
+	private tk2dTextMesh m_TextMesh;
 
 	public Camera currentCamera;
 
@@ -29,23 +29,23 @@ public class PositionCorrectly : MonoBehaviour {
 		screenHeight = currentCamera.orthographicSize;
 
 		// The percentages apply to the half-extents. For example, 10% of 960 is 96.
-		float tempY = (screenHeight / 100) * percentageWantedY;
-		float tempX = (screenWidth / 100) * percentageWantedX;
+		float insetY = (screenHeight / 100) * percentageWantedY;
+		float insetX = (screenWidth / 100) * percentageWantedX;
 
 		if (toRight) {
 			// The text is pulled in from the edge by its character count × spacing. For example,
 			// 960 − 96 − 5 × 20 = 764.
-			cachedTextMesh.cachedTransform.localPosition = new Vector3(screenWidth - tempX - (cachedTextMesh.text.Length * spacing), cachedTextMesh.cachedTransform.localPosition.y, cachedTextMesh.cachedTransform.localPosition.z);
+			cachedTextMesh.cachedTransform.localPosition = new Vector3(screenWidth - insetX - (cachedTextMesh.text.Length * spacing), cachedTextMesh.cachedTransform.localPosition.y, cachedTextMesh.cachedTransform.localPosition.z);
 		} else {
-			cachedTextMesh.cachedTransform.localPosition = new Vector3(-(screenWidth - tempX) + (cachedTextMesh.text.Length * spacing), cachedTextMesh.cachedTransform.localPosition.y, cachedTextMesh.cachedTransform.localPosition.z);
+			cachedTextMesh.cachedTransform.localPosition = new Vector3(-(screenWidth - insetX) + (cachedTextMesh.text.Length * spacing), cachedTextMesh.cachedTransform.localPosition.y, cachedTextMesh.cachedTransform.localPosition.z);
 		}
 		
 		
 		if (toTop) {
 			// At the top, the border's y scale is also subtracted so the label clears the border.
-			cachedTextMesh.cachedTransform.localPosition = new Vector3(cachedTextMesh.cachedTransform.localPosition.x, screenHeight - tempY - screenBorderY.cachedTransform.localScale.y, cachedTextMesh.cachedTransform.localPosition.z);			
+			cachedTextMesh.cachedTransform.localPosition = new Vector3(cachedTextMesh.cachedTransform.localPosition.x, screenHeight - insetY - screenBorderY.cachedTransform.localScale.y, cachedTextMesh.cachedTransform.localPosition.z);			
 		} else {
-			cachedTextMesh.cachedTransform.localPosition = new Vector3(cachedTextMesh.cachedTransform.localPosition.x, -(screenHeight - tempY), cachedTextMesh.cachedTransform.localPosition.z);
+			cachedTextMesh.cachedTransform.localPosition = new Vector3(cachedTextMesh.cachedTransform.localPosition.x, -(screenHeight - insetY), cachedTextMesh.cachedTransform.localPosition.z);
 		}
 	}
 	
@@ -56,11 +56,11 @@ public class PositionCorrectly : MonoBehaviour {
 	{
 		get 
 		{
-			if (m_Sprite == null)
+			if (m_TextMesh == null)
 			{
-				m_Sprite = GetComponentInChildren<tk2dTextMesh>();
+				m_TextMesh = GetComponentInChildren<tk2dTextMesh>();
 			}
-			return m_Sprite;
+			return m_TextMesh;
 		}
 	}
 }
