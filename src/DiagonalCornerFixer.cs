@@ -37,10 +37,10 @@ public class DiagonalCornerFixer : MonoBehaviour
 		
 	void Start () 
 	{
-		SortOutIssue();
+		FixCorner();
 	}
 	
-	public void SortOutIssue()
+	public void FixCorner()
 	{
 		// Scales (1,1,1) and (-1,-1,1) share one setting, (1,-1,1) and (-1,1,1) the other. Any
 		// other scale, like (2,1,1), leaves the transform untouched.
