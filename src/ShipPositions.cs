@@ -9,19 +9,19 @@ public class ShipPositions : IComparer<ShipController>
 {
 	public int Compare(ShipController a, ShipController b)
 	{
-		int result;
+		int waypointA;
 		// The waypoint's number follows the 15 characters of "DefaultWaypoint", as WaypointCreator
 		// reads it.
-		int.TryParse(a.currentWaypoint.name.Substring(15), out result);
-		int result2;
-		int.TryParse(b.currentWaypoint.name.Substring(15), out result2);
+		int.TryParse(a.currentWaypoint.name.Substring(15), out waypointA);
+		int waypointB;
+		int.TryParse(b.currentWaypoint.name.Substring(15), out waypointB);
 		if (a.currentLap != b.currentLap)
 		{
 			return (a.currentLap > b.currentLap) ? -1 : 1;
 		}
-		if (result != result2)
+		if (waypointA != waypointB)
 		{
-			return (result > result2) ? -1 : 1;
+			return (waypointA > waypointB) ? -1 : 1;
 		}
 		// Never returns 0, so equal ships get no fixed order.
 		return (a.distanceToNextWaypoint < b.distanceToNextWaypoint) ? -1 : 1;
