@@ -1690,8 +1690,8 @@ public class RaceMaster : MonoBehaviour
 			}
 			// A random piece is drawn. If it is not usable, the method calls itself again with the
 			// same pick-up until it lands on an eligible piece.
-			int xVal = UnityEngine.Random.Range (0, trackMaker.generatedTrack.Count);
-			Transform weaponParent = trackMaker.generatedTrack [xVal];
+			int pieceIndex = UnityEngine.Random.Range (0, trackMaker.generatedTrack.Count);
+			Transform weaponParent = trackMaker.generatedTrack [pieceIndex];
 			// The start piece is never used as a pick-up parent.
 			if (weaponParent == GameManager.Current.startPiece.transform)
 			{
