@@ -1262,10 +1262,10 @@ public class RaceMaster : MonoBehaviour
 				break;
 			}
 		}
-		// The first entry's highlight is started and then stopped in SortListOfOfTracks, which
+		// The first entry's highlight is started and then stopped in SortListOfTracks, which
 		// leaves it unhighlighted.
 		listOfTracks [0].cachedBacking.GetComponent<MenuAnimations> ().ManualStart ();
-		SortListOfOfTracks (trackIndex);
+		SortListOfTracks (trackIndex);
 		currentTrackManager = listOfTracks [trackIndex];
 		currentTrackManager.cachedBacking.GetComponent<MenuAnimations> ().ManualStart ();
 		currentTrackManager.cachedBacking.spriteId = currentTrackManager.cachedBacking.GetSpriteIdByName ("ship-backing-hi");
@@ -1278,10 +1278,10 @@ public class RaceMaster : MonoBehaviour
 		GameManager.Current.gameStatus = GameStatus.SelectingTracks;
 	}
 	/// <summary>
-	/// Sorts the list of the of tracks.
+	/// Sorts the list of tracks.
 	/// </summary>
 	/// <param name="index">Index.</param>
-	private void SortListOfOfTracks (int index)
+	private void SortListOfTracks (int index)
 	{
 		// Each step moves every entry up by one row of 212.5, so after index steps the chosen
 		// track sits at the top slot. For index 2, every entry rises 425, and entry 2 goes from
