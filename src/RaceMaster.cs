@@ -256,7 +256,7 @@ public class RaceMaster : MonoBehaviour
 	/// <summary>
 	/// The middle value of the camera rects.
 	/// </summary>
-	private float maxVal = 0.4994f;
+	private float middleVal = 0.4994f;
 	/// <summary>
 	/// The maximum width of the camera rects.
 	/// </summary>
@@ -665,7 +665,7 @@ public class RaceMaster : MonoBehaviour
 		case 2:
 			// With two players the screens are stacked. Each is full width and 0.944 / 2 = 0.472
 			// high; the top one starts at y 0.4994 and the bottom at 0.03.
-			ships [0].cameraOne.rect = ships [0].cameraTwo.rect = new Rect (minX, maxVal, maxCamRectX, maxCamRectY / 2); // Top left
+			ships [0].cameraOne.rect = ships [0].cameraTwo.rect = new Rect (minX, middleVal, maxCamRectX, maxCamRectY / 2); // Top left
 			ships [1].cameraOne.rect = ships [1].cameraTwo.rect = new Rect (minX, minY, maxCamRectX, maxCamRectY / 2); // Bottom Left
 
 			ships [0].cameraThree.rect = new Rect (0.868f, 0.730f, 0.100f, 0.100f);
@@ -683,8 +683,8 @@ public class RaceMaster : MonoBehaviour
 			}
 			break;
 		case 3:
-			ships [0].cameraOne.rect = ships [0].cameraTwo.rect = new Rect (minX, maxVal, maxCamRectX / 2, maxCamRectY / 2); //Top Left
-			ships [1].cameraOne.rect = ships [1].cameraTwo.rect = new Rect (maxVal, maxVal, maxCamRectX / 2, maxCamRectY / 2); // Top Right
+			ships [0].cameraOne.rect = ships [0].cameraTwo.rect = new Rect (minX, middleVal, maxCamRectX / 2, maxCamRectY / 2); //Top Left
+			ships [1].cameraOne.rect = ships [1].cameraTwo.rect = new Rect (middleVal, middleVal, maxCamRectX / 2, maxCamRectY / 2); // Top Right
 			// The single bottom screen starts at x 0.027 * 10 = 0.27, which shifts it toward the
 			// centre.
 			ships [2].cameraOne.rect = ships [2].cameraTwo.rect = new Rect (minX * 10, minY, maxCamRectX / 2, maxCamRectY / 2); // Bottom Left
@@ -694,10 +694,10 @@ public class RaceMaster : MonoBehaviour
 			ships [2].cameraThree.rect = new Rect (0.6725f, 0.275f, 0.067f, 0.080f);
 			break;
 		case 4:
-			ships [0].cameraOne.rect = ships [0].cameraTwo.rect = new Rect (minX, maxVal, maxCamRectX / 2, maxCamRectY / 2); //Top Left
-			ships [1].cameraOne.rect = ships [1].cameraTwo.rect = new Rect (maxVal, maxVal, maxCamRectX / 2, maxCamRectY / 2); // Top Right
+			ships [0].cameraOne.rect = ships [0].cameraTwo.rect = new Rect (minX, middleVal, maxCamRectX / 2, maxCamRectY / 2); //Top Left
+			ships [1].cameraOne.rect = ships [1].cameraTwo.rect = new Rect (middleVal, middleVal, maxCamRectX / 2, maxCamRectY / 2); // Top Right
 			ships [2].cameraOne.rect = ships [2].cameraTwo.rect = new Rect (minX, minY, maxCamRectX / 2, maxCamRectY / 2); // Bottom Left
-			ships [3].cameraOne.rect = ships [3].cameraTwo.rect = new Rect (maxVal, minY, maxCamRectX / 2, maxCamRectY / 2); // Bottom right
+			ships [3].cameraOne.rect = ships [3].cameraTwo.rect = new Rect (middleVal, minY, maxCamRectX / 2, maxCamRectY / 2); // Bottom right
 			
 			ships [0].cameraThree.rect = new Rect (0.430f, 0.750f, 0.067f, 0.080f);
 			ships [1].cameraThree.rect = new Rect (0.902f, 0.750f, 0.067f, 0.080f);
@@ -708,10 +708,10 @@ public class RaceMaster : MonoBehaviour
 			// Each screen is a third of 0.9454, about 0.3151 wide. Columns start at x 0.027,
 			// 0.3421 and 0.6572.
 			float val5 = maxCamRectX/3;
-			ships[0].cameraOne.rect = ships[0].cameraTwo.rect = new Rect(minX,maxVal, val5,maxCamRectY/2); //Top Left
-			ships[1].cameraOne.rect = ships[1].cameraTwo.rect = new Rect(minX+val5,maxVal, val5,maxCamRectY/2); // Top Middle
+			ships[0].cameraOne.rect = ships[0].cameraTwo.rect = new Rect(minX,middleVal, val5,maxCamRectY/2); //Top Left
+			ships[1].cameraOne.rect = ships[1].cameraTwo.rect = new Rect(minX+val5,middleVal, val5,maxCamRectY/2); // Top Middle
 
-			ships[2].cameraOne.rect = ships[2].cameraTwo.rect = new Rect(minX+(val5*2),maxVal, val5,maxCamRectY/2); // Top Right
+			ships[2].cameraOne.rect = ships[2].cameraTwo.rect = new Rect(minX+(val5*2),middleVal, val5,maxCamRectY/2); // Top Right
 			ships[3].cameraOne.rect = ships[3].cameraTwo.rect = new Rect(minX,minY, val5,maxCamRectY/2);
 			// With five ships the bottom row fills only the left and middle columns.
 			ships[4].cameraOne.rect = ships[4].cameraTwo.rect = new Rect(minX+val5,minY, val5,maxCamRectY/2);
@@ -726,10 +726,10 @@ public class RaceMaster : MonoBehaviour
 			break;
 		case 6:
 			float val6 = maxCamRectX/3;
-			ships[0].cameraOne.rect = ships[0].cameraTwo.rect = new Rect(minX,maxVal, val6,maxCamRectY/2); //Top Left
-			ships[1].cameraOne.rect = ships[1].cameraTwo.rect = new Rect(minX+val6,maxVal, val6,maxCamRectY/2); // Top Middle
+			ships[0].cameraOne.rect = ships[0].cameraTwo.rect = new Rect(minX,middleVal, val6,maxCamRectY/2); //Top Left
+			ships[1].cameraOne.rect = ships[1].cameraTwo.rect = new Rect(minX+val6,middleVal, val6,maxCamRectY/2); // Top Middle
 
-			ships[2].cameraOne.rect = ships[2].cameraTwo.rect = new Rect(minX+(val6*2),maxVal, val6,maxCamRectY/2); // Top Right
+			ships[2].cameraOne.rect = ships[2].cameraTwo.rect = new Rect(minX+(val6*2),middleVal, val6,maxCamRectY/2); // Top Right
 			ships[3].cameraOne.rect = ships[3].cameraTwo.rect = new Rect(minX,minY, val6,maxCamRectY/2);
 			ships[4].cameraOne.rect = ships[4].cameraTwo.rect = new Rect(minX+val6,minY, val6,maxCamRectY/2);
 			ships[5].cameraOne.rect = ships[5].cameraTwo.rect = new Rect(minX+(val6*2),minY, val6,maxCamRectY/2);
