@@ -22,8 +22,6 @@ public class WeaponManager : MonoBehaviour {
 	
 	private Vector3 weaponDirection;
 	
-	private static Dictionary<string, int>ks;
-	
 	void OnTriggerEnter(Collider col)
 	{
 		switch (col.tag) {
@@ -66,8 +64,7 @@ public class WeaponManager : MonoBehaviour {
 	/// </summary>
 	void ToggleWeapon(bool on)
 	{
-		MeshRenderer[] tempMeshRenderer = cachedTransform.GetComponentsInChildren<MeshRenderer>();
-		foreach(MeshRenderer mesh in tempMeshRenderer)
+		foreach(MeshRenderer mesh in cachedTransform.GetComponentsInChildren<MeshRenderer>())
 		{
 			mesh.enabled = on;	
 		}
