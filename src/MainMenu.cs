@@ -2723,11 +2723,11 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 				multiplayerObj.cachedRenderer.enabled = false;
 				SetColour(multiplayerObj);
 				
-				int _V4InfoIndex = 0;
+				int colourIndex = 0;
 
-				int.TryParse(multiplayerObj.cachedTransform.name,out _V4InfoIndex);
+				int.TryParse(multiplayerObj.cachedTransform.name,out colourIndex);
 
-				playerColour.spriteId = playerColour.GetSpriteIdByName(GetColourString(GameManager.Current.availableColours[(_V4InfoIndex)]) + "-circle");
+				playerColour.spriteId = playerColour.GetSpriteIdByName(GetColourString(GameManager.Current.availableColours[colourIndex]) + "-circle");
 
 				if(!allPlayersObjects.Exists(element => element.name == multiplayerObj.name))
 				{
@@ -2761,11 +2761,11 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 
 	void SetColour(FourVertexGradient multiplayerObj)
 	{
-		int _V4Info = 0;
+		int colourIndex = 0;
 
-		int.TryParse(multiplayerObj.cachedTransform.name,out _V4Info);
+		int.TryParse(multiplayerObj.cachedTransform.name,out colourIndex);
 
-		multiplayerObj.color = GameManager.Current.availableColours[(_V4Info)];
+		multiplayerObj.color = GameManager.Current.availableColours[colourIndex];
 	}
 	
 	/// <summary>
