@@ -787,9 +787,9 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	/// </summary>
 	IEnumerator coAnimateToLoading()
 	{
-		foreach(TeamManager m_TeamManager in GameManager.Current.listOfTeams)
+		foreach(TeamManager team in GameManager.Current.listOfTeams)
 		{
-			m_TeamManager.shipControllers.Clear();
+			team.shipControllers.Clear();
 		}
 			
 		// The receipt check runs before the tracks are loaded. LoadTracks reads
@@ -2422,12 +2422,12 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		
 		//See if the player exists
 		int playerPositionInfo = 0;
-		foreach(PlayerManager m_Manager in GameManager.Current.allPlayers)
+		foreach(PlayerManager manager in GameManager.Current.allPlayers)
 		{
-			Debug.Log(m_Manager.playerName + " , " + playerName.text);
-			if(m_Manager.playerName == playerName.text)
+			Debug.Log(manager.playerName + " , " + playerName.text);
+			if(manager.playerName == playerName.text)
 			{
-				playerPositionInfo = GameManager.Current.allPlayers.IndexOf(m_Manager);
+				playerPositionInfo = GameManager.Current.allPlayers.IndexOf(manager);
 				break;
 			}
 			
@@ -2517,21 +2517,21 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	{
 		int playerIndex = GameManager.Current.playersUsed.IndexOf(player);
 		PlaySound("OptionHighlighted");
-		tk2dTextMesh m_PlayerName = allPlayersObjects[playerIndex].cachedTransform.FindChild("PlayerName").GetComponent<tk2dTextMesh>();
-		currentProfileIndex = GameManager.Current.profileNames.IndexOf(m_PlayerName.text);
+		tk2dTextMesh playerName = allPlayersObjects[playerIndex].cachedTransform.FindChild("PlayerName").GetComponent<tk2dTextMesh>();
+		currentProfileIndex = GameManager.Current.profileNames.IndexOf(playerName.text);
 		currentProfileIndex--;
 		if(currentProfileIndex < 0)
 		{
 			string tmpString = GameManager.Current.profileNames[currentProfileIndex + GameManager.Current.profileNames.Count];
-			m_PlayerName.text = tmpString;
-			m_PlayerName.Commit();
+			playerName.text = tmpString;
+			playerName.Commit();
 			currentProfileIndex += GameManager.Current.profileNames.Count;
 		}
 		else
 		{
 			string tmpString = GameManager.Current.profileNames[currentProfileIndex];
-			m_PlayerName.text = tmpString;
-			m_PlayerName.Commit();
+			playerName.text = tmpString;
+			playerName.Commit();
 		}
 		
 		Debug.Log("Current Profile index is " + currentProfileIndex);
@@ -2546,21 +2546,21 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	{
 		PlaySound("OptionHighlighted");
 		int playerIndex = GameManager.Current.playersUsed.IndexOf(player);
-		tk2dTextMesh m_PlayerName = allPlayersObjects[playerIndex].cachedTransform.FindChild("PlayerName").GetComponent<tk2dTextMesh>();
-		currentProfileIndex = GameManager.Current.profileNames.IndexOf(m_PlayerName.text);
+		tk2dTextMesh playerName = allPlayersObjects[playerIndex].cachedTransform.FindChild("PlayerName").GetComponent<tk2dTextMesh>();
+		currentProfileIndex = GameManager.Current.profileNames.IndexOf(playerName.text);
 		currentProfileIndex++;
 		if(currentProfileIndex >= GameManager.Current.profileNames.Count)
 		{
 			string tmpString = GameManager.Current.profileNames[currentProfileIndex - GameManager.Current.profileNames.Count];
-			m_PlayerName.text = tmpString;
-			m_PlayerName.Commit();
+			playerName.text = tmpString;
+			playerName.Commit();
 			currentProfileIndex -= GameManager.Current.profileNames.Count;
 		}
 		else if (currentProfileIndex >= 0)
 		{
 			string tmpString = GameManager.Current.profileNames[currentProfileIndex];
-			m_PlayerName.text = tmpString;
-			m_PlayerName.Commit();
+			playerName.text = tmpString;
+			playerName.Commit();
 		}
 	}
 	
