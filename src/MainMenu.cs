@@ -2522,15 +2522,13 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		currentProfileIndex--;
 		if(currentProfileIndex < 0)
 		{
-			string tmpString = GameManager.Current.profileNames[currentProfileIndex + GameManager.Current.profileNames.Count];
-			playerName.text = tmpString;
+			playerName.text = GameManager.Current.profileNames[currentProfileIndex + GameManager.Current.profileNames.Count];
 			playerName.Commit();
 			currentProfileIndex += GameManager.Current.profileNames.Count;
 		}
 		else
 		{
-			string tmpString = GameManager.Current.profileNames[currentProfileIndex];
-			playerName.text = tmpString;
+			playerName.text = GameManager.Current.profileNames[currentProfileIndex];
 			playerName.Commit();
 		}
 		
@@ -2551,15 +2549,13 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		currentProfileIndex++;
 		if(currentProfileIndex >= GameManager.Current.profileNames.Count)
 		{
-			string tmpString = GameManager.Current.profileNames[currentProfileIndex - GameManager.Current.profileNames.Count];
-			playerName.text = tmpString;
+			playerName.text = GameManager.Current.profileNames[currentProfileIndex - GameManager.Current.profileNames.Count];
 			playerName.Commit();
 			currentProfileIndex -= GameManager.Current.profileNames.Count;
 		}
 		else if (currentProfileIndex >= 0)
 		{
-			string tmpString = GameManager.Current.profileNames[currentProfileIndex];
-			playerName.text = tmpString;
+			playerName.text = GameManager.Current.profileNames[currentProfileIndex];
 			playerName.Commit();
 		}
 	}
