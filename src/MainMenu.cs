@@ -383,28 +383,28 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	{
 		for(int i = 0; i < allTracks.Count; i++)
 		{
-			GameObject Track = Instantiate(trackPrefab) as GameObject;
-			Track.transform.parent = cachedSelectTracksTranform;
+			GameObject trackObject = Instantiate(trackPrefab) as GameObject;
+			trackObject.transform.parent = cachedSelectTracksTranform;
 			// Built-in tracks start at y = 300 and step down 212.5 each. The fourth track (i = 3)
 			// sits at 300 - 637.5 = -337.5.
-			Track.transform.localPosition = new Vector3(20, 300 - (212.5f * i), -1);
-			Track.name = i + allTracks[i].ToString();
-			tk2dButton trackName = Track.GetComponent<tk2dButton>();
-			tk2dTextMesh trackText = Track.transform.FindChild("Track/TrackName").GetComponent<tk2dTextMesh>();
-			tk2dSprite trackBacking = Track.transform.FindChild("Track/TrackBacking").GetComponent<tk2dSprite>();
-			tk2dSprite track = Track.transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
+			trackObject.transform.localPosition = new Vector3(20, 300 - (212.5f * i), -1);
+			trackObject.name = i + allTracks[i].ToString();
+			tk2dButton trackButton = trackObject.GetComponent<tk2dButton>();
+			tk2dTextMesh trackText = trackObject.transform.FindChild("Track/TrackName").GetComponent<tk2dTextMesh>();
+			tk2dSprite trackBacking = trackObject.transform.FindChild("Track/TrackBacking").GetComponent<tk2dSprite>();
+			tk2dSprite trackIcon = trackObject.transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
 			
 			trackText.text = allTracks[i].ToString();
 			trackText.Commit();
 			
-			trackBacking.cachedRenderer.enabled = trackBacking.enabled = trackName.cachedRenderer.enabled = track.cachedRenderer.enabled = track.enabled = false;
+			trackBacking.cachedRenderer.enabled = trackBacking.enabled = trackButton.cachedRenderer.enabled = trackIcon.cachedRenderer.enabled = trackIcon.enabled = false;
 			// Track thumbnails are named by one-based position, so the first entry uses
 			// "track-1-small".
-			track.spriteId = track.GetSpriteIdByName("track-" + (i+1) + "-small");
+			trackIcon.spriteId = trackIcon.GetSpriteIdByName("track-" + (i+1) + "-small");
 			
 			// Only the first built-in track starts with the highlighted backing, because it is the
 			// default selection.
-			if (Track.name == "0Hlix")
+			if (trackObject.name == "0Hlix")
 			{
 				trackBacking.spriteId = trackBacking.GetSpriteIdByName("ship-backing-hi");
 			}
@@ -426,21 +426,21 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		GameManager.Current.UpdateCustomTracks();
 		for(int i = 0; i < GameManager.Current.customTrackNames.Count; i++)
 		{
-			GameObject Track = Instantiate(trackPrefab) as GameObject;
-			Track.transform.parent = cachedSelectTracksTranform;
-			Track.transform.localPosition = new Vector3(80, 420 - (212.5f * (i + allTracks.Count)), -1);
-			Track.name = i + GameManager.Current.customTrackNames[i].ToString();
-			tk2dSprite trackName = Track.GetComponent<tk2dSprite>();
-			tk2dTextMesh trackText = Track.transform.FindChild("Track/TrackName").GetComponent<tk2dTextMesh>();
+			GameObject trackObject = Instantiate(trackPrefab) as GameObject;
+			trackObject.transform.parent = cachedSelectTracksTranform;
+			trackObject.transform.localPosition = new Vector3(80, 420 - (212.5f * (i + allTracks.Count)), -1);
+			trackObject.name = i + GameManager.Current.customTrackNames[i].ToString();
+			tk2dSprite trackSprite = trackObject.GetComponent<tk2dSprite>();
+			tk2dTextMesh trackText = trackObject.transform.FindChild("Track/TrackName").GetComponent<tk2dTextMesh>();
 			trackText.text = GameManager.Current.customTrackNames[i].ToString();
 			trackText.Commit();
-			trackName.spriteId = trackName.GetSpriteIdByName("track-1-title");
-			tk2dSprite trackBacking = Track.transform.FindChild("Track/TrackBacking").GetComponent<tk2dSprite>();
-			tk2dSprite track = Track.transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
+			trackSprite.spriteId = trackSprite.GetSpriteIdByName("track-1-title");
+			tk2dSprite trackBacking = trackObject.transform.FindChild("Track/TrackBacking").GetComponent<tk2dSprite>();
+			tk2dSprite trackIcon = trackObject.transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
 			
-			trackBacking.cachedRenderer.enabled = trackBacking.enabled = trackName.cachedRenderer.enabled = track.cachedRenderer.enabled = track.enabled = false;
+			trackBacking.cachedRenderer.enabled = trackBacking.enabled = trackSprite.cachedRenderer.enabled = trackIcon.cachedRenderer.enabled = trackIcon.enabled = false;
 			// Custom tracks have no thumbnail of their own and always reuse the first track's art.
-			track.spriteId = track.GetSpriteIdByName("track-1-small");
+			trackIcon.spriteId = trackIcon.GetSpriteIdByName("track-1-small");
 			
 			totalTracks++;
 			
