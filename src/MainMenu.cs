@@ -3122,9 +3122,9 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		
 		TrackManager tmpTrack = currentButton.GetComponent<TrackManager>();
 		
-		foreach(string j in GameManager.Current.defaultTracks)
+		foreach(string trackName in GameManager.Current.defaultTracks)
 		{
-			if(j.Equals(tmpTrack.cachedName.text))
+			if(trackName.Equals(tmpTrack.cachedName.text))
 			{
 				float bestLap = GameManager.Current.GetTrackRecords(tmpTrack.cachedName.text);
 				
