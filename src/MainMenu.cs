@@ -292,10 +292,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	/// </summary>
 	public void LoadAttributes()
 	{
-		// The placeholder array is replaced on the next line. Split always returns at least one
-		// element, even for empty text.
-		string[] lines = new string[] {string.Empty};
-		lines = octaneTextAsset.text.Split('\n');
+		string[] lines = octaneTextAsset.text.Split('\n');
 			
 		//Split by comma
 		foreach(string line in lines)
@@ -2640,8 +2637,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	/// </summary>
 	void SavePlayerProfiles()
 	{
-		string dataValue = PlayerPrefs.GetString("Profiles", string.Empty);
-		dataValue = string.Empty;
+		string dataValue = string.Empty;
 		
 		for(int i = 0; i < GameManager.Current.profileNames.Count; i++)
 		{
@@ -3065,10 +3061,9 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		GameManager.Current.gameModeToPlay = GameModes.Race;
 		
 		//Replace Track Labels
-		string levelToLoad = currentButton.transform.name.ToString();
 		TrackManager tmpTrackManager = currentButton.GetComponent<TrackManager>();
 		
-		levelToLoad = tmpTrackManager.cachedName.text;
+		string levelToLoad = tmpTrackManager.cachedName.text;
 		
 		GameManager.Current.levelToLoad = levelToLoad;
 		
