@@ -210,9 +210,9 @@ public class MenuAnimations : MonoBehaviour
 					t = totalAnimationDuration;
 				}
 				var val = tk2dEasing.Ease(valToStart, valToMoveTo, t / totalAnimationDuration);
-				var val2 = tk2dEasing.Ease(colToStart, colToEnd, t / totalAnimationDuration);
+				var alpha = tk2dEasing.Ease(colToStart, colToEnd, t / totalAnimationDuration);
 				cachedTransform.localPosition = new Vector3(cachedTransform.localPosition.x, val, cachedTransform.localPosition.z);
-				cachedTK2DGUIElement.cachedSprite.color = new Color(cachedTK2DGUIElement.cachedSprite.color.r, cachedTK2DGUIElement.cachedSprite.color.g, cachedTK2DGUIElement.cachedSprite.color.b, val2);
+				cachedTK2DGUIElement.cachedSprite.color = new Color(cachedTK2DGUIElement.cachedSprite.color.r, cachedTK2DGUIElement.cachedSprite.color.g, cachedTK2DGUIElement.cachedSprite.color.b, alpha);
 				yield return 0;
 			}
 		}
@@ -235,9 +235,9 @@ public class MenuAnimations : MonoBehaviour
 					t = totalAnimationDuration;
 				}
 				var val = tk2dEasing.Ease(valToStart, valToMoveTo, t / totalAnimationDuration);
-				var val2 = tk2dEasing.Ease(colToStart, colToEnd, t / totalAnimationDuration);
+				var alpha = tk2dEasing.Ease(colToStart, colToEnd, t / totalAnimationDuration);
 				cachedTransform.localPosition = new Vector3(val, cachedTransform.localPosition.y, cachedTransform.localPosition.z);
-				cachedTK2DGUIElement.cachedSprite.color = new Color(cachedTK2DGUIElement.cachedSprite.color.r, cachedTK2DGUIElement.cachedSprite.color.g, cachedTK2DGUIElement.cachedSprite.color.b, val2);
+				cachedTK2DGUIElement.cachedSprite.color = new Color(cachedTK2DGUIElement.cachedSprite.color.r, cachedTK2DGUIElement.cachedSprite.color.g, cachedTK2DGUIElement.cachedSprite.color.b, alpha);
 				yield return 0;
 			}
 		}
@@ -266,8 +266,8 @@ public class MenuAnimations : MonoBehaviour
 					{
 						t = totalAnimationDuration;
 					}
-					var val2 = tk2dEasing.Ease(colToStart, colToEnd, t / totalAnimationDuration);
-					cachedTK2DGUIElement.cachedSprite.color = new Color(cachedTK2DGUIElement.cachedSprite.color.r, cachedTK2DGUIElement.cachedSprite.color.g, cachedTK2DGUIElement.cachedSprite.color.b, val2);
+					var alpha = tk2dEasing.Ease(colToStart, colToEnd, t / totalAnimationDuration);
+					cachedTK2DGUIElement.cachedSprite.color = new Color(cachedTK2DGUIElement.cachedSprite.color.r, cachedTK2DGUIElement.cachedSprite.color.g, cachedTK2DGUIElement.cachedSprite.color.b, alpha);
 					yield return 0;
 				}
 				index++;
