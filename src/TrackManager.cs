@@ -20,17 +20,17 @@ public class TrackManager : MonoBehaviour
 	}
 	
 	
-	private tk2dSprite m_Ship;
+	private tk2dSprite m_Track;
 	public tk2dSprite cachedTrack
 	{
 		get
 		{
 			 // Only initialze if needed
-			if (m_Ship == null)
+			if (m_Track == null)
 			{
-				m_Ship = transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
+				m_Track = transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
 			}
-			return m_Ship;
+			return m_Track;
 		}
 	}
 	
