@@ -10,13 +10,13 @@ public class SortByName : IComparer<FourVertexGradient>
 {
 	public int Compare(FourVertexGradient a, FourVertexGradient b) 
 	{
-		int A = 0;
-		int B = 0;		
+		int aDigit = 0;
+		int bDigit = 0;		
 
-		int.TryParse(a.name.Substring(a.name.Length - 1), out A);
-		int.TryParse(b.name.Substring(b.name.Length - 1), out B);
+		int.TryParse(a.name.Substring(a.name.Length - 1), out aDigit);
+		int.TryParse(b.name.Substring(b.name.Length - 1), out bDigit);
 		
-		if (A < B)
+		if (aDigit < bDigit)
 			return -1;
 		return 1;
 	}
