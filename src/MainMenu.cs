@@ -2605,12 +2605,12 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		GameManager.Current.allPlayers.Clear();
 		GameManager.Current.profileNames.Clear();
 		
-		string temp = PlayerPrefs.GetString("Profiles", string.Empty);
+		string storedProfiles = PlayerPrefs.GetString("Profiles", string.Empty);
 		
-		Debug.Log(temp );
+		Debug.Log(storedProfiles );
 		
 		//First split into the portions to seperate the profiles into seperate sections
-		string[] split = temp.Split('*');
+		string[] split = storedProfiles.Split('*');
 		for(int i = 0; i < split.Length; i++)
 		{
 			if(split[i].ToString().Length > 0)
