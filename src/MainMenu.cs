@@ -292,10 +292,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	/// </summary>
 	public void LoadAttributes()
 	{
-		// The placeholder array is replaced on the next line. Split always returns at least one
-		// element, even for empty text.
-		string[] lines = new string[] {string.Empty};
-		lines = octaneTextAsset.text.Split('\n');
+		string[] lines = octaneTextAsset.text.Split('\n');
 			
 		//Split by comma
 		foreach(string line in lines)
@@ -383,28 +380,28 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	{
 		for(int i = 0; i < allTracks.Count; i++)
 		{
-			GameObject Track = Instantiate(trackPrefab) as GameObject;
-			Track.transform.parent = cachedSelectTracksTranform;
+			GameObject trackObject = Instantiate(trackPrefab) as GameObject;
+			trackObject.transform.parent = cachedSelectTracksTranform;
 			// Built-in tracks start at y = 300 and step down 212.5 each. The fourth track (i = 3)
 			// sits at 300 - 637.5 = -337.5.
-			Track.transform.localPosition = new Vector3(20, 300 - (212.5f * i), -1);
-			Track.name = i + allTracks[i].ToString();
-			tk2dButton trackName = Track.GetComponent<tk2dButton>();
-			tk2dTextMesh trackText = Track.transform.FindChild("Track/TrackName").GetComponent<tk2dTextMesh>();
-			tk2dSprite trackBacking = Track.transform.FindChild("Track/TrackBacking").GetComponent<tk2dSprite>();
-			tk2dSprite track = Track.transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
+			trackObject.transform.localPosition = new Vector3(20, 300 - (212.5f * i), -1);
+			trackObject.name = i + allTracks[i].ToString();
+			tk2dButton trackButton = trackObject.GetComponent<tk2dButton>();
+			tk2dTextMesh trackText = trackObject.transform.FindChild("Track/TrackName").GetComponent<tk2dTextMesh>();
+			tk2dSprite trackBacking = trackObject.transform.FindChild("Track/TrackBacking").GetComponent<tk2dSprite>();
+			tk2dSprite trackIcon = trackObject.transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
 			
 			trackText.text = allTracks[i].ToString();
 			trackText.Commit();
 			
-			trackBacking.cachedRenderer.enabled = trackBacking.enabled = trackName.cachedRenderer.enabled = track.cachedRenderer.enabled = track.enabled = false;
+			trackBacking.cachedRenderer.enabled = trackBacking.enabled = trackButton.cachedRenderer.enabled = trackIcon.cachedRenderer.enabled = trackIcon.enabled = false;
 			// Track thumbnails are named by one-based position, so the first entry uses
 			// "track-1-small".
-			track.spriteId = track.GetSpriteIdByName("track-" + (i+1) + "-small");
+			trackIcon.spriteId = trackIcon.GetSpriteIdByName("track-" + (i+1) + "-small");
 			
 			// Only the first built-in track starts with the highlighted backing, because it is the
 			// default selection.
-			if (Track.name == "0Hlix")
+			if (trackObject.name == "0Hlix")
 			{
 				trackBacking.spriteId = trackBacking.GetSpriteIdByName("ship-backing-hi");
 			}
@@ -426,21 +423,21 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		GameManager.Current.UpdateCustomTracks();
 		for(int i = 0; i < GameManager.Current.customTrackNames.Count; i++)
 		{
-			GameObject Track = Instantiate(trackPrefab) as GameObject;
-			Track.transform.parent = cachedSelectTracksTranform;
-			Track.transform.localPosition = new Vector3(80, 420 - (212.5f * (i + allTracks.Count)), -1);
-			Track.name = i + GameManager.Current.customTrackNames[i].ToString();
-			tk2dSprite trackName = Track.GetComponent<tk2dSprite>();
-			tk2dTextMesh trackText = Track.transform.FindChild("Track/TrackName").GetComponent<tk2dTextMesh>();
+			GameObject trackObject = Instantiate(trackPrefab) as GameObject;
+			trackObject.transform.parent = cachedSelectTracksTranform;
+			trackObject.transform.localPosition = new Vector3(80, 420 - (212.5f * (i + allTracks.Count)), -1);
+			trackObject.name = i + GameManager.Current.customTrackNames[i].ToString();
+			tk2dSprite trackSprite = trackObject.GetComponent<tk2dSprite>();
+			tk2dTextMesh trackText = trackObject.transform.FindChild("Track/TrackName").GetComponent<tk2dTextMesh>();
 			trackText.text = GameManager.Current.customTrackNames[i].ToString();
 			trackText.Commit();
-			trackName.spriteId = trackName.GetSpriteIdByName("track-1-title");
-			tk2dSprite trackBacking = Track.transform.FindChild("Track/TrackBacking").GetComponent<tk2dSprite>();
-			tk2dSprite track = Track.transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
+			trackSprite.spriteId = trackSprite.GetSpriteIdByName("track-1-title");
+			tk2dSprite trackBacking = trackObject.transform.FindChild("Track/TrackBacking").GetComponent<tk2dSprite>();
+			tk2dSprite trackIcon = trackObject.transform.FindChild("Track/Icon").GetComponent<tk2dSprite>();
 			
-			trackBacking.cachedRenderer.enabled = trackBacking.enabled = trackName.cachedRenderer.enabled = track.cachedRenderer.enabled = track.enabled = false;
+			trackBacking.cachedRenderer.enabled = trackBacking.enabled = trackSprite.cachedRenderer.enabled = trackIcon.cachedRenderer.enabled = trackIcon.enabled = false;
 			// Custom tracks have no thumbnail of their own and always reuse the first track's art.
-			track.spriteId = track.GetSpriteIdByName("track-1-small");
+			trackIcon.spriteId = trackIcon.GetSpriteIdByName("track-1-small");
 			
 			totalTracks++;
 			
@@ -787,9 +784,9 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	/// </summary>
 	IEnumerator coAnimateToLoading()
 	{
-		foreach(TeamManager m_TeamManager in GameManager.Current.listOfTeams)
+		foreach(TeamManager team in GameManager.Current.listOfTeams)
 		{
-			m_TeamManager.shipControllers.Clear();
+			team.shipControllers.Clear();
 		}
 			
 		// The receipt check runs before the tracks are loaded. LoadTracks reads
@@ -2422,12 +2419,12 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		
 		//See if the player exists
 		int playerPositionInfo = 0;
-		foreach(PlayerManager m_Manager in GameManager.Current.allPlayers)
+		foreach(PlayerManager manager in GameManager.Current.allPlayers)
 		{
-			Debug.Log(m_Manager.playerName + " , " + playerName.text);
-			if(m_Manager.playerName == playerName.text)
+			Debug.Log(manager.playerName + " , " + playerName.text);
+			if(manager.playerName == playerName.text)
 			{
-				playerPositionInfo = GameManager.Current.allPlayers.IndexOf(m_Manager);
+				playerPositionInfo = GameManager.Current.allPlayers.IndexOf(manager);
 				break;
 			}
 			
@@ -2517,21 +2514,19 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	{
 		int playerIndex = GameManager.Current.playersUsed.IndexOf(player);
 		PlaySound("OptionHighlighted");
-		tk2dTextMesh m_PlayerName = allPlayersObjects[playerIndex].cachedTransform.FindChild("PlayerName").GetComponent<tk2dTextMesh>();
-		currentProfileIndex = GameManager.Current.profileNames.IndexOf(m_PlayerName.text);
+		tk2dTextMesh playerName = allPlayersObjects[playerIndex].cachedTransform.FindChild("PlayerName").GetComponent<tk2dTextMesh>();
+		currentProfileIndex = GameManager.Current.profileNames.IndexOf(playerName.text);
 		currentProfileIndex--;
 		if(currentProfileIndex < 0)
 		{
-			string tmpString = GameManager.Current.profileNames[currentProfileIndex + GameManager.Current.profileNames.Count];
-			m_PlayerName.text = tmpString;
-			m_PlayerName.Commit();
+			playerName.text = GameManager.Current.profileNames[currentProfileIndex + GameManager.Current.profileNames.Count];
+			playerName.Commit();
 			currentProfileIndex += GameManager.Current.profileNames.Count;
 		}
 		else
 		{
-			string tmpString = GameManager.Current.profileNames[currentProfileIndex];
-			m_PlayerName.text = tmpString;
-			m_PlayerName.Commit();
+			playerName.text = GameManager.Current.profileNames[currentProfileIndex];
+			playerName.Commit();
 		}
 		
 		Debug.Log("Current Profile index is " + currentProfileIndex);
@@ -2546,21 +2541,19 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	{
 		PlaySound("OptionHighlighted");
 		int playerIndex = GameManager.Current.playersUsed.IndexOf(player);
-		tk2dTextMesh m_PlayerName = allPlayersObjects[playerIndex].cachedTransform.FindChild("PlayerName").GetComponent<tk2dTextMesh>();
-		currentProfileIndex = GameManager.Current.profileNames.IndexOf(m_PlayerName.text);
+		tk2dTextMesh playerName = allPlayersObjects[playerIndex].cachedTransform.FindChild("PlayerName").GetComponent<tk2dTextMesh>();
+		currentProfileIndex = GameManager.Current.profileNames.IndexOf(playerName.text);
 		currentProfileIndex++;
 		if(currentProfileIndex >= GameManager.Current.profileNames.Count)
 		{
-			string tmpString = GameManager.Current.profileNames[currentProfileIndex - GameManager.Current.profileNames.Count];
-			m_PlayerName.text = tmpString;
-			m_PlayerName.Commit();
+			playerName.text = GameManager.Current.profileNames[currentProfileIndex - GameManager.Current.profileNames.Count];
+			playerName.Commit();
 			currentProfileIndex -= GameManager.Current.profileNames.Count;
 		}
 		else if (currentProfileIndex >= 0)
 		{
-			string tmpString = GameManager.Current.profileNames[currentProfileIndex];
-			m_PlayerName.text = tmpString;
-			m_PlayerName.Commit();
+			playerName.text = GameManager.Current.profileNames[currentProfileIndex];
+			playerName.Commit();
 		}
 	}
 	
@@ -2612,12 +2605,12 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		GameManager.Current.allPlayers.Clear();
 		GameManager.Current.profileNames.Clear();
 		
-		string temp = PlayerPrefs.GetString("Profiles", string.Empty);
+		string storedProfiles = PlayerPrefs.GetString("Profiles", string.Empty);
 		
-		Debug.Log(temp );
+		Debug.Log(storedProfiles );
 		
 		//First split into the portions to seperate the profiles into seperate sections
-		string[] split = temp.Split('*');
+		string[] split = storedProfiles.Split('*');
 		for(int i = 0; i < split.Length; i++)
 		{
 			if(split[i].ToString().Length > 0)
@@ -2644,8 +2637,7 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 	/// </summary>
 	void SavePlayerProfiles()
 	{
-		string dataValue = PlayerPrefs.GetString("Profiles", string.Empty);
-		dataValue = string.Empty;
+		string dataValue = string.Empty;
 		
 		for(int i = 0; i < GameManager.Current.profileNames.Count; i++)
 		{
@@ -2723,11 +2715,11 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 				multiplayerObj.cachedRenderer.enabled = false;
 				SetColour(multiplayerObj);
 				
-				int _V4InfoIndex = 0;
+				int colourIndex = 0;
 
-				int.TryParse(multiplayerObj.cachedTransform.name,out _V4InfoIndex);
+				int.TryParse(multiplayerObj.cachedTransform.name,out colourIndex);
 
-				playerColour.spriteId = playerColour.GetSpriteIdByName(GetColourString(GameManager.Current.availableColours[(_V4InfoIndex)]) + "-circle");
+				playerColour.spriteId = playerColour.GetSpriteIdByName(GetColourString(GameManager.Current.availableColours[colourIndex]) + "-circle");
 
 				if(!allPlayersObjects.Exists(element => element.name == multiplayerObj.name))
 				{
@@ -2761,11 +2753,11 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 
 	void SetColour(FourVertexGradient multiplayerObj)
 	{
-		int _V4Info = 0;
+		int colourIndex = 0;
 
-		int.TryParse(multiplayerObj.cachedTransform.name,out _V4Info);
+		int.TryParse(multiplayerObj.cachedTransform.name,out colourIndex);
 
-		multiplayerObj.color = GameManager.Current.availableColours[(_V4Info)];
+		multiplayerObj.color = GameManager.Current.availableColours[colourIndex];
 	}
 	
 	/// <summary>
@@ -3069,10 +3061,9 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		GameManager.Current.gameModeToPlay = GameModes.Race;
 		
 		//Replace Track Labels
-		string levelToLoad = currentButton.transform.name.ToString();
 		TrackManager tmpTrackManager = currentButton.GetComponent<TrackManager>();
 		
-		levelToLoad = tmpTrackManager.cachedName.text;
+		string levelToLoad = tmpTrackManager.cachedName.text;
 		
 		GameManager.Current.levelToLoad = levelToLoad;
 		
@@ -3126,9 +3117,9 @@ public class MainMenu : MonoBehaviour, OuyaSDK.IFetchGamerInfoListener
 		
 		TrackManager tmpTrack = currentButton.GetComponent<TrackManager>();
 		
-		foreach(string j in GameManager.Current.defaultTracks)
+		foreach(string trackName in GameManager.Current.defaultTracks)
 		{
-			if(j.Equals(tmpTrack.cachedName.text))
+			if(trackName.Equals(tmpTrack.cachedName.text))
 			{
 				float bestLap = GameManager.Current.GetTrackRecords(tmpTrack.cachedName.text);
 				
