@@ -516,7 +516,7 @@ public class ObjectRepeator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Local positions at first access; nothing shown reads them except the check in SetupRepeater.
+	/// Local positions at first access; nothing reads them except the check in SetupRepeater.
 	/// </summary>
 	public Vector3[] cachedStartLocations
 	{

@@ -34,7 +34,7 @@ public class ObjectSpawner
     public float spawnScaleFactor  = 1f;
 
     /// <summary>
-    /// Not read in the shown code; only spawnScaleFactor changes spawn timing.
+    /// Not read anywhere; only spawnScaleFactor changes spawn timing.
     /// </summary>
     public float spawnScale        = 1f;
 
