@@ -81,7 +81,7 @@ public class ScreenBorders : MonoBehaviour {
 	{	
 
 		
-		// Without this, a missing camera would fail on the next line.
+		// A disabled camera leaves the borders as they are.
 		if (cachedCamera != null && !cachedCamera.enabled) return;
 		
 		if (cachedCamera.enabled && Application.isPlaying)
