@@ -263,14 +263,14 @@ public class TiledLevelControllerY : MonoBehaviour {
 		return startIndex;
 	}
 	
-	protected void AdjustLayerItemPositions(List<Tile> layer, int speed) {
+	protected void AdjustLayerItemPositions(List<Tile> layer, int layerIndex) {
 		// The index chooses the speed slot. Indices past the speed arrays are ignored instead of
 		// throwing.
-		if (speed > (m_LayerSpeeds.Length - 1)) {
+		if (layerIndex > (m_LayerSpeeds.Length - 1)) {
 			return;
 		}
-		float xSpeed = m_LayerSpeeds[speed];
-		float ySpeed = m_LayerSpeedsY[speed];
+		float xSpeed = m_LayerSpeeds[layerIndex];
+		float ySpeed = m_LayerSpeedsY[layerIndex];
 		
 		// The offset is speed × 20 × deltaTime × m_ReducedSpeed. For example, speed 10 at 60 fps
 		// gives about 3.33 units per frame. It is subtracted, so positive speeds move tiles left
