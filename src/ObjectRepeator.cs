@@ -167,20 +167,20 @@ public class ObjectRepeator : MonoBehaviour
 							m_WasRandomized = false;
 						}
 
-						Transform temp = (Transform)cachedObjectQueue.Dequeue();
+						Transform wrapped = (Transform)cachedObjectQueue.Dequeue();
 
 						if (!useGlobalPosition)
 						{
 							// Adding spacing × count puts the object one row length ahead. With 4
 							// objects and spacing 5 it jumps 20 units.
-							temp.localPosition += new Vector3(distanceBetweenObjects * objectsToTile.Length, 0, 0);
+							wrapped.localPosition += new Vector3(distanceBetweenObjects * objectsToTile.Length, 0, 0);
 						}
 						else
 						{
-							temp.position += new Vector3(distanceBetweenObjects * objectsToTile.Length, 0, 0);
+							wrapped.position += new Vector3(distanceBetweenObjects * objectsToTile.Length, 0, 0);
 						}
 
-						cachedObjectQueue.Enqueue(temp);
+						cachedObjectQueue.Enqueue(wrapped);
 						m_NumRepeats++;
 						if (Repeated != null)
 						{
@@ -224,18 +224,18 @@ public class ObjectRepeator : MonoBehaviour
 							m_WasRandomized = false;
 						}
 
-						Transform temp = (Transform)cachedObjectQueue.Dequeue();
+						Transform wrapped = (Transform)cachedObjectQueue.Dequeue();
 
 						if (!useGlobalPosition)
 						{
-							temp.localPosition += new Vector3(0, distanceBetweenObjects * objectsToTile.Length, 0);
+							wrapped.localPosition += new Vector3(0, distanceBetweenObjects * objectsToTile.Length, 0);
 						}
 						else
 						{
-							temp.position += new Vector3(0, distanceBetweenObjects * objectsToTile.Length, 0);
+							wrapped.position += new Vector3(0, distanceBetweenObjects * objectsToTile.Length, 0);
 						}
 
-						cachedObjectQueue.Enqueue(temp);
+						cachedObjectQueue.Enqueue(wrapped);
 						m_NumRepeats++;
 						if (Repeated != null)
 						{
@@ -269,8 +269,8 @@ public class ObjectRepeator : MonoBehaviour
 				{
 					if (repeatAxis == RepeatAxis.X)
 					{
-						float tempMinVal = (useGlobalPosition) ? firstElem.position.x : firstElem.localPosition.x;
-						if (tempMinVal < randomizeMinValue)
+						float frontPosition = (useGlobalPosition) ? firstElem.position.x : firstElem.localPosition.x;
+						if (frontPosition < randomizeMinValue)
 						{
 							m_WasRandomized = true;
 
@@ -303,11 +303,11 @@ public class ObjectRepeator : MonoBehaviour
 							{
 								// The new second object is placed one spacing after the front one;
 								// the layout pass below repositions it again anyway.
-								tempArray[0].localPosition = new Vector3(tempMinVal + distanceBetweenObjects, tempArray[0].localPosition.y, tempArray[0].localPosition.z);
+								tempArray[0].localPosition = new Vector3(frontPosition + distanceBetweenObjects, tempArray[0].localPosition.y, tempArray[0].localPosition.z);
 							}
 							else
 							{
-								tempArray[0].position = new Vector3(tempMinVal + distanceBetweenObjects, tempArray[0].position.y, tempArray[0].position.z);
+								tempArray[0].position = new Vector3(frontPosition + distanceBetweenObjects, tempArray[0].position.y, tempArray[0].position.z);
 							}
 
 							// A fresh enumerator is needed because changing the queue invalidates
@@ -319,8 +319,8 @@ public class ObjectRepeator : MonoBehaviour
 					}
 					else
 					{
-						float tempMinVal = (useGlobalPosition) ? firstElem.position.y : firstElem.localPosition.y;
-						if (tempMinVal < randomizeMinValue)
+						float frontPosition = (useGlobalPosition) ? firstElem.position.y : firstElem.localPosition.y;
+						if (frontPosition < randomizeMinValue)
 						{
 							m_WasRandomized = true;
 
@@ -349,11 +349,11 @@ public class ObjectRepeator : MonoBehaviour
 
 							if (!useGlobalPosition)
 							{
-								tempArray[0].localPosition = new Vector3(tempArray[0].localPosition.x, tempMinVal + distanceBetweenObjects, tempArray[0].localPosition.z);
+								tempArray[0].localPosition = new Vector3(tempArray[0].localPosition.x, frontPosition + distanceBetweenObjects, tempArray[0].localPosition.z);
 							}
 							else
 							{
-								tempArray[0].position = new Vector3(tempArray[0].position.x, tempMinVal + distanceBetweenObjects, tempArray[0].position.z);
+								tempArray[0].position = new Vector3(tempArray[0].position.x, frontPosition + distanceBetweenObjects, tempArray[0].position.z);
 							}
 
 							queueEnumerator = cachedObjectQueue.GetEnumerator();
