@@ -150,26 +150,26 @@ public class CloudTiler : MonoBehaviour
 		IEnumerator ie = cachedObjectQueue.GetEnumerator();
 		ie.MoveNext();
 		Transform firstObj = (Transform)ie.Current;
-		int x=1;
+		int index=1;
 		while(ie.MoveNext())
 		{
-			Transform o = (Transform)ie.Current;
+			Transform follower = (Transform)ie.Current;
 			if (repeatAxis == RepeatAxis.X)
 			{
-				if (useGlobalPosition) o.position = new Vector3(firstObj.position.x + (distanceBetweenObjects*x), o.position.y, o.position.z);
-				else o.localPosition = new Vector3(firstObj.localPosition.x + (distanceBetweenObjects*x), o.localPosition.y, o.localPosition.z);
+				if (useGlobalPosition) follower.position = new Vector3(firstObj.position.x + (distanceBetweenObjects*index), follower.position.y, follower.position.z);
+				else follower.localPosition = new Vector3(firstObj.localPosition.x + (distanceBetweenObjects*index), follower.localPosition.y, follower.localPosition.z);
 			}
 			else if (repeatAxis == RepeatAxis.Y)
 			{
-				if (useGlobalPosition) o.position = new Vector3(o.position.x, firstObj.position.y + (distanceBetweenObjects*x), o.position.z);
-				else o.localPosition = new Vector3(o.localPosition.x, firstObj.localPosition.y + (distanceBetweenObjects*x), o.localPosition.z);
+				if (useGlobalPosition) follower.position = new Vector3(follower.position.x, firstObj.position.y + (distanceBetweenObjects*index), follower.position.z);
+				else follower.localPosition = new Vector3(follower.localPosition.x, firstObj.localPosition.y + (distanceBetweenObjects*index), follower.localPosition.z);
 			}
 			else
 			{
-				if (useGlobalPosition) o.position = new Vector3(o.position.x, o.position.y, firstObj.position.z + (distanceBetweenObjects*x));
-				else o.localPosition = new Vector3(o.localPosition.x, o.localPosition.y, firstObj.localPosition.z + (distanceBetweenObjects*x));
+				if (useGlobalPosition) follower.position = new Vector3(follower.position.x, follower.position.y, firstObj.position.z + (distanceBetweenObjects*index));
+				else follower.localPosition = new Vector3(follower.localPosition.x, follower.localPosition.y, firstObj.localPosition.z + (distanceBetweenObjects*index));
 			}
-			x++;
+			index++;
 		}
 
 		if (enabled)
@@ -185,21 +185,21 @@ public class CloudTiler : MonoBehaviour
 		moveSpeed += (increaseSpeedBy / (1/Time.deltaTime));
 
 		IEnumerator ie=null;
-		Transform o = null;
+		Transform front = null;
 		for (int i = 0; i < objectsToTile.Length; i++)
 		{
 			ie = cachedObjectQueue.GetEnumerator();
 			ie.MoveNext();
-			o = (Transform)ie.Current;
+			front = (Transform)ie.Current;
 			if (repeatAxis == RepeatAxis.X)
 			{
-				if (useGlobalPosition) o.position += new Vector3(moveSpeed / (1/Time.deltaTime), 0f, 0f);
-				else o.localPosition += new Vector3(moveSpeed / (1/Time.deltaTime), 0f, 0f);
+				if (useGlobalPosition) front.position += new Vector3(moveSpeed / (1/Time.deltaTime), 0f, 0f);
+				else front.localPosition += new Vector3(moveSpeed / (1/Time.deltaTime), 0f, 0f);
 
 				if (numberOfSingleRepeats != -1 && m_NumRepeats > numberOfSingleRepeats)
 					break;
 
-				if (minimumValue - ((useGlobalPosition) ? o.position.x : o.localPosition.x) > 0f)
+				if (minimumValue - ((useGlobalPosition) ? front.position.x : front.localPosition.x) > 0f)
 				{
 					if (randomizeDistance) 
 						distanceBetweenObjects = Random.Range(m_MinDistanceBetweenObjects, m_MinDistanceBetweenObjects*2f);
@@ -207,10 +207,10 @@ public class CloudTiler : MonoBehaviour
 					if(randomizeOrder) m_WasRandomized = false;
 					
 					
-					Transform o2 = (Transform)cachedObjectQueue.Dequeue();
-					if (useGlobalPosition) o2.position += new Vector3(distanceBetweenObjects * objectsToTile.Length, 0f, 0f);
-					else o2.localPosition += new Vector3(distanceBetweenObjects * objectsToTile.Length, 0f, 0f);
-					cachedObjectQueue.Enqueue(o2);
+					Transform wrapped = (Transform)cachedObjectQueue.Dequeue();
+					if (useGlobalPosition) wrapped.position += new Vector3(distanceBetweenObjects * objectsToTile.Length, 0f, 0f);
+					else wrapped.localPosition += new Vector3(distanceBetweenObjects * objectsToTile.Length, 0f, 0f);
+					cachedObjectQueue.Enqueue(wrapped);
 				
 					m_NumRepeats += 1;
 					
@@ -231,23 +231,23 @@ public class CloudTiler : MonoBehaviour
 			}
 			else if (repeatAxis == RepeatAxis.Y)
 			{
-				if (useGlobalPosition) o.position += new Vector3(0f, moveSpeed / (1/Time.deltaTime), 0f);
-				else o.localPosition += new Vector3(0f, moveSpeed / (1/Time.deltaTime), 0f);
+				if (useGlobalPosition) front.position += new Vector3(0f, moveSpeed / (1/Time.deltaTime), 0f);
+				else front.localPosition += new Vector3(0f, moveSpeed / (1/Time.deltaTime), 0f);
 				
 				if (numberOfSingleRepeats != -1 && m_NumRepeats > numberOfSingleRepeats)
 					break;
 
-				if (minimumValue - ((useGlobalPosition) ? o.position.y : o.localPosition.y) > 0f)
+				if (minimumValue - ((useGlobalPosition) ? front.position.y : front.localPosition.y) > 0f)
 				{
 					if (randomizeDistance) 
 						distanceBetweenObjects = Random.Range(m_MinDistanceBetweenObjects, m_MinDistanceBetweenObjects*2f);
 					
 					if(randomizeOrder) m_WasRandomized = false;
 					
-					Transform o2 = (Transform)cachedObjectQueue.Dequeue();
-					if (useGlobalPosition) o2.position += new Vector3(0f, distanceBetweenObjects * objectsToTile.Length, 0f);
-					else o2.localPosition += new Vector3(0f, distanceBetweenObjects * objectsToTile.Length, 0f);
-					cachedObjectQueue.Enqueue(o2);
+					Transform wrapped = (Transform)cachedObjectQueue.Dequeue();
+					if (useGlobalPosition) wrapped.position += new Vector3(0f, distanceBetweenObjects * objectsToTile.Length, 0f);
+					else wrapped.localPosition += new Vector3(0f, distanceBetweenObjects * objectsToTile.Length, 0f);
+					cachedObjectQueue.Enqueue(wrapped);
 					
 					m_NumRepeats += 1;
 					
@@ -267,23 +267,23 @@ public class CloudTiler : MonoBehaviour
 			}
 			else
 			{
-				if (useGlobalPosition) o.position += new Vector3(0f, 0f, moveSpeed / (1/Time.deltaTime));
-				else o.localPosition += new Vector3(0f, 0f, moveSpeed / (1/Time.deltaTime));
+				if (useGlobalPosition) front.position += new Vector3(0f, 0f, moveSpeed / (1/Time.deltaTime));
+				else front.localPosition += new Vector3(0f, 0f, moveSpeed / (1/Time.deltaTime));
 				
 				if (numberOfSingleRepeats != -1 && m_NumRepeats > numberOfSingleRepeats)
 					break;
 
-				if (minimumValue - ((useGlobalPosition) ? o.position.z : o.localPosition.z) > 0f)
+				if (minimumValue - ((useGlobalPosition) ? front.position.z : front.localPosition.z) > 0f)
 				{
 					if (randomizeDistance) 
 						distanceBetweenObjects = Random.Range(m_MinDistanceBetweenObjects, m_MinDistanceBetweenObjects*2f);
 					
 					if(randomizeOrder) m_WasRandomized = false;
 
-					Transform o2 = (Transform)cachedObjectQueue.Dequeue();
-					if (useGlobalPosition) o2.position += new Vector3(0f, 0f, distanceBetweenObjects * objectsToTile.Length);
-					else o2.localPosition += new Vector3(0f, 0f, distanceBetweenObjects * objectsToTile.Length);
-					cachedObjectQueue.Enqueue(o2);
+					Transform wrapped = (Transform)cachedObjectQueue.Dequeue();
+					if (useGlobalPosition) wrapped.position += new Vector3(0f, 0f, distanceBetweenObjects * objectsToTile.Length);
+					else wrapped.localPosition += new Vector3(0f, 0f, distanceBetweenObjects * objectsToTile.Length);
+					cachedObjectQueue.Enqueue(wrapped);
 					
 					m_NumRepeats += 1;
 					
@@ -305,16 +305,16 @@ public class CloudTiler : MonoBehaviour
 		// A wrap in the loop's last pass changes the queue, so the front is read again.
 		ie = cachedObjectQueue.GetEnumerator();
 		ie.MoveNext();
-		o = (Transform)ie.Current;
+		front = (Transform)ie.Current;
 		if(randomizeOrder && !m_WasRandomized)
 		{	
 			if(repeatAxis == RepeatAxis.X)
 			{
-				float pos = (useGlobalPosition) ? o.position.x : o.localPosition.x;
+				float pos = (useGlobalPosition) ? front.position.x : front.localPosition.x;
 				if(pos < randomizeMinValue)
 				{
 					m_WasRandomized = true;
-					Transform o4 = (Transform)cachedObjectQueue.Dequeue();
+					Transform keptFront = (Transform)cachedObjectQueue.Dequeue();
 					Transform[] arr = new Transform[cachedObjectQueue.Count];
 					for(int i = 0; i < arr.Length; ++i)
 					{
@@ -326,7 +326,7 @@ public class CloudTiler : MonoBehaviour
 				        arr[j] = arr[i - 1];
 				        arr[i - 1] = tmp;
 				    }
-					cachedObjectQueue.Enqueue(o4);
+					cachedObjectQueue.Enqueue(keptFront);
 					for(int i = 0; i < arr.Length; ++i)
 					{
 						cachedObjectQueue.Enqueue(arr[i]);
@@ -336,16 +336,16 @@ public class CloudTiler : MonoBehaviour
 
 					ie = cachedObjectQueue.GetEnumerator();
 					ie.MoveNext();
-					o = (Transform)ie.Current;
+					front = (Transform)ie.Current;
 				}
 			}
 			else if(repeatAxis == RepeatAxis.Y)
 			{
-				float pos = (useGlobalPosition) ? o.position.y : o.localPosition.y;
+				float pos = (useGlobalPosition) ? front.position.y : front.localPosition.y;
 				if(pos < randomizeMinValue)
 				{
 					m_WasRandomized = true;
-					Transform o4 = (Transform)cachedObjectQueue.Dequeue();
+					Transform keptFront = (Transform)cachedObjectQueue.Dequeue();
 					Transform[] arr = new Transform[cachedObjectQueue.Count];
 					for(int i = 0; i < arr.Length; ++i)
 					{
@@ -357,7 +357,7 @@ public class CloudTiler : MonoBehaviour
 				        arr[j] = arr[i - 1];
 				        arr[i - 1] = tmp;
 				    }
-					cachedObjectQueue.Enqueue(o4);
+					cachedObjectQueue.Enqueue(keptFront);
 					for(int i = 0; i < arr.Length; ++i)
 					{
 						cachedObjectQueue.Enqueue(arr[i]);
@@ -367,16 +367,16 @@ public class CloudTiler : MonoBehaviour
 
 					ie = cachedObjectQueue.GetEnumerator();
 					ie.MoveNext();
-					o = (Transform)ie.Current;
+					front = (Transform)ie.Current;
 				}
 			}
 			else
 			{
-				float pos = (useGlobalPosition) ? o.position.z : o.localPosition.z;
+				float pos = (useGlobalPosition) ? front.position.z : front.localPosition.z;
 				if(pos < randomizeMinValue)
 				{
 					m_WasRandomized = true;
-					Transform o4 = (Transform)cachedObjectQueue.Dequeue();
+					Transform keptFront = (Transform)cachedObjectQueue.Dequeue();
 					Transform[] arr = new Transform[cachedObjectQueue.Count];
 					for(int i = 0; i < arr.Length; ++i)
 					{
@@ -388,7 +388,7 @@ public class CloudTiler : MonoBehaviour
 				        arr[j] = arr[i - 1];
 				        arr[i - 1] = tmp;
 				    }
-					cachedObjectQueue.Enqueue(o4);
+					cachedObjectQueue.Enqueue(keptFront);
 					for(int i = 0; i < arr.Length; ++i)
 					{
 						cachedObjectQueue.Enqueue(arr[i]);
@@ -398,43 +398,43 @@ public class CloudTiler : MonoBehaviour
 
 					ie = cachedObjectQueue.GetEnumerator();
 					ie.MoveNext();
-					o = (Transform)ie.Current;
+					front = (Transform)ie.Current;
 				}
 			}
 		}
-		int z=1;
+		int index=1;
 		while(ie.MoveNext())
 		{
-			Transform o3 = (Transform)ie.Current;
+			Transform follower = (Transform)ie.Current;
 			if (repeatAxis == RepeatAxis.X)
 			{
-				if (useGlobalPosition) o3.position = new Vector3(o.position.x + (distanceBetweenObjects*z), o3.position.y, o3.position.z);
-				else o3.localPosition = new Vector3(o.localPosition.x + (distanceBetweenObjects*z), o3.localPosition.y, o3.localPosition.z);
+				if (useGlobalPosition) follower.position = new Vector3(front.position.x + (distanceBetweenObjects*index), follower.position.y, follower.position.z);
+				else follower.localPosition = new Vector3(front.localPosition.x + (distanceBetweenObjects*index), follower.localPosition.y, follower.localPosition.z);
 			}
 			else if (repeatAxis == RepeatAxis.Y)
 			{
-				if (useGlobalPosition) o3.position = new Vector3(o3.position.x, o.position.y + (distanceBetweenObjects*z), o3.position.z);
-				else o3.localPosition = new Vector3(o3.localPosition.x, o.localPosition.y + (distanceBetweenObjects*z), o3.localPosition.z);
+				if (useGlobalPosition) follower.position = new Vector3(follower.position.x, front.position.y + (distanceBetweenObjects*index), follower.position.z);
+				else follower.localPosition = new Vector3(follower.localPosition.x, front.localPosition.y + (distanceBetweenObjects*index), follower.localPosition.z);
 			}
 			else
 			{
-				if (useGlobalPosition) o3.position = new Vector3(o3.position.x, o3.position.y, o.position.z + (distanceBetweenObjects*z));
-				else o3.localPosition = new Vector3(o3.localPosition.x, o3.localPosition.y, o.localPosition.z + (distanceBetweenObjects*z));
+				if (useGlobalPosition) follower.position = new Vector3(follower.position.x, follower.position.y, front.position.z + (distanceBetweenObjects*index));
+				else follower.localPosition = new Vector3(follower.localPosition.x, follower.localPosition.y, front.localPosition.z + (distanceBetweenObjects*index));
 			}
-			z++;
+			index++;
 			
 			// If this is the last object of our queue, check whether we should
 			// be done. Three factors for the condition:
 			// 1. The number of single repeates is not -1 (infinite).
 			// 2. The number of repeats is greater than the number of single repeats.
 			// 3. We've hit the minimum value
-			if (numberOfSingleRepeats != -1 && z == objectsToTile.Length && m_NumRepeats > numberOfSingleRepeats)
+			if (numberOfSingleRepeats != -1 && index == objectsToTile.Length && m_NumRepeats > numberOfSingleRepeats)
 			{
 				if (!useGlobalPosition)
 				{
-					if ((repeatAxis == RepeatAxis.X && minimumValue - o3.localPosition.x > 0f) ||
-						(repeatAxis == RepeatAxis.Y && minimumValue - o3.localPosition.y > 0f) ||
-						(repeatAxis == RepeatAxis.Z && minimumValue - o3.localPosition.z > 0f))
+					if ((repeatAxis == RepeatAxis.X && minimumValue - follower.localPosition.x > 0f) ||
+						(repeatAxis == RepeatAxis.Y && minimumValue - follower.localPosition.y > 0f) ||
+						(repeatAxis == RepeatAxis.Z && minimumValue - follower.localPosition.z > 0f))
 					{
 						enabled = false;
 						if (RepeatorCompleted != null)
@@ -443,9 +443,9 @@ public class CloudTiler : MonoBehaviour
 				}
 				else
 				{
-					if ((repeatAxis == RepeatAxis.X && minimumValue - o3.position.x > 0f) ||
-						(repeatAxis == RepeatAxis.Y && minimumValue - o3.position.y > 0f) ||
-						(repeatAxis == RepeatAxis.Z && minimumValue - o3.position.z > 0f))
+					if ((repeatAxis == RepeatAxis.X && minimumValue - follower.position.x > 0f) ||
+						(repeatAxis == RepeatAxis.Y && minimumValue - follower.position.y > 0f) ||
+						(repeatAxis == RepeatAxis.Z && minimumValue - follower.position.z > 0f))
 					{
 						enabled = false;
 						if (RepeatorCompleted != null)
