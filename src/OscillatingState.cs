@@ -4,59 +4,59 @@ using UnityEngine;
 public abstract class OscillatingState<T> : State<T> where T : BaseEntity
 {
     //restart the oscillation
-    public void RestartOscillation(T objectType)
+    public void RestartOscillation(T owner)
     {
         //set up the oscillating movement
-        objectType.oscillatingMoveUp = UnityEngine.Random.Range(0, 2) == 0 ? true : false;
-        objectType.oscillatingVelocity = 2f;
-        objectType.oscillatingMoveSpeed = 0.5f;
+        owner.oscillatingMoveUp = UnityEngine.Random.Range(0, 2) == 0 ? true : false;
+        owner.oscillatingVelocity = 2f;
+        owner.oscillatingMoveSpeed = 0.5f;
         // The sign of the max speed follows the direction (see Oscillation).
-        objectType.oscillatingMaxMoveSpeed = objectType.oscillatingMoveUp ? 1f : -1f;
-        objectType.oscillatingHeightPercentage = 0.5f;
+        owner.oscillatingMaxMoveSpeed = owner.oscillatingMoveUp ? 1f : -1f;
+        owner.oscillatingHeightPercentage = 0.5f;
         // Cleared so Oscillation caches the transform again on its next call.
-        objectType.oscillatingTransform = null;
+        owner.oscillatingTransform = null;
     }
 
-    public void Oscillation(T objectType)
+    public void Oscillation(T owner)
     {
         //cache the transform if not already available
-        if (!objectType.oscillatingTransform)
+        if (!owner.oscillatingTransform)
         {
-            objectType.oscillatingTransform = objectType.transform;
+            owner.oscillatingTransform = owner.transform;
         }
 
         //calculate the movement speed
-        if (objectType.oscillatingMoveUp)
+        if (owner.oscillatingMoveUp)
         {
-            objectType.oscillatingMoveSpeed += objectType.oscillatingVelocity * Time.deltaTime;
-            objectType.oscillatingMoveSpeed = objectType.oscillatingMoveSpeed > objectType.oscillatingMaxMoveSpeed ? objectType.oscillatingMaxMoveSpeed : objectType.oscillatingMoveSpeed;
+            owner.oscillatingMoveSpeed += owner.oscillatingVelocity * Time.deltaTime;
+            owner.oscillatingMoveSpeed = owner.oscillatingMoveSpeed > owner.oscillatingMaxMoveSpeed ? owner.oscillatingMaxMoveSpeed : owner.oscillatingMoveSpeed;
         }
         else
         {
-            objectType.oscillatingMoveSpeed -= objectType.oscillatingVelocity * Time.deltaTime;
+            owner.oscillatingMoveSpeed -= owner.oscillatingVelocity * Time.deltaTime;
             // When moving down the max is negative, so this keeps speed from dropping below it; at
             // -1 a speed of -1.2 becomes -1.
-            objectType.oscillatingMoveSpeed = objectType.oscillatingMoveSpeed < objectType.oscillatingMaxMoveSpeed ? objectType.oscillatingMaxMoveSpeed : objectType.oscillatingMoveSpeed;
+            owner.oscillatingMoveSpeed = owner.oscillatingMoveSpeed < owner.oscillatingMaxMoveSpeed ? owner.oscillatingMaxMoveSpeed : owner.oscillatingMoveSpeed;
         }
 
         //adjust the height of the lerp
-        float previousOffset = Mathf.Lerp(-1f, 1f, objectType.oscillatingHeightPercentage);
-        objectType.oscillatingHeightPercentage += objectType.oscillatingMoveSpeed * Time.deltaTime;
+        float previousOffset = Mathf.Lerp(-1f, 1f, owner.oscillatingHeightPercentage);
+        owner.oscillatingHeightPercentage += owner.oscillatingMoveSpeed * Time.deltaTime;
 
         //set the position: moved by the change of offset, so it keeps to the offset from its middle height
-        objectType.oscillatingTransform.position += new Vector3(0f, Mathf.Lerp(-1f, 1f, objectType.oscillatingHeightPercentage) - previousOffset);
+        owner.oscillatingTransform.position += new Vector3(0f, Mathf.Lerp(-1f, 1f, owner.oscillatingHeightPercentage) - previousOffset);
 
         //switch directions
-        if (objectType.oscillatingMoveUp && objectType.oscillatingHeightPercentage >= 1f)
+        if (owner.oscillatingMoveUp && owner.oscillatingHeightPercentage >= 1f)
         {
-            objectType.oscillatingMoveUp = false;
+            owner.oscillatingMoveUp = false;
             // The sign of the max speed follows the direction so both clamps above use one field.
-            objectType.oscillatingMaxMoveSpeed = -objectType.oscillatingMaxMoveSpeed;
+            owner.oscillatingMaxMoveSpeed = -owner.oscillatingMaxMoveSpeed;
         }
-        else if (!objectType.oscillatingMoveUp && objectType.oscillatingHeightPercentage <= 0f)
+        else if (!owner.oscillatingMoveUp && owner.oscillatingHeightPercentage <= 0f)
         {
-            objectType.oscillatingMoveUp = true;
-            objectType.oscillatingMaxMoveSpeed = -objectType.oscillatingMaxMoveSpeed;
+            owner.oscillatingMoveUp = true;
+            owner.oscillatingMaxMoveSpeed = -owner.oscillatingMaxMoveSpeed;
         }
     }
 }
